@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+
+public class CaveEntrance : OptionalElement
+{
+	public float m_MinCaveDist = 30f;
+
+	public override bool CheckForRemoval()
+	{
+		bool flag = false;
+		if (MySingleton<Frog>.instance.m_fGameProgress < m_MinCaveDist)
+		{
+			flag = true;
+		}
+		// Base chance 0.5, divided by 3 after a cave was entered and by (caves so far + 1).
+		// Example: entered once with one cave section: 0.5/3/2 ≈ 0.083.
+		float num = 0.5f;
+		if (MySingleton<Frog>.instance.m_EnteredCaveThisGo)
+		{
+			num /= 3f;
+		}
+		if (MySingleton<Frog>.instance.m_HadCaveSectionThisGo > 0)
+		{
+			num /= (float)(MySingleton<Frog>.instance.m_HadCaveSectionThisGo + 1);
+		}
+		if (UnityEngine.Random.value > num)
+		{
+			flag = true;
+		}
+		if (flag)
+		{
+			Remove();
+			return true;
+		}
+		// Only kept entrances are counted, lowering the chance for later ones.
+		MySingleton<Frog>.instance.m_HadCaveSectionThisGo++;
+		return false;
+	}
+}
