@@ -311,7 +311,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 
 		if (MySingleton<Frog>.instance.GameState == Frog.GameStatus.InStartScreen)
 		{
-			m_vExternalMove += m_CamShake.SampleShake(m_fTimeSinceShake);
+			m_vExternalMove += (Vector3)m_CamShake.SampleShake(m_fTimeSinceShake);
             m_fTimeSinceShake += Time.deltaTime; 
 			m_CurrentPosition = m_StartMenuPos;
             m_Transform.position = m_CurrentPosition + AccelerometerOffset + m_vExternalMove;
@@ -435,7 +435,7 @@ public class FrogCamera : MySingleton<FrogCamera>
                 m_CurrentVelocity.x = Mathf.Max(m_CurrentVelocity.x, 0.0f);
             }
 
-			m_vExternalMove += m_CamShake.SampleShake(m_fTimeSinceShake);
+			m_vExternalMove += (Vector3)m_CamShake.SampleShake(m_fTimeSinceShake);
             m_fTimeSinceShake += Time.deltaTime; 
 
 			// Last frame's shake and external offset are taken away before damping so they never

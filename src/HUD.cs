@@ -144,7 +144,7 @@ public class HUD : MonoBehaviour
 
         if (!DummyHUDForBlurring)
         {
-            if (GameManager.instance.GetPauseReason() != GameManager.PauseReason.None)
+            if (GameManager.instance.GetPauseReason() != GameManager.PauseReason.NotPaused)
             {
                 GameManager.instance.SetGamePause(false, GameManager.instance.GetPauseReason());
             }
@@ -623,7 +623,7 @@ public class HUD : MonoBehaviour
         // Pausing toggles only with no pause or a user pause, never over other pause reasons such
         // as missions complete.
         if (GameManager.instance.GetPauseReason() == GameManager.PauseReason.UserRequest ||
-            GameManager.instance.GetPauseReason() == GameManager.PauseReason.None)
+            GameManager.instance.GetPauseReason() == GameManager.PauseReason.NotPaused)
         {
             if (m_Animator.GetCurrentAnimatorStateInfo(1).normalizedTime < 1 - Mathf.Epsilon)
             {

@@ -75,7 +75,9 @@ public class Menu : MonoBehaviour
 
 	#endregion
 
-	public void SetActiveFocusScreen(int value){
+	public enum SCREENS { SETTINGS, APPROVE_RESET }
+
+	public void SetActiveFocusScreen(SCREENS value){
 
 
 	}

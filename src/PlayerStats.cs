@@ -64,13 +64,13 @@ public class PlayerStats
     public int m_NumPlaySessions = 0;
 
     /// <summary>
-    /// Each per-type array is sized by its enum's LAST member. That member must stay last, and new
+    /// Each per-type array is sized by its enum's count member (NumPlatformTypes, NumFlyTypes). That member must stay last, and new
     /// types must be added before it. Index these arrays with the enum value cast to int.
     /// </summary>
     public PlayerStats()
     {
-        m_NumPlatformsLandedOn_ByType = new int[(int)Platform.PlatformType.LAST];
-        m_NumBugsEatenByType = new int[(int)Bug.BugType.LAST];
-        m_BugTipShown = new bool[(int)Bug.BugType.LAST];
+        m_NumPlatformsLandedOn_ByType = new int[(int)Platform.PlatformType.NumPlatformTypes];
+        m_NumBugsEatenByType = new int[(int)Bug.FlyType.NumFlyTypes];
+        m_BugTipShown = new bool[(int)Bug.FlyType.NumFlyTypes];
     }
 }

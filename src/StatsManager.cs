@@ -208,7 +208,7 @@ public class StatsManager : MonoBehaviour
     {
         // Unscaled time keeps the timers running in real seconds regardless of Time.timeScale. The
         // pause check stops them while a menu is open.
-        if (Frog.instance.GameState == Frog.GameStatus.Playing && GameManager.instance.GetPauseReason() == GameManager.PauseReason.None)
+        if (Frog.instance.GameState == Frog.GameStatus.Playing && GameManager.instance.GetPauseReason() == GameManager.PauseReason.NotPaused)
         {
             float dt = Time.unscaledDeltaTime;
 
@@ -547,10 +547,10 @@ public class StatsManager : MonoBehaviour
 
     public void ResetBugTips()
     {
-        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.Bug]           = false;
-        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.Bigbug]        = false;
-        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.Dragonfly]     = false;
-        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.BigDragonfly]  = false;
-        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.Bee]           = false;
+        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.LadyBug]        = false;
+        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.ButterFly]        = false;
+        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.DragonFly]     = false;
+        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.FireFly]  = false;
+        StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)Bug.FlyType.Fly]           = false;
     }
 }

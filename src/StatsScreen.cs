@@ -43,12 +43,12 @@ public class StatsScreen : MonoBehaviour {
 		AddStatItem("Bugs Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEaten.ToString(",0"));
 		// Indexed by the bug-type enum, so the per-type array needs an entry for every type listed
 		// here.
-		AddStatItem("Butterflies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.BUTTERFLY].ToString(",0"));
-		AddStatItem("FireFlies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.FIREFLY].ToString(",0"));
-		AddStatItem("Flies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.FLY].ToString(",0"));
-		AddStatItem("DragonFlies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.DRAGONFLY].ToString(",0"));
-		AddStatItem("LadyBugs Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.LADYBUG].ToString(",0"));
-		AddStatItem("Fish Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)FrogGroundHitArea.TYPE.FISH].ToString(",0"));
+		AddStatItem("Butterflies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.ButterFly].ToString(",0"));
+		AddStatItem("FireFlies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.FireFly].ToString(",0"));
+		AddStatItem("Flies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.Fly].ToString(",0"));
+		AddStatItem("DragonFlies Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.DragonFly].ToString(",0"));
+		AddStatItem("LadyBugs Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.LadyBug].ToString(",0"));
+		AddStatItem("Fish Devoured",StatsManager.instance.m_AllTimeStats.m_NumBugsEatenByType[(int)Bug.FlyType.Fish].ToString(",0"));
 
 	}
 

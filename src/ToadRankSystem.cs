@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class ToadRankSystem : MySingleton<ToadRankSystem> 
 {
+    public enum ToadID { ToadGreen = 0, ToadBlue = 1, ToadOrange = 2, ToadPurple = 3 }
+
     public int m_PointsPerPlatform;
     public int m_PointsPerBug;
     public int m_PointsPerMission;

@@ -33,7 +33,7 @@ public class WorkshopMenu : MonoBehaviour {
 		animator.SetBool("OrangeSelected",false);
 		animator.SetBool("PurpleSelected",false);
 
-		if (ToadRankSystem.instance.IsToadUnlocked(ToadRankSystem.ToadID.ToadBlue)) {
+		if (ToadRankSystem.instance.IsToadUnlocked((int)ToadRankSystem.ToadID.ToadBlue)) {
 			if (savedToad == (int)ToadRankSystem.ToadID.ToadBlue) {
 				animator.SetBool("BlueSelected",true);
 				newToad = (int)ToadRankSystem.ToadID.ToadBlue;
@@ -44,7 +44,7 @@ public class WorkshopMenu : MonoBehaviour {
 		else {
 			animator.SetBool("BlueLocked",true);
 		}
-		if (ToadRankSystem.instance.IsToadUnlocked(ToadRankSystem.ToadID.ToadOrange)) {
+		if (ToadRankSystem.instance.IsToadUnlocked((int)ToadRankSystem.ToadID.ToadOrange)) {
 			if (savedToad == (int)ToadRankSystem.ToadID.ToadOrange) {
 				animator.SetBool("OrangeSelected",true);
 				newToad = (int)ToadRankSystem.ToadID.ToadOrange;
@@ -55,7 +55,7 @@ public class WorkshopMenu : MonoBehaviour {
 		else {
 			animator.SetBool("OrangeLocked",true);
 		}
-		if (ToadRankSystem.instance.IsToadUnlocked(ToadRankSystem.ToadID.ToadPurple)) {
+		if (ToadRankSystem.instance.IsToadUnlocked((int)ToadRankSystem.ToadID.ToadPurple)) {
 			if (savedToad == (int)ToadRankSystem.ToadID.ToadPurple) {
 				animator.SetBool("PurpleSelected",true);
 				newToad = (int)ToadRankSystem.ToadID.ToadPurple;
