@@ -142,6 +142,7 @@ public class Frog : MySingleton<Frog>
 				m_ToadSkillTongueSpeed = 1.5f;
 				break;
 		}
+		m_Tongue.TongueSpeed = m_ToadSkillTongueSpeed;
 	}
     
     public float GetWidth() { return m_CollisionWidth; }

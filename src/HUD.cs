@@ -296,7 +296,7 @@ public class HUD : MonoBehaviour
                     }
                     // Mission progress is a percentage, so dividing by 100 gives the 0..1 fill.
                     // For example, 45 becomes 0.45.
-                    float target = MissionsManager.instance.GetActiveLevel().arrMissions[i].GetProgress() / 100;
+                    float target = MissionsManager.instance.GetActiveLevel().arrMissions[i].GetProgress() / 100f;
 
                     if (MissionsManager.instance.GetActiveLevel().arrMissions[i].m_Completed)
                     {
@@ -446,7 +446,7 @@ public class HUD : MonoBehaviour
                     i < MissionsManager.instance.GetActiveLevel().arrMissions.Length &&
                     MissionsManager.instance.GetActiveLevel().arrMissions[i] != null)
                 {
-                    float target = MissionsManager.instance.GetActiveLevel().arrMissions[i].GetProgress() / 100;
+                    float target = MissionsManager.instance.GetActiveLevel().arrMissions[i].GetProgress() / 100f;
                     m_arrMissionIconBarsLastValue[i] = target;
                 }
 

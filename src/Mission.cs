@@ -348,9 +348,9 @@ public class BreakDistanceHighScore : BaseMission
 
     void Update()
     {
-        // Compares the session distance against the all-time figure, which is assumed not to
-        // include the current run yet.
-        if (!m_Completed && (StatsManager.instance.m_SessionStats.m_TotalDistance > StatsManager.instance.m_AllTimeStats.m_TotalDistance))
+        // Compares the session distance against the all-time best, which does not include the
+        // current run yet.
+        if (!m_Completed && (StatsManager.instance.m_SessionStats.m_TotalDistance > StatsManager.instance.m_AllTimeStats.m_BestDistance))
         {
             Complete();
         }

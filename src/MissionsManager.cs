@@ -159,7 +159,8 @@ public class MissionsManager : MonoBehaviour
 
     /// <summary>
     /// Moves on a level only if every mission in the active level was completed, and never past
-    /// index Length-1.
+    /// index Length-1. A second call for the same level (the level-up event after game over) finds
+    /// the index already moved on and keeps it.
     /// </summary>
     public void OnGameOver()
     {
@@ -179,7 +180,7 @@ public class MissionsManager : MonoBehaviour
         }
         m_ActiveLevel.StopTrackingMissions();
 
-        if (bComplete && m_CurrentLevelIndex < m_arrLevels.Length - 1)
+        if (bComplete && m_CurrentLevelIndex < m_arrLevels.Length - 1 && m_arrLevels[m_CurrentLevelIndex] == m_ActiveLevel)
         {
             m_CurrentLevelIndex++;
         }
@@ -199,7 +200,7 @@ public class MissionsManager : MonoBehaviour
             m_ActiveLevel.EndLevel();
             m_ActiveLevel = null;
         }
-        if (m_CurrentLevelIndex < m_arrLevels.Length - 1)
+        if (m_CurrentLevelIndex < m_arrLevels.Length)
         {
             m_ActiveLevel = m_arrLevels[m_CurrentLevelIndex];
             m_ActiveLevel.StartLevel(false);

@@ -133,7 +133,13 @@ public class PoemManager : MonoBehaviour
 
     IEnumerator PoemMain()
     {
-        yield return null;
+        m_OriginalString = m_Poem;
+        while (!IsDone())
+        {
+            yield return StartCoroutine(WaitForJump());
+            ShowNextWord();
+            yield return StartCoroutine(WaitForJumpEnd());
+        }
     }
 
     public void OnSceneReset()

@@ -308,6 +308,8 @@ public class SettingsMenu : MonoBehaviour {
 		if (m_bApprovePanelDidSomething && m_bApprovePanelResult) {
 			// Actually reset the history here!
 			SaveGame.instance.ClearHistory(false);
+			// The panel has closed: while the flag says open, LeaveSubMenu would only cancel the panel and stay.
+			m_bApprovePanelOpen = false;
 			HUD.instance.GetComponent<Menu>().LeaveSubMenu();
 		}
 

@@ -6,6 +6,8 @@ public class SideBranch : OptionalElement
 
     public override bool CheckForRemoval()
     {
+		// A pooled branch is checked again on each spawn, before its chameleon marks it.
+		m_HasChameleon = false;
 		float gameProgress = MySingleton<Frog>.instance.m_fGameProgress + 50f;
 		// Removal chance is 2*(progress+50)/500: 10% at progress 0, and always removed from
 		// progress 200 on.

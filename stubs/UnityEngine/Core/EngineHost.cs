@@ -182,6 +182,21 @@ namespace UnityEngine
             if (Building) { RefreshActive(go); return; }
             var p = go.transform.m_Parent;
             bool now = go.m_ActiveSelf && !go.m_Destroyed && (p == null || p.gameObject.m_ActiveInHierarchy);
+            if (now && !go.m_ActiveInHierarchy)
+            {
+                // As Unity: the whole hierarchy is active before the first Awake/OnEnable runs (a parent's Awake finds its
+                // children), then its components wake, parents first; an object an earlier Awake deactivated is skipped.
+                var order = new List<(GameObject go, bool changed)>();
+                Activate(go, order);
+                foreach (var (g, changed) in order)
+                    foreach (var c in g.m_Components.ToArray())
+                    {
+                        if (c.m_Destroyed || !g.m_ActiveInHierarchy) continue;
+                        if (!c.m_Awoken) Wake(c);
+                        else if (changed && (!(c is Behaviour b) || b.m_Enabled)) CallEnable(c);
+                    }
+                return;
+            }
             if (now == go.m_ActiveInHierarchy)
             {
                 if (now) foreach (var c in go.m_Components.ToArray()) if (!c.m_Awoken && !c.m_Destroyed) Wake(c);
@@ -189,20 +204,17 @@ namespace UnityEngine
                 return;
             }
             go.m_ActiveInHierarchy = now;
-            if (now)
-            {
-                foreach (var c in go.m_Components.ToArray())
-                {
-                    if (c.m_Destroyed || !go.m_ActiveInHierarchy) continue;
-                    if (!c.m_Awoken) Wake(c);
-                    else if (!(c is Behaviour b) || b.m_Enabled) CallEnable(c);
-                }
-            }
-            else
-            {
-                foreach (var c in go.m_Components.ToArray()) if (!c.m_Destroyed) CallDisable(c, true);
-            }
+            foreach (var c in go.m_Components.ToArray()) if (!c.m_Destroyed) CallDisable(c, true);
             foreach (var ch in go.transform.m_Children.ToArray()) UpdateActivation(ch.gameObject);
+        }
+
+        static void Activate(GameObject go, List<(GameObject go, bool changed)> order)
+        {
+            var p = go.transform.m_Parent;
+            bool now = go.m_ActiveSelf && !go.m_Destroyed && (p == null || p.gameObject.m_ActiveInHierarchy);
+            order.Add((go, now != go.m_ActiveInHierarchy));
+            go.m_ActiveInHierarchy = now;
+            foreach (var ch in go.transform.m_Children) Activate(ch.gameObject, order);
         }
 
         static void Wake(Component c)

@@ -30,7 +30,8 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+        // Identity, so that lists of objects keep telling destroyed objects apart.
+        public override bool Equals(object other) { return ReferenceEquals(this, other) || other == null && IsNull(this); }
 
         public override int GetHashCode() { return m_InstanceId; }
 

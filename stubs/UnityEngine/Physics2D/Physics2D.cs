@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly HashSet<long> s_IgnoredPairs = new HashSet<long>();
         static readonly int[] s_IgnoredLayers = new int[32];
         static readonly Dictionary<long, Contact> s_Contacts = new Dictionary<long, Contact>();
+        static readonly List<Contact> s_PendingExits = new List<Contact>();
         static int s_Step;
 
         sealed class Contact
@@ -26,12 +27,9 @@ namespace UnityEngine
             public Collider2D a, b;     // a: the side the normal points towards
             public bool trigger;
             public Vector2 normal;
-            public float penetration;
         }
 
         public static Vector2 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
-
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) { IgnoreCollision(collider1, collider2, true); }
 
         // Contacts and triggers between the two colliders are left out while ignored.
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
@@ -154,9 +152,7 @@ namespace UnityEngine
             foreach (var b in bodies)
             {
                 if (!b.IsDynamic || b.m_Sleeping) continue;
-                b.m_Position.x += b.m_Velocity.x * dt;
-                b.m_Position.y += b.m_Velocity.y * dt;
-                b.m_StepAngle += b.m_AngularVelocity * dt;
+                Place(b, Com(b) + b.m_Velocity * dt, b.m_StepAngle + b.m_AngularVelocity * dt);
             }
 
             SolveRigidJoints(joints, bodies, dt);
@@ -174,6 +170,7 @@ namespace UnityEngine
             SendMessages(found);
         }
 
+        // Inertia about the centre of mass, taken as the centre of the body's solid colliders' box.
         static float InertiaOf(Rigidbody2D b)
         {
             float x0 = float.PositiveInfinity, y0 = float.PositiveInfinity, x1 = float.NegativeInfinity, y1 = float.NegativeInfinity;
@@ -183,10 +180,20 @@ namespace UnityEngine
                 c.GetWorldBox(out float a0, out float b0, out float a1, out float b1);
                 x0 = Math.Min(x0, a0); y0 = Math.Min(y0, b0); x1 = Math.Max(x1, a1); y1 = Math.Max(y1, b1);
             }
-            if (x0 > x1) return b.mass / 6f;
+            if (x0 > x1) { b.m_ComOffset = Vector2.zero; return b.mass / 6f; }
             float w = x1 - x0, h = y1 - y0;
-            float cx = (x0 + x1) * 0.5f - b.m_Position.x, cy = (y0 + y1) * 0.5f - b.m_Position.y;
-            return Math.Max(b.mass * ((w * w + h * h) / 12f + cx * cx + cy * cy), b.mass * 1e-4f);
+            Vector3 t = b.transform.position;   // the boxes are where the transform is
+            b.m_ComOffset = new Vector2((x0 + x1) * 0.5f - t.x, (y0 + y1) * 0.5f - t.y);
+            return Math.Max(b.mass * (w * w + h * h) / 12f, b.mass * 1e-4f);
+        }
+
+        static Vector2 Com(Rigidbody2D b) { return b.m_Position + Rotate(b.m_ComOffset, b.m_StepAngle); }
+
+        // Puts the centre of mass at com, turned by angle degrees since the step began.
+        static void Place(Rigidbody2D b, Vector2 com, float angle)
+        {
+            b.m_StepAngle = angle;
+            b.m_Position = com - Rotate(b.m_ComOffset, angle);
         }
 
         // ---- joints ----
@@ -195,7 +202,9 @@ namespace UnityEngine
         {
             j.m_BodyA = j.GetComponent<Rigidbody2D>();
             Rigidbody2D cb = j.connectedBody;
-            j.m_BodyB = !Object.IsNull(cb) && cb.gameObject.activeInHierarchy ? cb : null;
+            j.m_BodyB = !Object.IsNull(cb) ? cb : null;
+            // A joint whose connected body is gone or inactive does nothing.
+            if (!ReferenceEquals(cb, null) && (j.m_BodyB == null || !cb.gameObject.activeInHierarchy)) j.m_BodyA = null;
             if (j.m_BodyA == null) return;
             Vector2 a = j.LocalAnchor;
             Transform ta = j.m_BodyA.transform;
@@ -210,56 +219,68 @@ namespace UnityEngine
             }
         }
 
-        static Vector2 Rotate(Vector2 v, float degrees)
+        internal static Vector2 Rotate(Vector2 v, float degrees)
         {
             if (degrees == 0f) return v;
             float r = degrees * Mathf.Deg2Rad, cs = (float)Math.Cos(r), sn = (float)Math.Sin(r);
             return new Vector2(v.x * cs - v.y * sn, v.x * sn + v.y * cs);
         }
 
-        // Anchor offsets (from each body's position) and world anchors, at the bodies' current places.
+        // Anchor offsets (from each body's centre of mass) and world anchors, at the bodies' current places.
         static void Anchors(Joint2D j, out Vector2 rA, out Vector2 pA, out Vector2 rB, out Vector2 pB)
         {
-            rA = Rotate(j.m_OffA, j.m_BodyA.m_StepAngle);
-            pA = j.m_BodyA.m_Position + rA;
-            if (j.m_BodyB != null) { rB = Rotate(j.m_OffB, j.m_BodyB.m_StepAngle); pB = j.m_BodyB.m_Position + rB; }
+            Rigidbody2D A = j.m_BodyA, B = j.m_BodyB;
+            rA = Rotate(j.m_OffA - A.m_ComOffset, A.m_StepAngle);
+            pA = Com(A) + rA;
+            if (B != null) { rB = Rotate(j.m_OffB - B.m_ComOffset, B.m_StepAngle); pB = Com(B) + rB; }
             else { rB = Vector2.zero; pB = j.LocalConnectedAnchor; }
+        }
+
+        static Vector2 PointVelocity(Rigidbody2D b, Vector2 r)
+        {
+            if (b == null) return Vector2.zero;
+            float w = b.m_AngularVelocity * Mathf.Deg2Rad;
+            return new Vector2(b.m_Velocity.x - w * r.y, b.m_Velocity.y + w * r.x);
         }
 
         static float InvMassOf(Rigidbody2D b) { return b == null || b.m_Sleeping ? 0f : b.InvMass; }
         static float InvInertiaOf(Rigidbody2D b) { return b == null || b.m_Sleeping ? 0f : b.InvInertia; }
 
-        // A damped spring solved implicitly on the bodies' velocities (stable at any frequency).
+        // A damped spring solved implicitly on the bodies' velocities at the anchors (stable at any frequency).
+        // A rest length of 0 pulls along x and along y; otherwise along the line between the anchors.
         static void SolveSpring(SpringJoint2D s, float dt)
         {
-            Rigidbody2D A = s.m_BodyA, B = s.m_BodyB;
-            float invA = InvMassOf(A), invB = InvMassOf(B);
-            if (invA + invB == 0f) return;
+            if (InvMassOf(s.m_BodyA) + InvMassOf(s.m_BodyB) == 0f) return;
             Anchors(s, out _, out Vector2 pA, out _, out Vector2 pB);
-            Vector2 vA = A.m_Velocity, vB = B != null ? B.m_Velocity : Vector2.zero;
-            float omega = 2f * Mathf.PI * s.frequency, zeta = s.dampingRatio;
-            float denom = 1f + 2f * zeta * omega * dt + omega * omega * dt * dt;
             Vector2 d = pB - pA;
             float len = d.magnitude;
-            Vector2 impulse;
-            if (s.distance <= 1e-4f || len < 1e-6f)
+            if (s.distance <= 1e-4f)
             {
-                // Stretch and stretching speed as vectors: pulls the anchors together in every direction.
-                Vector2 stretch = s.distance <= 1e-4f ? d : Vector2.zero;
-                Vector2 w = vB - vA;
-                Vector2 w2 = (w - stretch * (omega * omega * dt)) / denom;
-                impulse = -(w2 - w) / (invA + invB);
+                SpringAxis(s, new Vector2(1f, 0f), d.x, dt);
+                SpringAxis(s, new Vector2(0f, 1f), d.y, dt);
             }
-            else
+            else if (len > 1e-6f) SpringAxis(s, d / len, len - s.distance, dt);
+        }
+
+        static void SpringAxis(SpringJoint2D s, Vector2 u, float stretch, float dt)
+        {
+            Rigidbody2D A = s.m_BodyA, B = s.m_BodyB;
+            float invA = InvMassOf(A), invB = InvMassOf(B), iA = InvInertiaOf(A), iB = InvInertiaOf(B);
+            Anchors(s, out Vector2 rA, out _, out Vector2 rB, out _);
+            float cA = rA.x * u.y - rA.y * u.x, cB = rB.x * u.y - rB.y * u.x;
+            float k = invA + invB + iA * cA * cA + iB * cB * cB;
+            if (k <= 0f) return;
+            float omega = 2f * Mathf.PI * s.frequency, zeta = s.dampingRatio;
+            float w = Vector2.Dot(PointVelocity(B, rB) - PointVelocity(A, rA), u);
+            float w2 = (w - omega * omega * dt * stretch) / (1f + 2f * zeta * omega * dt + omega * omega * dt * dt);
+            float lambda = -(w2 - w) / k;
+            A.m_Velocity += u * (lambda * invA);
+            A.m_AngularVelocity += iA * cA * lambda * Mathf.Rad2Deg;
+            if (B != null)
             {
-                Vector2 u = d / len;
-                float stretch = len - s.distance;
-                float w = Vector2.Dot(vB - vA, u);
-                float w2 = (w - omega * omega * dt * stretch) / denom;
-                impulse = u * (-(w2 - w) / (invA + invB));
+                B.m_Velocity -= u * (lambda * invB);
+                B.m_AngularVelocity -= iB * cB * lambda * Mathf.Rad2Deg;
             }
-            A.m_Velocity += impulse * invA;
-            if (B != null) B.m_Velocity -= impulse * invB;
         }
 
         // Distance and hinge joints (and springs of frequency 0) as position constraints, solved in turn a few
@@ -269,7 +290,7 @@ namespace UnityEngine
             bool any = false;
             foreach (var j in joints) if (j.m_BodyA != null && !(j is SpringJoint2D s && s.frequency > 0f) && (j is DistanceJoint2D || j is HingeJoint2D || j is SpringJoint2D)) { any = true; break; }
             if (!any) return;
-            foreach (var b in bodies) { b.m_SavedPos = b.m_Position; b.m_SavedAngle = b.m_StepAngle; }
+            foreach (var b in bodies) { b.m_SavedPos = Com(b); b.m_SavedAngle = b.m_StepAngle; }
             for (int it = 0; it < JointIterations; it++)
             {
                 foreach (var j in joints)
@@ -283,7 +304,7 @@ namespace UnityEngine
             foreach (var b in bodies)
             {
                 if (!b.IsDynamic || b.m_Sleeping) continue;
-                b.m_Velocity += (b.m_Position - b.m_SavedPos) / dt;
+                b.m_Velocity += (Com(b) - b.m_SavedPos) / dt;
                 b.m_AngularVelocity += (b.m_StepAngle - b.m_SavedAngle) / dt;
             }
         }
@@ -302,22 +323,17 @@ namespace UnityEngine
             float w = invA + invB + iA * cA * cA + iB * cB * cB;
             if (w <= 0f) return;
             float lambda = err / w;
-            A.m_Position += n * (lambda * invA);
-            A.m_StepAngle += iA * cA * lambda * Mathf.Rad2Deg;
-            if (B != null)
-            {
-                B.m_Position -= n * (lambda * invB);
-                B.m_StepAngle -= iB * cB * lambda * Mathf.Rad2Deg;
-            }
+            Place(A, Com(A) + n * (lambda * invA), A.m_StepAngle + iA * cA * lambda * Mathf.Rad2Deg);
+            if (B != null) Place(B, Com(B) - n * (lambda * invB), B.m_StepAngle - iB * cB * lambda * Mathf.Rad2Deg);
         }
 
         // ---- contacts ----
 
         static bool Jointed(List<Joint2D> joints, Rigidbody2D p, Rigidbody2D q)
         {
-            if (p == null || q == null) return false;
+            if (ReferenceEquals(p, null) || ReferenceEquals(q, null)) return false;
             foreach (var j in joints)
-                if ((j.m_BodyA == p && j.m_BodyB == q) || (j.m_BodyA == q && j.m_BodyB == p)) return true;
+                if ((ReferenceEquals(j.m_BodyA, p) && ReferenceEquals(j.m_BodyB, q)) || (ReferenceEquals(j.m_BodyA, q) && ReferenceEquals(j.m_BodyB, p))) return true;
             return false;
         }
 
@@ -331,19 +347,35 @@ namespace UnityEngine
 
         static List<Contact> FindContacts(List<Collider2D> colliders, List<Joint2D> joints)
         {
-            var found = new List<Contact>();
-            for (int i = 0; i < colliders.Count; i++)
+            // Each collider's box swept over the step (with the slop), sorted by its left edge.
+            int n = colliders.Count;
+            var sx0 = new float[n]; var sx1 = new float[n]; var sy0 = new float[n]; var sy1 = new float[n];
+            var order = new int[n];
+            for (int i = 0; i < n; i++)
             {
-                Collider2D a = colliders[i];
-                Rigidbody2D ba = a.m_StepBody;
-                for (int k = i + 1; k < colliders.Count; k++)
+                Collider2D c = colliders[i];
+                Vector2 d = Moved(c);
+                sx0[i] = Math.Min(c.m_X0, c.m_X0 - d.x) - Slop; sx1[i] = Math.Max(c.m_X1, c.m_X1 - d.x) + Slop;
+                sy0[i] = Math.Min(c.m_Y0, c.m_Y0 - d.y) - Slop; sy1[i] = Math.Max(c.m_Y1, c.m_Y1 - d.y) + Slop;
+                order[i] = i;
+            }
+            Array.Sort(order, (i, k) => sx0[i] != sx0[k] ? sx0[i].CompareTo(sx0[k]) : i.CompareTo(k));
+
+            var found = new List<Contact>();
+            for (int oi = 0; oi < n; oi++)
+            {
+                int i = order[oi];
+                for (int ok = oi + 1; ok < n && sx0[order[ok]] <= sx1[i]; ok++)
                 {
-                    Collider2D b = colliders[k];
-                    Rigidbody2D bb = b.m_StepBody;
-                    if (ba == null && bb == null) continue;
-                    if (ba != null && ba == bb) continue;
+                    int k = order[ok];
+                    if (sy0[k] > sy1[i] || sy0[i] > sy1[k]) continue;
+                    // Keep the pair in creation order, so which side is `a` does not depend on the sort.
+                    Collider2D a = colliders[Math.Min(i, k)], b = colliders[Math.Max(i, k)];
+                    Rigidbody2D ba = a.m_StepBody, bb = b.m_StepBody;
+                    if (ReferenceEquals(ba, null) && ReferenceEquals(bb, null)) continue;
+                    if (ReferenceEquals(ba, bb)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    bool dynA = ba != null && ba.IsDynamic, dynB = bb != null && bb.IsDynamic;
+                    bool dynA = !ReferenceEquals(ba, null) && ba.IsDynamic, dynB = !ReferenceEquals(bb, null) && bb.IsDynamic;
                     if (!trigger && !dynA && !dynB) continue;
                     int la = a.gameObject.layer & 31, lb = b.gameObject.layer & 31;
                     if ((s_IgnoredLayers[la] & (1 << lb)) != 0) continue;
@@ -358,8 +390,8 @@ namespace UnityEngine
                     if (Jointed(joints, ba, bb)) continue;
                     // The normal points towards a dynamic side.
                     Collider2D p = dynA ? a : b, q = dynA ? b : a;
-                    if (Detect(p, q, out Vector2 normal, out float pen))
-                        found.Add(new Contact { a = p, b = q, normal = normal, penetration = pen });
+                    if (Detect(p, q, out Vector2 normal))
+                        found.Add(new Contact { a = p, b = q, normal = normal });
                 }
             }
             return found;
@@ -369,9 +401,9 @@ namespace UnityEngine
 
         // Whether the box of a touches the box of b now or passed into it during the step; the normal (from b's
         // surface towards a) is along the axis a came in by, or of least penetration when that is unclear.
-        static bool Detect(Collider2D a, Collider2D b, out Vector2 normal, out float pen)
+        static bool Detect(Collider2D a, Collider2D b, out Vector2 normal)
         {
-            normal = Vector2.zero; pen = 0f;
+            normal = Vector2.zero;
             Vector2 dA = Moved(a), dB = Moved(b);
             float ox = Overlap(a.m_X0, a.m_X1, b.m_X0, b.m_X1), oy = Overlap(a.m_Y0, a.m_Y1, b.m_Y0, b.m_Y1);
             // The boxes at the start of the step.
@@ -405,7 +437,6 @@ namespace UnityEngine
                 sign = xAxis ? (rx > 0f ? -1f : 1f) : (ry > 0f ? -1f : 1f);
             }
             normal = xAxis ? new Vector2(sign, 0f) : new Vector2(0f, sign);
-            pen = Penetration(a, b, normal);
             return true;
         }
 
@@ -493,6 +524,9 @@ namespace UnityEngine
             s_Contacts.Clear();
             foreach (var kv in now) s_Contacts[kv.Key] = kv.Value;
 
+            var gone = s_PendingExits.ToArray();
+            s_PendingExits.Clear();
+            foreach (var c in gone) Send(c, c.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
             foreach (var c in ended) Send(c, c.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
             foreach (var kv in now)
             {
@@ -527,7 +561,8 @@ namespace UnityEngine
                 body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
-        // A collider that is disabled, deactivated or destroyed ends its contacts at once.
+        // A collider that is disabled, deactivated or destroyed ends its contacts at once; the exit messages go out
+        // with the next step's messages, to the sides that are still there and active.
         internal static void Internal_ColliderGone(Collider2D collider, bool destroyed)
         {
             List<long> keys = null;
@@ -535,12 +570,7 @@ namespace UnityEngine
                 if (ReferenceEquals(kv.Value.a, collider) || ReferenceEquals(kv.Value.b, collider)) (keys ??= new List<long>()).Add(kv.Key);
             if (keys != null)
             {
-                foreach (var k in keys)
-                {
-                    if (!s_Contacts.TryGetValue(k, out var c)) continue;
-                    s_Contacts.Remove(k);
-                    Send(c, c.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
-                }
+                foreach (var k in keys) { s_PendingExits.Add(s_Contacts[k]); s_Contacts.Remove(k); }
             }
             if (destroyed && s_IgnoredPairs.Count > 0)
             {

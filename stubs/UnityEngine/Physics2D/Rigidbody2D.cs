@@ -24,7 +24,8 @@ namespace UnityEngine
         [NonSerialized] bool m_Synced;
         [NonSerialized] float m_SyncX, m_SyncY;             // the transform position last read or written
         [NonSerialized] internal float m_StepAngle;         // degrees turned this step, not yet given to the transform
-        [NonSerialized] internal float m_Inertia = 1f;      // about the body's position, from its colliders' bounds
+        [NonSerialized] internal float m_Inertia = 1f;      // about the centre of mass, from its colliders' bounds
+        [NonSerialized] internal Vector2 m_ComOffset;       // world vector from the position to the centre of mass (the colliders' box centre)
         [NonSerialized] internal Vector2 m_PrevEndPos;      // position at the end of the previous step
         [NonSerialized] internal int m_LastStep = -1;
         [NonSerialized] internal Vector2 m_SavedPos;
@@ -60,12 +61,13 @@ namespace UnityEngine
             set { SyncFromTransform(); m_Position = value; }
         }
 
+        // The velocity is the centre of mass's; the body turns about its centre of mass.
         // Force mode: the velocity changes by F/m·dt in the next step, then the force is cleared.
         public void AddForce(Vector2 force) { m_Force += force; m_Sleeping = false; }
 
         public void AddForceAtPosition(Vector2 force, Vector2 position)
         {
-            Vector2 r = position - this.position;
+            Vector2 r = position - (this.position + m_ComOffset);
             m_Force += force;
             m_Torque += r.x * force.y - r.y * force.x;
             m_Sleeping = false;
@@ -75,7 +77,7 @@ namespace UnityEngine
 
         public Vector2 GetPointVelocity(Vector2 point)
         {
-            Vector2 r = point - position;
+            Vector2 r = point - (position + m_ComOffset);
             float w = m_AngularVelocity * Mathf.Deg2Rad;
             return new Vector2(m_Velocity.x - w * r.y, m_Velocity.y + w * r.x);
         }
@@ -109,6 +111,7 @@ namespace UnityEngine
             {
                 float half = m_StepAngle * Mathf.Deg2Rad * 0.5f;
                 t.rotation = new Quaternion(0f, 0f, (float)Math.Sin(half), (float)Math.Cos(half)) * t.rotation;
+                m_ComOffset = Physics2D.Rotate(m_ComOffset, m_StepAngle);
                 m_StepAngle = 0f;
             }
             if (!m_Synced || m_Position.x != m_SyncX || m_Position.y != m_SyncY)

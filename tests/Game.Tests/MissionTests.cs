@@ -1,0 +1,137 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Missions, mission levels, rank points and the toad rank.
+    public class MissionTests
+    {
+        static MissionsManager Missions { get { return MissionsManager.instance; } }
+
+        static T Mission<T>() where T : BaseMission { return Missions.GetActiveLevel().GetComponent<T>(); }
+
+        // Boots with a save at that level (with those missions of it complete) and earlier runs' stats; the toad lands.
+        static string StartAtLevel(int level, bool[] complete = null, PlayerStats stats = null)
+        {
+            string data = Play.Start();
+            var progress = new PlayerProgressData { Level = level, StatsHistory = stats ?? new PlayerStats(), SaveVersion = 0x70AD0006 };
+            progress.InLevelMissionCompletion = complete ?? new bool[3];
+            progress.MissionProgerss_Int = new int[progress.InLevelMissionCompletion.Length];
+            progress.MissionProgress_Float = new float[progress.InLevelMissionCompletion.Length];
+            SaveGame.instance.m_SaveVersion.SaveVersion = 0x70AD0006;
+            SaveGame.PlayerPrefsSerializer.Save("RT_SaveVersion", SaveGame.instance.m_SaveVersion);
+            SaveGame.PlayerPrefsSerializer.Save("RT_SaveGame", progress);
+            Play.Start(data);
+            Play.Frames(200);
+            return data;
+        }
+
+        static void Jumps(int n) { for (int i = 0; i < n; i++) { Play.Run("hold 30"); Play.Frames(90); } }
+
+        static void Drown() { Play.Run("hold 20"); Play.Frames(400); }
+
+        [Fact]
+        public void TheTutorialMissionDoneByPlayAdvancesTheLevelAtGameOverWhichIsSavedAndLoadedWithRankPoints()
+        {
+            string data = Play.Start();
+            Play.Frames(200);
+            Play.Run("swipe 60 130");
+            Play.Frames(60);
+            Jumps(3);
+            Assert.True(Mission<CompleteTutorialMission>().m_Completed);
+            Play.Frames(90);
+            Assert.Equal(1f, Bar(0).fillAmount);
+
+            Drown();
+            Assert.True(Frog.instance.IsDead());
+            Assert.Equal(1, Missions.m_CurrentLevelIndex);
+            var saved = SaveGame.instance.m_PlayerProgress;
+            Assert.Equal(1, saved.Level);
+            // The tutorial mission (level 0: no level bonus), the platforms and the firefly.
+            Assert.Equal(500 + StatsManager.instance.m_AllTimeStats.m_NumPlatformsLandedOn * 10 + 20, saved.ToadRankPoints);
+            Play.Frames(1000);
+            string shown = Play.Run("show");
+            Assert.Contains("HUD/EndScreen/Rank: Tadpole", shown);
+            Assert.Contains("HUD/ScoreSummary/PointsToNextRank: " + (ToadRankSystem.instance.m_ToadRankTargets[1] - saved.ToadRankPoints).ToString("0,0"), shown);
+
+            Play.Start(data);
+            Assert.Same(Missions.m_arrLevels[1], Missions.GetActiveLevel());
+            Assert.Same(Mission<NumberOfJumpsMission>().gameObject, Missions.m_arrLevels[1].gameObject);
+            Assert.StartsWith("<b><size=32>Mission #4</size></b>\nComplete 3 Succesful jumps", Description(0));
+            Assert.Contains("SceneRoot/InGameMissionView/Level: Level 1 - Missions", Play.Run("show"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        static Image Bar(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Bar").GetComponent<Image>(); }
+
+        static string Description(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Description").GetComponent<Text>().text; }
+
+        [Fact]
+        public void EnduranceProgressOutlivesTheRunAndTheProcessWhileSingleRunProgressStartsOver()
+        {
+            string data = StartAtLevel(1);
+            Jumps(2);
+            Assert.Equal(66, Mission<NumberOfJumpsMission>().GetProgress());
+            Assert.Equal(33, Mission<EnduranceTotalJumps>().GetProgress());
+            Play.Frames(60);
+            Assert.InRange(Bar(2).fillAmount, 0.3f, 0.34f);
+
+            Play.Run("key R");
+            Assert.Equal(0, Mission<NumberOfJumpsMission>().GetProgress());
+            Assert.Equal(33, Mission<EnduranceTotalJumps>().GetProgress());
+
+            Play.Frames(200);
+            Jumps(1);
+            Drown();
+            Assert.True(Frog.instance.IsDead());
+            Play.Start(data);
+            Assert.Equal(0, Mission<NumberOfJumpsMission>().GetProgress());
+            Assert.Equal(50, Mission<EnduranceTotalJumps>().GetProgress());
+        }
+
+        [Fact]
+        public void BreakingTheHighScoreMeansBeatingTheBestDistanceNotTheTotal()
+        {
+            StartAtLevel(4, stats: new PlayerStats { m_BestDistance = 1f, m_TotalDistance = 100f, m_NumPlaySessions = 5 });
+            Jumps(1);
+            Assert.False(Mission<BreakDistanceHighScore>().m_Completed);
+            Jumps(2);
+            Assert.True(Mission<BreakDistanceHighScore>().m_Completed);
+        }
+
+        [Fact]
+        public void ACompleteLevelAdvancesOnceAndTheLastLevelStaysActive()
+        {
+            StartAtLevel(1, new[] { true, true, true });
+            Missions.OnGameOver();
+            Assert.Equal(2, Missions.m_CurrentLevelIndex);
+            // The level-cleared clip's event comes after it: the level moves on once.
+            Play.Frames(400);
+            Assert.Equal(2, Missions.m_CurrentLevelIndex);
+            Assert.Same(Missions.m_arrLevels[2], Missions.GetActiveLevel());
+
+            int last = Missions.m_arrLevels.Length - 1;
+            StartAtLevel(last, new[] { true, true, true });
+            Assert.Same(Missions.m_arrLevels[last], Missions.GetActiveLevel());
+            Play.Frames(400);
+            Drown();
+            Assert.Equal(last, SaveGame.instance.m_PlayerProgress.Level);
+            Assert.Same(Missions.m_arrLevels[last], Missions.GetActiveLevel());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheRankComesFromThePointsAndIsNamedByItsTerm()
+        {
+            Play.Start();
+            var rank = ToadRankSystem.instance;
+            Assert.Equal(0, rank.GetRankFromPoints(0));
+            Assert.Equal(0, rank.GetRankFromPoints(rank.m_ToadRankTargets[1]));
+            Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1));
+            Assert.Equal(rank.GetMaxRank(), rank.GetRankFromPoints(int.MaxValue));
+            Assert.Equal("Froglet", HUD.instance.GetComponent<Menu>().GetRankName(rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1) + 1));
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PowerUpTests
+    {
+        static Frog Toad { get { return Frog.instance; } }
+
+        static string Shown(Image icon) { return icon.GetComponentInChildren<Text>(true).text; }
+
+        // A returning player (jumps are free) standing on the first platform.
+        static void Landed()
+        {
+            RunTests.StartReturningPlayer();
+            for (int i = 0; i < 40 && !(Toad.HadFirstLand() && Toad.IsStatic()); i++) Play.Frames(10);
+            Assert.NotNull(Toad.m_CollidingPlatform);
+        }
+
+        [Fact]
+        public void ASwipeTowardsABugCatchesItAndTheToadEatsIt()
+        {
+            Landed();
+            var bug = Lean.LeanPool.Spawn(BugGenerator.instance.BugPrefab).GetComponent<Bug>();
+            bug.AssignRandomFly(true, Bug.FlyType.Fly);
+            bug.SetLocation(Toad.m_Transform.position + new Vector3(1.5f, 1.5f, 0f), Vector3.zero);
+            bug.StayPut();
+
+            Play.Run("swipe 60 60");
+            Play.Frames(20);
+
+            Assert.False(bug.m_Fly.activeSelf);
+            Assert.Equal(1, Toad.NumInsectsDevoured);
+            Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumBugsEatenByType[(int)Bug.FlyType.Fly]);
+            Assert.Equal("5", Shown(HUD.instance.Wing));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void WingsFlapTheToadUpInTheAir()
+        {
+            Landed();
+            Play.Run("key F");
+            Play.Run("hold 30");
+            Play.Frames(10);
+            Play.Run("hold 1");
+            Play.Frames(2);
+
+            Assert.True(Toad.m_RigidBody2D.velocity.y > 5f);
+            Assert.Equal(4, Toad.GetNumWingFlaps());
+            Assert.Equal("4", Shown(HUD.instance.Wing));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void EachBugGivesItsPowerUpUpToTen()
+        {
+            Landed();
+            foreach (var key in new[] { "F", "F", "F", "G", "G", "G", "T", "T" }) Play.Run("key " + key);
+            for (int i = 0; i < 11; i++) Toad.FrogEatsFly(i % 2 == 0 ? Bug.FlyType.LadyBug : Bug.FlyType.Fish);
+            Toad.FrogEatsFly(Bug.FlyType.ButterFly);
+            Assert.Equal(new[] { 10, 10, 10, 10 }, new[] { Toad.GetNumWingFlaps(), Toad.GetNumBubbles(), Toad.GetNumSeeLineOfSight(), Toad.GetNumHearts() });
+            Assert.Equal(new[] { "10", "10", "10", "10" }, new[] { Shown(HUD.instance.Wing), Shown(HUD.instance.Bubble), Shown(HUD.instance.Target), Shown(HUD.instance.Heart) });
+            Assert.Equal(20, Toad.NumInsectsDevoured);
+
+            Play.Run("key K");
+            Assert.True(Toad.m_GoldenWings);
+            Assert.Equal(5, Toad.GetNumWingFlaps());
+        }
+
+        [Fact]
+        public void AWingFlapNeedsWingsAndTheAir()
+        {
+            Landed();
+            Play.Run("key F");
+            Play.Run("hold 1");                        // on a platform a tap hops
+            Assert.Equal(5, Toad.GetNumWingFlaps());
+
+            Landed();
+            Play.Run("hold 30");
+            Play.Frames(10);
+            float before = Toad.m_RigidBody2D.velocity.y;
+            Play.Run("hold 1");                        // no wings: nothing happens
+            Assert.True(Toad.m_RigidBody2D.velocity.y < before);
+        }
+
+        [Fact]
+        public void TheBalloonGoesUpOnlyWithNoWingsAndSlowsTheFall()
+        {
+            Landed();
+            Play.Run("key G");
+            Play.Run("key F");
+            Play.Run("hold 30");
+            Play.Frames(30);
+            Play.Run("hold 1");                        // wings come first
+            Assert.False(Toad.IsBalloonUp());
+            Assert.Equal(new[] { 4, 5 }, new[] { Toad.GetNumWingFlaps(), Toad.GetNumBubbles() });
+
+            Landed();
+            Play.Run("key G");
+            Play.Run("hold 30");
+            Play.Frames(30);
+            Play.Run("hold 1");
+            Assert.True(Toad.IsBalloonUp());
+            Assert.Equal("4", Shown(HUD.instance.Bubble));
+            Play.Frames(40);
+            Assert.True(Toad.m_RigidBody2D.velocity.y > -2f);
+        }
+
+        // Small hops to the right (off the platform's edge into the water) until the condition holds.
+        static void HopUntil(System.Func<bool> done)
+        {
+            for (int i = 0; i < 15 && !done(); i++) { Play.Run("hold 15"); Play.Frames(30); }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void AHeartSavesTheToadFromTheWaterAndNoneKillsIt()
+        {
+            Landed();
+            Play.Run("key B");
+            HopUntil(() => Toad.GetNumHearts() == 0);  // in the water the hippo comes and throws the toad out
+            Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumCrocodileSaves);
+            Play.Frames(120);
+            Assert.NotNull(Toad.m_CollidingPlatform);
+
+            HopUntil(() => Toad.IsInWater() || Toad.IsDead());
+            if (!Toad.IsDead()) Toad.OnCrocTouch();    // the crocodile's bite, unless it came already
+            Assert.True(Toad.IsDead());
+            Assert.Equal(Frog.DeathTypes.Crocodile, Toad.m_LastDeathType);
+        }
+
+        [Fact]
+        public void TheCaveAndTheUnderwaterSectionTakeTheToadThereAndBack()
+        {
+            Landed();
+            Play.Run("key L");
+            Play.Frames(90);
+            Assert.True(Toad.m_InCave);
+            Assert.True(Toad.m_CollidingPlatform.GetComponent<Platform>().IsOfType(Platform.PlatformType.CavePlatform));
+            for (int i = 0; i < 8 && Toad.m_InCave; i++) { Play.Run("hold 30"); Play.Frames(90); }
+            Assert.False(Toad.m_InCave);
+
+            Play.Run("key P");
+            Play.Frames(60);
+            Assert.True(Toad.m_InUnderWater && Toad.m_Transform.position.y < -25f);
+            for (int i = 0; i < 30 && Toad.m_InUnderWater; i++) Play.Frames(60);
+            Assert.False(Toad.m_InUnderWater);
+            Assert.True(Toad.m_Transform.position.y > -4f);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+    }
+}
