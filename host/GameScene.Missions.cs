@@ -11,8 +11,6 @@ namespace Host
 {
     public static partial class GameScene
     {
-        internal static GameObject SummaryPanel;
-
         // Level 0 is what the first-run tutorial completes; every later level has three missions, one per HUD icon root.
         // Targets are in the game's own units (progress meters: a jump between platforms is about 0.6 m).
         static partial void BuildMissionLevels()
@@ -119,8 +117,8 @@ namespace Host
         // bugs, and the root the completed missions' icons visit; shown from the summary state to the end of the end screen.
         static void BuildSummary()
         {
-            SummaryPanel = MakeUI("ScoreSummary", HUDCanvas.transform);
-            var p = SummaryPanel.transform;
+            var panel = MakeUI("ScoreSummary", HUDCanvas.transform);
+            var p = panel.transform;
             Menu.m_SummaryTopBar = MakeImage("RankBar", p);
             Menu.m_SummaryTopBarDot = MakeImage("Dot", Menu.m_SummaryTopBar.transform);
             Menu.m_SummaryCurLevelText = MakeText("CurrentRank", p);
@@ -131,7 +129,7 @@ namespace Host
             Menu.m_SummaryBugsBar = MakeImage("BugsBar", p);
             Menu.m_SummaryBugsText = MakeText("Bugs", Menu.m_SummaryBugsBar.transform);
             Menu.m_SummaryMissionIconRoot = MakeUI("MissionIcons", p).transform;
-            SummaryPanel.SetActive(false);
+            panel.SetActive(false);
             var menu = HUDController.GetLayer(3);
             menu.Find("Default").SetActive("ScoreSummary", false);
             menu.Find("ScoreSummary").SetActive("ScoreSummary", true);

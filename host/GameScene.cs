@@ -149,8 +149,6 @@ namespace Host
             BuildMenus();
             BuildTutorial();
             BuildCreatures();
-            // Without the missions area, two empty levels: SaveGame needs an active level, and a level is started only below the last one.
-            for (int i = Missions.transform.childCount; i < 2; i++) Make("Level" + i, Missions.transform);
             Make("PrefabPools").AddComponent<CreatePrefabPools>();
         }
 

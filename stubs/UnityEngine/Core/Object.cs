@@ -131,7 +131,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+            if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return f.DeclaringType.Assembly == s_StubAssembly;
             if (f.DeclaringType.Assembly == s_StubAssembly) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
