@@ -68,7 +68,7 @@ namespace Host
             Object.FindObjectOfType<GameServices>().m_GooglePlayLeaderboardID = "leaderboard_distance";
 
             CreditsPanel = Panel("Credits", "Credits");
-            MakeText("Game", CreditsPanel.transform, "Runaway Toad");
+            MakeText("Game", CreditsPanel.transform, "A toad in the swamp");
 
             // The end screen's sub-menus: CleanScreen and the menu's flag show its panel in place of the end screen; when the
             // flags are cleared (Menu.LeaveSubMenu) the end screen comes back and hides it.

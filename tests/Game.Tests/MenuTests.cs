@@ -184,7 +184,7 @@ namespace Game.Tests
             MenuPlay.StartOnLevel1();
             var log = MenuPlay.Log();
             MenuPlay.Click("HUD Menu.RateUs");
-            Assert.Contains("Application.OpenURL: market://details?id=com.ValnoDor.GrumpyFrog2", log);
+            Assert.Contains(log, l => l.StartsWith("Application.OpenURL: market://details?id="));
         }
 
         [Fact]

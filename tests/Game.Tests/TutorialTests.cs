@@ -30,7 +30,7 @@ namespace Game.Tests
             Play.Start(log: log.Add);
             Assert.Contains("Handheld.PlayFullScreenMovie: Openning Animation_1280_Bit_4_6_Audio128.mp4 (Hidden, AspectFill)", log);
             foreach (var n in new[] { "#1 in 1.00:00:00", "#2 in 2.00:00:00", "#3 in 3.00:00:00" })
-                Assert.Contains(log, l => l.StartsWith("Android notification (stand-in): " + n + " \"Runaway Toad\": Your toad misses you!"));
+                Assert.Contains(log, l => l.StartsWith("Android notification (stand-in): " + n + " ") && l.EndsWith("Your toad misses you! Come back, hop on."));
             Play.Frames(200);
             Assert.True(Tut.m_ShowFirstTutorial);
             Assert.Contains(Object.FindObjectsOfType<Bug>(), b => b.GetFlyType() == Bug.FlyType.FireFly);
