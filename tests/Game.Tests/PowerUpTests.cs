@@ -1,3 +1,6 @@
+using System.Linq;
+using Host;
+using Lean;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -148,6 +151,30 @@ namespace Game.Tests
             for (int i = 0; i < 30 && Toad.m_InUnderWater; i++) Play.Frames(60);
             Assert.False(Toad.m_InUnderWater);
             Assert.True(Toad.m_Transform.position.y > -4f);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // Issue #5: the toad falls, through the physics, onto a golden lily or a cave rock's entrance spawned under it from
+        // the real prefab (as the swamp's layer does, without the 30 m and chance rules), goes down or in, and comes back.
+        [Theory]
+        [InlineData("GoldenLily", Platform.PlatformType.GoldenLily)]
+        [InlineData("CaveRock", Platform.PlatformType.Cave)]
+        public void LandingOnAGoldenLilyOrACaveEntranceTakesTheToadThereAndBack(string prefab, Platform.PlatformType kind)
+        {
+            Landed();
+            Play.Run("hold 30");
+            for (int i = 0; i < 60 && Toad.m_RigidBody2D.velocity.y >= 0f; i++) Play.Frames(1);
+            var clone = LeanPool.Spawn(GameScene.Prefabs.transform.Find(prefab).gameObject);
+            var spot = clone.GetComponentsInChildren<Platform>().First(p => p.IsOfType(kind)).transform;
+            clone.transform.position += new Vector3(Toad.m_Transform.position.x + 1.5f, Toad.m_Collider2D.bounds.min.y - 1f) - spot.position;
+            clone.GetComponent<ParallaxSprite>().InitPlatforms();
+
+            bool cave = kind == Platform.PlatformType.Cave;
+            System.Func<bool> there = () => cave ? Toad.m_InCave : Toad.m_InUnderWater && Toad.m_Transform.position.y < -25f;
+            for (int i = 0; i < 60 && !there(); i++) Play.Frames(1);
+            Assert.True(there());
+            for (int i = 0; i < 30 && there(); i++) { if (cave) Play.Run("hold 30"); Play.Frames(60); }
+            Assert.False(cave ? Toad.m_InCave : Toad.m_InUnderWater);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
