@@ -347,7 +347,7 @@ namespace UnityEngine
         {
             foreach (var t in L.layer.anyStateTransitions)
             {
-                if (t.to == L.cur && !t.canTransitionToSelf) continue;
+                if (t.to == L.cur) continue;
                 if (Passes(run, t, L, prev, fresh)) return t;
             }
             foreach (var t in L.layer.transitions)
@@ -376,17 +376,7 @@ namespace UnityEngine
             {
                 int i = run.controller.ParamIndex(c.paramHash);
                 if (i < 0) return false;
-                float v = run.values[i];
-                bool ok;
-                switch (c.mode)
-                {
-                    case RuntimeAnimatorController.ConditionMode.If: ok = v != 0f; break;
-                    case RuntimeAnimatorController.ConditionMode.IfNot: ok = v == 0f; break;
-                    case RuntimeAnimatorController.ConditionMode.Greater: ok = v > c.threshold; break;
-                    case RuntimeAnimatorController.ConditionMode.Less: ok = v < c.threshold; break;
-                    case RuntimeAnimatorController.ConditionMode.EqualTo: ok = v == c.threshold; break;
-                    default: ok = v != c.threshold; break;
-                }
+                bool ok = (run.values[i] != 0f) == c.isSet;
                 if (!ok) return false;
             }
             return true;

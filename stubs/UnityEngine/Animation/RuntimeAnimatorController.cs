@@ -106,7 +106,7 @@ namespace UnityEngine
                 controller = c; this.index = index; this.name = name;
             }
 
-            /// <summary>Adds a state; the first state added is the layer's default unless <see cref="SetDefault"/> says otherwise.
+            /// <summary>Adds a state; the first state added is the layer's default.
             /// <paramref name="length"/> is the clip length in seconds.</summary>
             public State AddState(string name, float length = 1f, bool loop = false, float speed = 1f)
             {
@@ -114,12 +114,6 @@ namespace UnityEngine
                 states.Add(s);
                 if (defaultState == null) defaultState = s;
                 return s;
-            }
-
-            public Layer SetDefault(string stateName)
-            {
-                defaultState = Find(stateName) ?? throw new System.ArgumentException("no state " + stateName + " in layer " + name);
-                return this;
             }
 
             /// <summary>A transition from one state to another; <paramref name="duration"/> in seconds.</summary>
@@ -214,13 +208,11 @@ namespace UnityEngine
             public bool active;
         }
 
-        internal enum ConditionMode { If, IfNot, Greater, Less, EqualTo, NotEqualTo }
-
+        // A bool or trigger that must be set (or, for a bool, clear).
         internal sealed class Condition
         {
             public int paramHash;
-            public ConditionMode mode;
-            public float threshold;
+            public bool isSet;
         }
 
         public sealed class Transition
@@ -232,7 +224,6 @@ namespace UnityEngine
             internal readonly List<Condition> conditions = new List<Condition>();
             internal bool hasExitTime;
             internal float exitTime;
-            internal bool canTransitionToSelf;
 
             internal Transition(Layer layer, State from, State to, float duration)
             {
@@ -243,38 +234,14 @@ namespace UnityEngine
             public Transition When(string parameter, bool value)
             {
                 layer.controller.DeclareIfMissing(parameter, ParamType.Bool);
-                return Add(parameter, value ? ConditionMode.If : ConditionMode.IfNot, 0f);
+                return Add(parameter, value);
             }
 
             /// <summary>If on a trigger (consumed when the transition is taken); an undeclared name is declared as a trigger.</summary>
             public Transition When(string trigger)
             {
                 layer.controller.DeclareIfMissing(trigger, ParamType.Trigger);
-                return Add(trigger, ConditionMode.If, 0f);
-            }
-
-            public Transition WhenGreater(string parameter, float threshold)
-            {
-                layer.controller.DeclareIfMissing(parameter, ParamType.Float);
-                return Add(parameter, ConditionMode.Greater, threshold);
-            }
-
-            public Transition WhenLess(string parameter, float threshold)
-            {
-                layer.controller.DeclareIfMissing(parameter, ParamType.Float);
-                return Add(parameter, ConditionMode.Less, threshold);
-            }
-
-            public Transition WhenEquals(string parameter, int value)
-            {
-                layer.controller.DeclareIfMissing(parameter, ParamType.Int);
-                return Add(parameter, ConditionMode.EqualTo, value);
-            }
-
-            public Transition WhenNotEqual(string parameter, int value)
-            {
-                layer.controller.DeclareIfMissing(parameter, ParamType.Int);
-                return Add(parameter, ConditionMode.NotEqualTo, value);
+                return Add(trigger, true);
             }
 
             /// <summary>The transition may start only once the source state's normalized time reaches
@@ -286,16 +253,9 @@ namespace UnityEngine
                 return this;
             }
 
-            /// <summary>For a transition from any state: may it restart the state that is already playing? (no by default)</summary>
-            public Transition CanTransitionToSelf(bool value = true)
+            private Transition Add(string parameter, bool isSet)
             {
-                canTransitionToSelf = value;
-                return this;
-            }
-
-            private Transition Add(string parameter, ConditionMode mode, float threshold)
-            {
-                conditions.Add(new Condition { paramHash = Animator.StringToHash(parameter), mode = mode, threshold = threshold });
+                conditions.Add(new Condition { paramHash = Animator.StringToHash(parameter), isSet = isSet });
                 return this;
             }
         }

@@ -12,8 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal int m_Layer;
         [NonSerialized] Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { EngineHost.ActivateNew(this); }
 
         public GameObject(string name, params Type[] components) : this(name, false)
@@ -35,7 +33,6 @@ namespace UnityEngine
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_ActiveInHierarchy && !m_Destroyed; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
-        public string tag { get; set; } = "Untagged";
 
         internal void Attach(Component c)
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get { return 0.02f; } set { } }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;

@@ -57,7 +57,6 @@ namespace UnityEngine
 
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Angle2D(value, 90f); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Angle2D(value, 0f); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         // The game turns only about z: an axis set in the xy plane becomes a rotation about z.
         static Quaternion Angle2D(Vector3 axis, float axisAngle)
@@ -69,15 +68,11 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
-        public int GetSiblingIndex() { return m_Parent == null ? EngineHost.s_SceneRoots.IndexOf(gameObject) : m_Parent.m_Children.IndexOf(this); }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
         public void SetAsFirstSibling()
@@ -106,8 +101,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
