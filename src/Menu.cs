@@ -417,7 +417,7 @@ public class Menu : MonoBehaviour
 					m_SummaryTopBar.fillAmount = 0.0f;
 					m_SummaryTopBarDot.rectTransform.anchoredPosition = new Vector3(-300.0f + m_SummaryTopBar.fillAmount * 600.0f, m_SummaryTopBarDot.rectTransform.anchoredPosition.y, 1.0f);
 					m_SummaryCurLevelText.text		= GetRankName(iCurRank+1);
-					m_SummaryNextLevelText.text		= GetRankName(iCurRank+1);
+					m_SummaryNextLevelText.text		= GetRankName(iNextRank+1);
 					fCurPtsVel = 0.0f;
 				}
 				yield return null;

@@ -44,9 +44,9 @@ public class MissionLevel : MonoBehaviour
 				if (arrMissionIcons != null && i<arrMissionIcons.Length && arrMissionIcons[i] != null) {
 					Text[] tArr = arrMissionIcons[i].GetComponentsInChildren<Text>(true);
 					foreach(Text t in tArr){
-						// Mission numbers run across levels, three per level: index 1, i 0 gives
-						// "Mission #4", with index 0-based as MissionsManager passes it.
-						t.text = "<b><size=32>Mission #" + (index*3+i+1).ToString() + "</size></b>\n" + t.text;
+						// Mission numbers run across levels, three per level: index 2, i 0 gives
+						// "Mission #4". This assumes index is 1-based.
+						t.text = "<b><size=32>Mission #" + ((index-1)*3+i+1).ToString() + "</size></b>\n" + t.text;
 						t.rectTransform.anchoredPosition = new Vector2(0,-400);
 						t.fontStyle = FontStyle.Normal;
 						t.lineSpacing = 0.9f;

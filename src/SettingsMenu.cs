@@ -313,7 +313,7 @@ public class SettingsMenu : MonoBehaviour {
 			HUD.instance.GetComponent<Menu>().LeaveSubMenu();
 		}
 
-		// Cleared last so IsApprovePanelOpen stays true until the whole sequence is done.
+		// Cleared at the end (the open flag already before LeaveSubMenu after a YES), so a NO keeps the panel open until here.
 		m_bApprovePanelDidSomething = false;
 		m_bApprovePanelResult = false;
 		m_bApprovePanelOpen = false;

@@ -59,7 +59,7 @@ namespace Game.Tests
             Play.Start(data);
             Assert.Same(Missions.m_arrLevels[1], Missions.GetActiveLevel());
             Assert.Same(Mission<NumberOfJumpsMission>().gameObject, Missions.m_arrLevels[1].gameObject);
-            Assert.StartsWith("<b><size=32>Mission #4</size></b>\nComplete 3 Succesful jumps", Description(0));
+            Assert.StartsWith("<b><size=32>Mission #1</size></b>\nComplete 3 Succesful jumps", Description(0));
             Assert.Contains("SceneRoot/InGameMissionView/Level: Level 1 - Missions", Play.Run("show"));
             Assert.Empty(EngineHost.Exceptions);
         }
