@@ -239,6 +239,7 @@ namespace Host
             go.AddComponent<ApplySmartTinting>();
 
             Frog = go.AddComponent<Frog>();
+            Frog.m_MaxCharge = 1.5f;   // toad 0's charge as DeterminToadSkills sets it: toad 0 never swaps skins on the first frame
             Frog.m_ToadBody = body;
             Frog.m_Bubble = MakeSprite(go, "Bubble", 1.4f, 1.4f, "Bubble");
             Frog.m_CaveInSceneDynamic = Make("CaveInSceneDynamic", SceneRoot.transform);

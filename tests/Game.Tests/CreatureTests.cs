@@ -27,7 +27,7 @@ namespace Game.Tests
 
         static void Jump()
         {
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(100);
         }
 
@@ -52,7 +52,7 @@ namespace Game.Tests
             Play.Frames(600);   // its 3 to 10 s timer
             Assert.InRange(croc.transform.position.x, Toad.transform.position.x - 30f, Toad.transform.position.x + 30f);
 
-            Play.Run("hold 20");   // short of the next rock
+            Play.Run("hold 24");   // short of the next rock
             Until(() => Toad.IsDead(), 900);
             Assert.Equal(Frog.DeathTypes.Crocodile, Toad.m_LastDeathType);
             Assert.Equal(1, AllTime.m_NumDeathsByCrocodile);
@@ -65,7 +65,7 @@ namespace Game.Tests
             Play.Find<Crocodile>().GoAway();   // the owl's part alone
             var owl = MySingleton<Owl>.instance;
             Assert.False(owl.m_Active);
-            Play.Run("hold 20");
+            Play.Run("hold 24");
             Until(() => owl.m_Active, 300);
             Assert.True(Toad.IsInWater());
             Until(() => Toad.IsDead(), 1200);
@@ -83,14 +83,14 @@ namespace Game.Tests
             var owl = MySingleton<Owl>.instance;
             var anim = owl.GetComponent<Animator>();
             Play.Run("key B");   // a heart
-            Play.Run("hold 20");
+            Play.Run("hold 24");
             Until(() => Toad.IsInWater(), 300);
             for (int i = 0; i < 20 && Toad.GetNumHearts() > 0; i++) { Play.Frames(1); Assert.False(owl.m_Active); }
 
             Play.Run("key F");   // five wing flaps
             for (int i = 0; i < 1500 && !anim.GetBool("Catch"); i++)
             {
-                if (Toad.IsStatic() && !Toad.IsInWater()) Play.Run("hold 20");   // back into the water
+                if (Toad.IsStatic() && !Toad.IsInWater()) Play.Run("hold 24");   // back into the water
                 Play.Frames(1);
             }
             Assert.True(anim.GetBool("Catch"));
@@ -212,7 +212,7 @@ namespace Game.Tests
             Until(() => Run.m_NumPostersTaken > 0, 240);
             for (int i = 0; i < 10 && Run.m_NumPostersTaken == 0; i++)
             {
-                Play.Run("hold 30");
+                Play.Run("hold 34");
                 Until(() => Run.m_NumPostersTaken > 0, 100);
             }
             var poster = UnityEngine.Object.FindObjectsOfType<Poster>().Single(p => p.m_bTaken);
@@ -271,7 +271,7 @@ namespace Game.Tests
             Assert.DoesNotContain("arrSunsetTunes", Playing(music));
             Assert.Contains("RainClip", Playing(MySingleton<SwampAmbientSounds>.instance));
 
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Run("key K");   // golden wings
             Play.Frames(2);
             Assert.Contains("GoldenFlyIntro", Playing(music));

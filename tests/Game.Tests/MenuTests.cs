@@ -74,7 +74,7 @@ namespace Game.Tests
         public void PauseStopsTheToadAndHowToPlayOpensOverIt()
         {
             MenuPlay.StartOnLevel1();
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             MenuPlay.Click("HUD HUD.PauseClicked");
             Vector3 at = Frog.instance.transform.position;
             Play.Frames(60);
@@ -103,7 +103,7 @@ namespace Game.Tests
         public void StatsListTheAllTimeStatsAndTheMenuButtonLeaves()
         {
             MenuPlay.StartOnLevel1(runs: 2);
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(120);
             MenuPlay.Die();
             MenuPlay.Click("HUD Menu.ClickedStats");
@@ -151,7 +151,7 @@ namespace Game.Tests
         public void TheLeaderboardShowsTheBestDistancePostedAtGameOver()
         {
             MenuPlay.StartOnLevel1();
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(120);
             float best = StatsManager.instance.m_SessionStats.m_BestDistance;
             Assert.True(best > 0f);

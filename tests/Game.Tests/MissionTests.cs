@@ -28,9 +28,9 @@ namespace Game.Tests
             return data;
         }
 
-        static void Jumps(int n) { for (int i = 0; i < n; i++) { Play.Run("hold 30"); Play.Frames(90); } }
+        static void Jumps(int n) { for (int i = 0; i < n; i++) { Play.Run("hold 34"); Play.Frames(90); } }
 
-        static void Drown() { Play.Run("hold 20"); Play.Frames(400); }
+        static void Drown() { Play.Run("hold 22"); Play.Frames(400); }
 
         [Fact]
         public void TheTutorialMissionDoneByPlayAdvancesTheLevelAtGameOverWhichIsSavedAndLoadedWithRankPoints()

@@ -45,7 +45,7 @@ namespace Game.Tests
         {
             Landed();
             Play.Run("key F");
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(10);
             Play.Run("hold 1");
             Play.Frames(2);
@@ -81,7 +81,7 @@ namespace Game.Tests
             Assert.Equal(5, Toad.GetNumWingFlaps());
 
             Landed();
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(10);
             float before = Toad.m_RigidBody2D.velocity.y;
             Play.Run("hold 1");                        // no wings: nothing happens
@@ -94,7 +94,7 @@ namespace Game.Tests
             Landed();
             Play.Run("key G");
             Play.Run("key F");
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(30);
             Play.Run("hold 1");                        // wings come first
             Assert.False(Toad.IsBalloonUp());
@@ -102,7 +102,7 @@ namespace Game.Tests
 
             Landed();
             Play.Run("key G");
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(30);
             Play.Run("hold 1");
             Assert.True(Toad.IsBalloonUp());
@@ -125,7 +125,7 @@ namespace Game.Tests
             Play.Run("key B");
             HopUntil(() => Toad.GetNumHearts() == 0);  // in the water the hippo comes and throws the toad out
             Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumCrocodileSaves);
-            Play.Frames(120);
+            Play.Frames(180);
             Assert.NotNull(Toad.m_CollidingPlatform);
 
             HopUntil(() => Toad.IsInWater() || Toad.IsDead());
@@ -142,7 +142,7 @@ namespace Game.Tests
             Play.Frames(90);
             Assert.True(Toad.m_InCave);
             Assert.True(Toad.m_CollidingPlatform.GetComponent<Platform>().IsOfType(Platform.PlatformType.CavePlatform));
-            for (int i = 0; i < 8 && Toad.m_InCave; i++) { Play.Run("hold 30"); Play.Frames(90); }
+            for (int i = 0; i < 8 && Toad.m_InCave; i++) { Play.Run("hold 34"); Play.Frames(90); }
             Assert.False(Toad.m_InCave);
 
             Play.Run("key P");
@@ -162,7 +162,7 @@ namespace Game.Tests
         public void LandingOnAGoldenLilyOrACaveEntranceTakesTheToadThereAndBack(string prefab, Platform.PlatformType kind)
         {
             Landed();
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             for (int i = 0; i < 60 && Toad.m_RigidBody2D.velocity.y >= 0f; i++) Play.Frames(1);
             var clone = LeanPool.Spawn(GameScene.Prefabs.transform.Find(prefab).gameObject);
             var spot = clone.GetComponentsInChildren<Platform>().First(p => p.IsOfType(kind)).transform;
@@ -173,7 +173,7 @@ namespace Game.Tests
             System.Func<bool> there = () => cave ? Toad.m_InCave : Toad.m_InUnderWater && Toad.m_Transform.position.y < -25f;
             for (int i = 0; i < 60 && !there(); i++) Play.Frames(1);
             Assert.True(there());
-            for (int i = 0; i < 30 && there(); i++) { if (cave) Play.Run("hold 30"); Play.Frames(60); }
+            for (int i = 0; i < 30 && there(); i++) { if (cave) Play.Run("hold 34"); Play.Frames(60); }
             Assert.False(cave ? Toad.m_InCave : Toad.m_InUnderWater);
             Assert.Empty(EngineHost.Exceptions);
         }

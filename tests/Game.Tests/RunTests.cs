@@ -36,7 +36,7 @@ namespace Game.Tests
         // From a platform (2.2 to 2.6 wide, gaps of 2 to 2.5), `hold 20` falls short of the next one.
         static void FallShort(Frog frog)
         {
-            Play.Run("hold 20");
+            Play.Run("hold 24");
             FramesUntil(frog.IsInWater, 120);
         }
 
@@ -50,7 +50,7 @@ namespace Game.Tests
             Assert.Equal("0.0m", HUD.instance.m_ProgressText.text);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DistanceSign>(), s => s.transform.position.x == 40f);
 
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(100);
 
             Assert.NotNull(frog.m_CollidingPlatform);
@@ -141,7 +141,7 @@ namespace Game.Tests
             var history = new PlayerStats { m_NumPlaySessions = 3, m_NumSuccessfulJumps = 10, m_NumPlatformsLandedOn = 12, m_TotalDistance = 20f, m_BestDistance = 0.5f };
             var frog = StartReturningPlayer(history);
             Play.Frames(240);
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(100);
             FallShort(frog);
             FramesUntil(frog.IsDead);

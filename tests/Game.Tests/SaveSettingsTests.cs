@@ -18,7 +18,7 @@ namespace Game.Tests
         {
             RunTests.StartReturningPlayer();
             Play.Frames(240);
-            Play.Run("hold 20");
+            Play.Run("hold 24");
             for (int i = 0; i < 1500 && Menu().SceneRoot.activeSelf; i++) Play.Frames(1);
             return Application.persistentDataPath;
         }

@@ -36,7 +36,7 @@ namespace Game.Tests
             Assert.Contains(Object.FindObjectsOfType<Bug>(), b => b.GetFlyType() == Bug.FlyType.FireFly);
             Assert.Contains("HUD/Tutorial/CatchBug/Text: Swipe at the firefly", Play.Run("show"));
 
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(60);
             Assert.Equal(0f, Toad.m_fGameProgress);
             Assert.Equal(0, StatsManager.instance.m_SessionStats.m_NumSuccessfulJumps);
@@ -46,10 +46,10 @@ namespace Game.Tests
             Assert.True(Tut.m_ToadCanJump);
             Assert.False(BugTips.instance.m_bTipIsShowing);   // no bug tips during the tutorial
 
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(100);
             Assert.False(Tut.m_Complete);
-            Play.Run("hold 40");
+            Play.Run("hold 46");
             Play.Frames(120);
             Assert.True(Toad.m_fGameProgress >= 1.3f);
             Assert.True(Tut.m_Complete);
@@ -77,7 +77,7 @@ namespace Game.Tests
                 Assert.Equal(shown, Tut.m_ShowFirstTutorial);
                 Assert.Equal(!shown, Tut.m_ToadCanJump);
             }
-            Play.Run("hold 30");
+            Play.Run("hold 34");
             Play.Frames(100);
             Assert.True(Toad.m_fGameProgress > 0.3f);
         }
@@ -124,7 +124,7 @@ namespace Game.Tests
 
             // once the fly's tip is gone, wings in the water with no hearts: the wings demo pauses until a tap, which flaps
             Play.Frames(11 * 60);
-            Play.Run("hold 20");
+            Play.Run("hold 24");
             Play.Frames(200);
             Assert.Equal(GameManager.PauseReason.TutorialPowerupDemo, Game.GetPauseReason());
             Assert.True(Tut.m_WingsToolTip.gameObject.activeSelf);
