@@ -2,10 +2,10 @@
 // Lookups answer what the table holds in the current language, with no fallback to another language: an unknown
 // term, or one whose cell for the current language is empty, gives null, as I2 does. The game's callers assign
 // the result to Text.text (null shows nothing) or use it as a string.Format format (null would throw), so the
-// shipped table holds every term the code asks for, filled in every language it lists. No right-to-left
-// languages are in the table, so the RTL arguments change nothing. As I2 does, the language set is remembered in
-// PlayerPrefs ("I2 Language") and is the starting language of the next start; without one it is the table's first
-// language (I2 would pick the device's language).
+// shipped table holds every term the code asks for, filled in every language it lists. Texts come back as
+// stored (logical order), Hebrew too: the RTL arguments change nothing. As I2 does, the language set is
+// remembered in PlayerPrefs ("I2 Language") and is the starting language of the next start; without one it is
+// the table's first language (I2 would pick the device's language).
 using System;
 
 namespace I2.Loc

@@ -100,8 +100,15 @@ namespace Game.Tests
             Assert.Equal("Kaulquappe", Menu().m_SummaryTopLevelText.text);
             Assert.Equal(Color.black, settings.m_German.GetComponent<Image>().color);
             Assert.Equal(Color.white, settings.m_English.GetComponent<Image>().color);
-            Play.Run("click French SetLanguage.ApplyLanguage");
-            Assert.Equal("German", LocalizationManager.CurrentLanguage);
+            Play.Run("click Settings SettingsMenu.ChangeLang French");
+            Assert.Equal("Activé", Value(settings.m_bg_music));
+            Assert.Equal("Têtard", Menu().m_SummaryTopLevelText.text);
+            Play.Run("click Settings SettingsMenu.ChangeLang Japanese");
+            Assert.Equal("オン", Value(settings.m_bg_music));
+            Assert.Equal("オタマジャクシ", Menu().m_SummaryTopLevelText.text);
+            // The other languages the menu offers are columns too: each applies and has its own "ui_on" (German last, for what follows).
+            string[] offered = { "English", "French", "Spanish", "Russian", "Korean", "Chinese (Traditional)", "Chinese (Simplified)", "Portuguese", "Thai", "Hindi", "Hebrew", "German" };
+            Assert.Equal(offered.Length, offered.Select(l => { Play.Run("click Settings SettingsMenu.ChangeLang " + l); Assert.Equal(l, LocalizationManager.CurrentLanguage); return Value(settings.m_bg_music); }).Distinct().Count());
 
             Play.Run("click Settings SettingsMenu.OnLeaveSettings");
             Play.Run("click HUD Menu.LeaveSubMenu");
