@@ -151,16 +151,22 @@ namespace Game.Tests
         public void TheLeaderboardShowsTheBestDistancePostedAtGameOver()
         {
             MenuPlay.StartOnLevel1();
-            Play.Run("hold 34");
-            Play.Frames(120);
-            float best = StatsManager.instance.m_SessionStats.m_BestDistance;
-            Assert.True(best > 0f);
-            MenuPlay.Die();
-            MenuPlay.Click("HUD Menu.ClickedLeaderboards");
-            Play.Frames(5);
-            var row = Assert.Single(MenuPlay.Rows(GameScene.LeaderboardPanel));
-            Assert.Equal(new[] { "1", "Player", ((long)(best * 100) / 100f).ToString("0.00") }, row);
-            Assert.Equal(1f, GameScene.LeaderboardPanel.GetComponent<LeaderboardMenu>().m_ScrollGroup.alpha);
+            var board = GameScene.LeaderboardPanel.GetComponent<LeaderboardMenu>();
+            float best = 0f;
+            for (int run = 1; run <= 2; run++)   // the leaderboard opened at each game over lists the best score
+            {
+                if (run == 2) { MenuPlay.Click("HUD Menu.LeaveSubMenu"); Play.Frames(60); MenuPlay.Replay(); }
+                Play.Run("hold 34");
+                Play.Frames(120);
+                Assert.True(StatsManager.instance.m_SessionStats.m_BestDistance > 0f);
+                best = Mathf.Max(best, StatsManager.instance.m_SessionStats.m_BestDistance);
+                MenuPlay.Die();
+                MenuPlay.Click("HUD Menu.ClickedLeaderboards");
+                Play.Frames(5);
+                var row = Assert.Single(MenuPlay.Rows(GameScene.LeaderboardPanel));
+                Assert.Equal(new[] { "1", "Player", ((long)(best * 100) / 100f).ToString("0.00") }, row);
+                Assert.Equal(1f, board.m_ScrollGroup.alpha);
+            }
         }
 
         [Fact]
