@@ -51,6 +51,7 @@ namespace Host
             workshop.runtimeAnimatorController = wc;
             Menu.WorkshopAnimator = workshop;
             ToadSelectPanel.AddComponent<WorkshopMenu>();
+            ToadSelectPanel.AddComponent<SwipeScroller>();   // a sideways swipe changes the toad
             // Each skin's sprites sit on their toad's own atlas, which ApplySmartTinting takes as its texture after a swap.
             var puppet = Frog.GetComponent<PuppetFrog>();
             var skins = new[] { puppet.arrBaseSprites, puppet.arrPilotSprites, puppet.arrBubbleSprites, puppet.arrSenseiSprites };
@@ -64,6 +65,7 @@ namespace Host
             board.m_ScrollGroup = scroll.AddComponent<CanvasGroup>();
             board.m_Content = board.m_Scroller.content = (RectTransform)MakeUI("Content", scroll.transform).transform;
             board.m_StatItem = Row(board.m_Content, "ScoreRow", "Rank", "Name", "Score");
+            scroll.AddComponent<SwipeScroller>().m_UseScrollRect = true;   // a vertical swipe scrolls the rows
             board.m_Mesage = MakeText("Message", LeaderboardPanel.transform);
             Object.FindObjectOfType<GameServices>().m_GooglePlayLeaderboardID = "leaderboard_distance";
 
@@ -106,6 +108,8 @@ namespace Host
             if (ToadSelectPanel.activeInHierarchy)
                 shown = shown.Append("(" + string.Join(", ", new[] { "Green", "Blue", "Orange", "Purple" }.Select(c => c + (Menu.WorkshopAnimator.GetBool(c + "Locked") ? " locked" : "")
                     + (Menu.WorkshopAnimator.GetBool(c + "Selected") ? " selected" : ""))) + ")");
+            if (LeaderboardPanel.activeInHierarchy)
+                shown = shown.Append("(list at " + LeaderboardPanel.GetComponent<LeaderboardMenu>().m_Scroller.verticalNormalizedPosition.ToString("0.00") + ", 1 is the top)");
             sb.AppendLine("menus: " + string.Join(", ", shown));
             var f = Frog;
             var skin = f.GetComponent<ApplySmartTinting>().m_OverrideTexture;

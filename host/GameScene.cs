@@ -176,10 +176,11 @@ namespace Host
 
         // The toad: body, collider with a physics material, animators, tongue on its own pivot, wings, tank, splashes.
         // It starts off-screen to the left: the start launch (7.5, 15) carries it about 23 units, to x 0.1 on the first platform
-        // (centred at x 0.5, or -0.75 during the first-run tutorial).
+        // (centred at x 0.5, or -0.75 during the first-run tutorial). It is not part of the level that the end screen hides:
+        // its Update feeds ToadController, whose swipes the end screen's menus read (SwipeScroller).
         static void BuildFrog()
         {
-            var go = Make("Frog", SceneRoot.transform);
+            var go = Make("Frog");
             go.transform.position = new Vector3(-22.7f, -3.25f, 0f);
             go.AddComponent<Rigidbody2D>();
             var col = go.AddComponent<BoxCollider2D>();

@@ -132,8 +132,12 @@ namespace Game.Tests
             var workshop = GameScene.Menu.WorkshopAnimator;
             Assert.True(GameScene.ToadSelectPanel.activeInHierarchy);
             Assert.True(workshop.GetBool("GreenSelected"));
-            MenuPlay.Click("HUD Menu.NextToad");
-            Assert.True(workshop.GetBool("BlueSelected"));
+            foreach (var (swipe, toad) in new[] { ("300", "Blue"), ("-300", "Green"), ("300", "Blue") })   // one toad a swipe
+            {
+                Play.Run("swipe " + swipe + " 0");
+                Play.Frames(10);
+                Assert.True(workshop.GetBool(toad + "Selected"));
+            }
             Assert.False(workshop.GetBool("GreenSelected"));
             Assert.Equal(1, SaveGame.instance.m_PlayerSettings.SelectedToad);
             MenuPlay.Click("HUD Menu.LeaveSubMenu");
@@ -166,6 +170,12 @@ namespace Game.Tests
                 var row = Assert.Single(MenuPlay.Rows(GameScene.LeaderboardPanel));
                 Assert.Equal(new[] { "1", "Player", ((long)(best * 100) / 100f).ToString("0.00") }, row);
                 Assert.Equal(1f, board.m_ScrollGroup.alpha);
+                Play.Run("swipe 0 60");   // a vertical swipe scrolls the list, and back
+                Play.Frames(10);
+                Assert.True(board.m_Scroller.verticalNormalizedPosition < 0.5f);
+                Play.Run("swipe 0 -60");
+                Play.Frames(10);
+                Assert.Equal(1f, board.m_Scroller.verticalNormalizedPosition, 3);
             }
         }
 
