@@ -1,5 +1,5 @@
 // The creatures (owl, blimp claw, turtles, side branches with the chameleon, posters), the weather and the time of day
-// (rain, sky, moon, tints) and the poem, on top of what the base of the scene "Game" builds (GameScene.cs).
+// (rain, sky, water, moon, tints) and the poem, on top of what the base of the scene "Game" builds (GameScene.cs).
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -9,6 +9,7 @@ namespace Host
     public static partial class GameScene
     {
         internal static Owl Owl;
+        internal static Moon Moon;
 
         static partial void BuildCreatures()
         {
@@ -111,7 +112,8 @@ namespace Host
         }
 
         // Rain (sky drops, then the drop circles on the water last: RainManager moves the last one with the water), clouds,
-        // tints for the four times of day (morning, midday, twilight, night), the sky and the moon that is the sun by day.
+        // tints for the four times of day (morning, midday, twilight, night), the sky, the water and the moon that is the sun
+        // by day.
         static void BuildWeatherAndSky()
         {
             MakeParticles("RainDrops", Rain.transform);
@@ -127,9 +129,18 @@ namespace Host
             var skyScript = sky.AddComponent<Sky>();
             skyScript.m_arrSpritesForTimeOfDay = new[] { "Morning", "Midday", "Twilight", "Night" }.Select(n => Sprite.Create("Sky_" + n, 60f, 30f)).ToArray();
             skyScript.m_SkyCloudTexture = Sprite.Create("SkyClouds", 60f, 30f).texture;
+            // The water: its top (the pivot) on the horizon at -2.6; it follows the camera and is stretched down to the view's
+            // bottom, and registers itself as FrogCamera's water (the rain circles, the moon's horizon).
+            var water = Make("Water", SceneRoot.transform);
+            water.transform.position = new Vector3(0f, -2.6f, 0f);
+            water.AddComponent<SpriteRenderer>().sprite = Sprite.Create("Water", 60f, 3f, new Vector2(0.5f, 1f));
+            var waterLayer = water.AddComponent<ParallaxSprite>();
+            waterLayer.DynamicallyCreated = false;
+            waterLayer.NoDestroyOnSceneReset = waterLayer.NoDestroyOnLeaveScene = true;
+            waterLayer.WaterScaleY = true;
             var pivot = Make("MoonPivot", SceneRoot.transform);
             var moon = MakeSprite(pivot, "Moon", 1.5f, 1.5f, "Moon", 0f, 6f);
-            var m = moon.gameObject.AddComponent<Moon>();
+            var m = Moon = moon.gameObject.AddComponent<Moon>();
             m.m_MoonSprite = moon;
             m.m_MoonGraphics = moon.sprite;
             m.m_SunGraphics = Sprite.Create("Sun", 1.5f, 1.5f);
@@ -186,6 +197,9 @@ namespace Host
             sb.AppendLine(string.Format("weather: rain {0:0.00}, clouds {1:0.00}{2} | time of day {3:0.00} ({4}, a day {5:0}s) | tint ({6:0.00}, {7:0.00}, {8:0.00}) saturation {9:0.00}",
                 Rain.GetRainAmount(), Rain.GetCloudAmount(), Rain.m_fTimeInThunder >= 0f ? ", thunder" : "", TimeOfDay.CurTimeOfDay,
                 times[Mathf.RoundToInt(TimeOfDay.CurTimeOfDay) % 4], TimeOfDay.DayCycleSeconds, g.x, g.y, g.z, g.w));
+            sb.AppendLine(string.Format("water: top at y {0:0.0} | rain circles at y {1:0.0}, {2:0}/s; drops {3:0}/s | moon over y {4:0.0}",
+                FrogCamera.m_WaterRenderer.bounds.max.y, Rain.m_RainCircleParticles.transform.position.y, Rain.m_RainCircleParticles.emission.rate.constant,
+                Rain.GetComponentInChildren<ParticleSystem>().emission.rate.constant, Moon.transform.parent.position.y));
             // MusicManager adds its six tunes first (standard, blimp, cave, underwater, golden fly, end), then its effect pool.
             string Playing(Component c, int first) => string.Join(", ", c.GetComponents<AudioSource>().Take(first)
                 .Where(p => p.isPlaying && p.clip != null).Select(p => p.clip.name + " " + p.volume.ToString("0.00")));

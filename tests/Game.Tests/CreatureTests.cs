@@ -239,11 +239,17 @@ namespace Game.Tests
             Assert.InRange(global.m_CurParams.x, 0.9f, 1.01f);
             Assert.True(global.m_CurParams.z < 1f);
             float saturation = global.m_CurParams.w;
+            Assert.Equal(0f, rain.m_RainCircleParticles.emission.rate.constant);
 
             Play.Run("key Q");   // full rain: greyer
             Play.Frames(2);
             Assert.Equal(1f, rain.GetRainAmount());
             Assert.True(global.m_CurParams.w < saturation);
+            // The drops' rates follow the rain, and the drop circles follow the swamp's water layer (FrogCamera's water).
+            Renderer water = MySingleton<FrogCamera>.instance.m_WaterRenderer;
+            Assert.Equal(900f, rain.GetComponentInChildren<ParticleSystem>().emission.rate.constant);
+            Assert.Equal(200f, rain.m_RainCircleParticles.emission.rate.constant);
+            Assert.Equal(water.bounds.center.y, rain.m_RainCircleParticles.transform.position.y, 2);
 
             Play.Run("key T");   // thunder: a flash
             Assert.True(rain.m_fTimeInThunder >= 0f || tod.m_GlobalBrightnessCoeff > 1f);
@@ -252,6 +258,8 @@ namespace Game.Tests
             Play.Run("key E");
             Play.Run("key E");
             Assert.Equal(9f, tod.DayCycleSeconds);
+            Play.Frames(60);   // past the run's first seconds the moon (or sun) rises from the water's top
+            Assert.Equal(water.bounds.max.y, Play.Find<Moon>().transform.parent.position.y, 2);
             Assert.Empty(EngineHost.Exceptions);
         }
 
