@@ -445,7 +445,8 @@ namespace Host
                         bit.SetActive(false);
                         return bit;
                     }).ToArray();
-                }), 2f));
+                }), 2f),
+                (MakeTotem(), 1f));
             Sections = sections.AddComponent<SectionManager>();
             Sections.m_SceneGeneratorRoot = generator;
             Sections.m_FirstChoiceSections = new[] { sections.transform.GetChild(0).GetComponent<Section>() };
@@ -560,6 +561,26 @@ namespace Host
             spring.frequency = 2f; spring.dampingRatio = 0.7f; spring.distance = 0f;
         }
 
+        // A totem: a pole whose top part, the platform the toad lands on (a moving platform: Totem sets its body's velocity),
+        // rises 2 units and falls back, its shadow following; Totem's loop starts when the pool spawns it.
+        static GameObject MakeTotem()
+        {
+            var go = Make("Totem", Prefabs.transform);
+            MakeSprite(go, "Totem", 1.2f, 2.4f);
+            go.AddComponent<ParallaxSprite>();
+            var top = MakePlatform("TotemTop", Platform.PlatformType.Totem, 1.8f, 0.6f, p => p.MovingPlatform = true);
+            UnityEngine.Object.DestroyImmediate(top.GetComponent<ParallaxSprite>());
+            top.transform.SetParent(go.transform, false);
+            top.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+            var totem = go.AddComponent<Totem>();
+            totem.m_TopPart = top;
+            totem.m_ShadowPart = MakeSprite(go, "TotemShadow", 1.2f, 0.3f, "Shadow", 0f, 1.05f).gameObject;
+            totem.m_ShadowOffset = Vector3.up;
+            totem.m_TopRange = 2f;
+            FillClips(totem);
+            return go;
+        }
+
         static GameObject MakeDistanceSign()
         {
             var go = Make("DistanceSign", Prefabs.transform);
@@ -645,7 +666,8 @@ namespace Host
                 s.m_NumSuccessfulJumps, s.m_NumPlatformsLandedOn, s.m_TotalDistance, a.m_NumPlaySessions, a.m_NumSuccessfulJumps, a.m_NumPlatformsLandedOn, a.m_TotalDistance, a.m_BestDistance));
             var platforms = UnityEngine.Object.FindObjectsOfType<Platform>().OrderBy(pl => pl.transform.position.x)
                 .Where(pl => pl.transform.position.x > p.x - 6f).Take(5)
-                .Select(pl => Clean(pl.name) + " " + pl.GetCollider2D().bounds.min.x.ToString("0.0") + ".." + pl.GetCollider2D().bounds.max.x.ToString("0.0"));
+                .Select(pl => Clean(pl.name) + " " + pl.GetCollider2D().bounds.min.x.ToString("0.0") + ".." + pl.GetCollider2D().bounds.max.x.ToString("0.0")
+                    + (pl.IsOfType(Platform.PlatformType.Totem) ? " (top at y " + pl.GetCollider2D().bounds.max.y.ToString("0.0") + ")" : ""));
             sb.AppendLine("platforms ahead: " + string.Join(", ", platforms));
             var signs = UnityEngine.Object.FindObjectsOfType<DistanceSign>().Select(d => DigitsOf(d) + "m sign at x " + d.transform.position.x.ToString("0"))
                 .Concat(UnityEngine.Object.FindObjectsOfType<HighScorePole>().Select(h => "best-distance pole at x " + h.transform.position.x.ToString("0")));

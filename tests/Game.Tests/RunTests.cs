@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Host;
+using Lean;
 using UnityEngine;
 using Xunit;
 
@@ -59,6 +61,27 @@ namespace Game.Tests
             Assert.Equal(frog.m_fGameProgress.ToString("0.0") + "m", HUD.instance.m_ProgressText.text);
             Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumSuccessfulJumps);
             Assert.Equal(2, StatsManager.instance.m_SessionStats.m_NumPlatformsLandedOn);
+
+            // The next jump comes down on a totem spawned from the pool just ahead of the falling toad (as the floating
+            // rocks' layer spawns it): the toad lands on its top part, which rises after a second's rest carrying the
+            // toad, then falls back.
+            Play.Run("hold 30");
+            FramesUntil(() => frog.m_RigidBody2D.velocity.y < 0f, 60);
+            var totem = LeanPool.Spawn(GameScene.Prefabs.transform.Find("Totem").gameObject);
+            Transform top = totem.GetComponent<Totem>().m_TopPart.transform;
+            totem.transform.position += new Vector3(frog.transform.position.x + 1.5f, frog.m_Collider2D.bounds.min.y - 1f) - top.position;
+            totem.GetComponent<ParallaxSprite>().InitPlatforms();
+            FramesUntil(() => frog.m_CollidingPlatform == top, 60);
+            Assert.Same(top, frog.m_CollidingPlatform);
+            Assert.True(top.GetComponent<Platform>().IsOfType(Platform.PlatformType.Totem));
+            Assert.Equal(3, StatsManager.instance.m_SessionStats.m_NumPlatformsLandedOn);
+            float y = top.position.y, toadY = frog.transform.position.y;
+            Play.Frames(180);
+            Assert.InRange(top.position.y - y, 1.5f, 2f);
+            Assert.Same(top, frog.m_CollidingPlatform);
+            Assert.InRange(frog.transform.position.y - toadY, 1.4f, 2.1f);
+            Play.Frames(180);
+            Assert.Equal(y, top.position.y, 3);
             Assert.Empty(EngineHost.Exceptions);
         }
 
