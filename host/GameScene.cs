@@ -13,7 +13,7 @@ namespace Host
     {
         public const string Loader = "Loader", Game = "Game";
 
-        // ---- what the areas build on (set by BuildGame; see /tmp/base-scene-ready) ----
+        // ---- what the areas build on (set by BuildGame) ----
         internal static GameObject SceneRoot;        // Menu.SceneRoot: the level (sections, platforms, signs); hidden on the end screen
         internal static GameObject Prefabs;          // inactive root: prefabs live under it (active themselves, so clones are active)
         internal static GameObject HUDCanvas;        // HUD + Menu + their Animator

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Creatures, weather, time of day, music, posters and the poem (issue #11), played from a returning player's first landing.
+    // Creatures, weather, time of day, music, posters and the poem, played from a returning player's first landing.
     public class CreatureTests
     {
         static Frog Toad { get { return Frog.instance; } }

@@ -154,7 +154,7 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // Issue #5: the toad falls, through the physics, onto a golden lily or a cave rock's entrance spawned under it from
+        // The toad falls, through the physics, onto a golden lily or a cave rock's entrance spawned under it from
         // the real prefab (as the swamp's layer does, without the 30 m and chance rules), goes down or in, and comes back.
         [Theory]
         [InlineData("GoldenLily", Platform.PlatformType.GoldenLily)]
