@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode
     {
         Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2,
     }
 
@@ -429,8 +428,7 @@ namespace UnityEngine
         {
             foreach (var set in s.sets)
             {
-                GameObject go = set.target;
-                if (set.path != null) go = FindByPath(set.path);
+                GameObject go = FindByPath(set.path);
                 if (go == null) continue;
                 if (go.activeSelf != set.active) go.SetActive(set.active);
             }

@@ -34,8 +34,6 @@ namespace UnityEngine
         internal readonly List<Layer> layers = new List<Layer>();
         private Dictionary<int, int> m_ParamIndex;
 
-        public RuntimeAnimatorController() : this("AnimatorController") { }
-
         public RuntimeAnimatorController(string name)
         {
             this.name = name;
@@ -185,13 +183,6 @@ namespace UnityEngine
                 sets.Add(new ActiveSet { path = path ?? "", active = active });
                 return this;
             }
-
-            /// <summary>As <see cref="SetActive(string,bool)"/>, for an object given directly (not remapped by Instantiate).</summary>
-            public State SetActive(GameObject target, bool active = true)
-            {
-                sets.Add(new ActiveSet { target = target, active = active });
-                return this;
-            }
         }
 
         internal sealed class AnimEvent
@@ -204,7 +195,6 @@ namespace UnityEngine
         internal sealed class ActiveSet
         {
             public string path;
-            public GameObject target;
             public bool active;
         }
 

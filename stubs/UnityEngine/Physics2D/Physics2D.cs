@@ -17,7 +17,6 @@ namespace UnityEngine
         const float BounceThreshold = 1f;
 
         static readonly HashSet<long> s_IgnoredPairs = new HashSet<long>();
-        static readonly int[] s_IgnoredLayers = new int[32];
         static readonly Dictionary<long, Contact> s_Contacts = new Dictionary<long, Contact>();
         static readonly List<Contact> s_PendingExits = new List<Contact>();
         static int s_Step;
@@ -37,13 +36,6 @@ namespace UnityEngine
             if (Object.IsNull(collider1) || Object.IsNull(collider2)) throw new ArgumentNullException(Object.IsNull(collider1) ? nameof(collider1) : nameof(collider2));
             long key = PairKey(collider1, collider2);
             if (ignore) s_IgnoredPairs.Add(key); else s_IgnoredPairs.Remove(key);
-        }
-
-        // The layer collision matrix (everything collides by default).
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore) { s_IgnoredLayers[layer1] |= 1 << layer2; s_IgnoredLayers[layer2] |= 1 << layer1; }
-            else { s_IgnoredLayers[layer1] &= ~(1 << layer2); s_IgnoredLayers[layer2] &= ~(1 << layer1); }
         }
 
         // Every collider on a layer in the mask that the ray meets within distance, triggers included, nearest first.
@@ -377,8 +369,6 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = !ReferenceEquals(ba, null) && ba.IsDynamic, dynB = !ReferenceEquals(bb, null) && bb.IsDynamic;
                     if (!trigger && !dynA && !dynB) continue;
-                    int la = a.gameObject.layer & 31, lb = b.gameObject.layer & 31;
-                    if ((s_IgnoredLayers[la] & (1 << lb)) != 0) continue;
                     if (s_IgnoredPairs.Count > 0 && s_IgnoredPairs.Contains(PairKey(a, b))) continue;
 
                     if (trigger)

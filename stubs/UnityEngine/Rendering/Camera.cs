@@ -8,7 +8,6 @@ namespace UnityEngine
         // Host-only: Unity picks Camera.main by the "MainCamera" tag; the scene builder sets this flag on that camera instead.
         public bool isMainCamera;
 
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         [SerializeField] int m_CullingMask = -1;
@@ -24,8 +23,6 @@ namespace UnityEngine
             }
         }
 
-        // Kept as a value; the maths below are orthographic whatever it says (the game is 2D).
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float aspect { get { return (float)Screen.width / (float)Screen.height; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
@@ -51,12 +48,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's LineRenderer (values only: the points and colours are kept and readable; nothing is drawn).
+// Stand-in for UnityEngine's LineRenderer (values only: the points are kept and readable, the colours kept; nothing is drawn).
 using System;
 
 namespace UnityEngine
@@ -27,8 +27,6 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
         public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
-        public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-        public Color endColor { get { return m_EndColor; } set { m_EndColor = value; } }
 
         public void SetColors(Color start, Color end) { m_StartColor = start; m_EndColor = end; }
 

@@ -60,8 +60,6 @@ namespace UnityEngine
 
             public MinMaxCurve(float constant) { m_Constant = constant; }
 
-            public float constant { get { return m_Constant; } set { m_Constant = value; } }
-
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
     }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Rect rect { get { return m_Rect; } }
         public Vector2 pivot { get { return m_Pivot; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
         public Texture2D texture { get { return m_Texture; } }
 
         // Local box in units, relative to the pivot (z size 0).
