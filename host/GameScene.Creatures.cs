@@ -163,7 +163,6 @@ namespace Host
             poem.m_ThreeLilies = Layer("ThreeLilies");
             poem.m_BigRock = Layer("BigRock");
             poem.m_Part2Layers = new GraphicsLayer[0];
-            poem.m_PoemLines = new string[0];
         }
 
         // ---- what `show` prints for this area ----
@@ -193,7 +192,7 @@ namespace Host
                 a.m_NumDeathsByCrocodile, a.m_NumDeathsByBird, a.m_NumDeathsByBlimp, a.m_NumBirdsEscaped, a.m_NumBlimpsEscaped, a.m_NumPostersTaken, a.m_NumButterfliesScared));
 
             string[] times = { "morning", "midday", "twilight", "night" };
-            Vector4 g = TimeOfDay.arrTintParams[(int)TimeOfDayManager.TintTargets.tint_Global].m_CurParams;
+            Vector4 g = TimeOfDay.arrTintParams.First(t => t.name == "tint_Global").m_CurParams;
             sb.AppendLine(string.Format("weather: rain {0:0.00}, clouds {1:0.00}{2} | time of day {3:0.00} ({4}, a day {5:0}s) | tint ({6:0.00}, {7:0.00}, {8:0.00}) saturation {9:0.00}",
                 Rain.GetRainAmount(), Rain.GetCloudAmount(), Rain.m_fTimeInThunder >= 0f ? ", thunder" : "", TimeOfDay.CurTimeOfDay,
                 times[Mathf.RoundToInt(TimeOfDay.CurTimeOfDay) % 4], TimeOfDay.DayCycleSeconds, g.x, g.y, g.z, g.w));

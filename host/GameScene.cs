@@ -32,21 +32,16 @@ namespace Host
         internal static Tutorial Tutorial;
         internal static BugTips BugTips;
         internal static BugGenerator BugGenerator;
-        internal static GameObject BugPrefab;
         internal static SectionManager Sections;     // the main SectionManager
         internal static Transform SceneGeneratorRoot, DynamicPlatformsRoot;
         internal static TimeOfDayManager TimeOfDay;
         internal static RainManager Rain;
         internal static MusicManager Music;
         internal static SwampAmbientSounds Ambience;
-        internal static ToadSounds ToadSounds;
-        internal static UISounds UISounds;
         internal static AudioMixer Mixer;
         internal static Crocodile Crocodile;
         internal static Hippo Hippo;
         internal static Blimp Blimp;
-        internal static UnityAdsButton Ads;
-        internal static FirstLoadDisabler FirstLoadDisabler;
 
         public static void Register()
         {
@@ -250,7 +245,6 @@ namespace Host
         static void BuildManagers()
         {
             SaveGame = Make("SaveGame").AddComponent<SaveGame>();
-            SaveGame.m_PlayerProgress = new PlayerProgressData();
             SaveGame.m_SaveVersion = new SaveGameVersion();
             Stats = Make("StatsManager").AddComponent<StatsManager>();
             var rank = Make("ToadRankSystem").AddComponent<ToadRankSystem>();
@@ -296,10 +290,8 @@ namespace Host
             Ambience = Make("SwampAmbientSounds").AddComponent<SwampAmbientSounds>();
             Ambience.Mixer = Mixer;
             FillClips(Ambience, 10f);
-            ToadSounds = Make("ToadSounds").AddComponent<ToadSounds>();
-            FillClips(ToadSounds);
-            UISounds = Make("UISounds").AddComponent<UISounds>();
-            FillClips(UISounds);
+            FillClips(Make("ToadSounds").AddComponent<ToadSounds>());
+            FillClips(Make("UISounds").AddComponent<UISounds>());
         }
 
         // The HUD canvas holds HUD and Menu and the Animator they share (layer 3 "Menu" runs the end screen).
@@ -379,14 +371,14 @@ namespace Host
 
             // Ads: the reward-ad "continue?" question and the interstitial on replay (Android game id as in the inspector).
             var ads = Make("AdsManager", HUDCanvas.transform);
-            Ads = ads.AddComponent<UnityAdsButton>();
-            typeof(UnityAdsButton).GetField("androidGameId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Ads, "1234567");
-            Ads.m_menu = HUDCanvas;
-            Ads.m_in_game_canvas = HUD.m_InGameRaycaster;
+            var adsButton = ads.AddComponent<UnityAdsButton>();
+            typeof(UnityAdsButton).GetField("androidGameId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adsButton, "1234567");
+            adsButton.m_menu = HUDCanvas;
+            adsButton.m_in_game_canvas = HUD.m_InGameRaycaster;
             ContinueQuestion = MakeUI("ContinueQuestion", HUDCanvas.transform);
             MakeText("Question", ContinueQuestion.transform, "Watch an ad to continue?");
             ContinueQuestion.SetActive(false);
-            Ads.m_continue_question = ContinueQuestion;
+            adsButton.m_continue_question = ContinueQuestion;
             Menu.m_Ads_Manager = ads;
 
             // Settings: the panel Menu.LeaveSubMenuInternal reads at every game over; it wakes once at load (FirstLoadDisabler).
@@ -406,8 +398,7 @@ namespace Host
             settings.m_ApproveResetRoot = MakeUI("ApproveReset", SettingsPanel.transform);
             settings.m_ApproveResetRoot.AddComponent<CanvasGroup>();
             SettingsPanel.SetActive(false);
-            FirstLoadDisabler = Make("FirstLoadDisabler").AddComponent<FirstLoadDisabler>();
-            FirstLoadDisabler.ArrayOfDisabledObjects = new[] { SettingsPanel, EndScreen };
+            Make("FirstLoadDisabler").AddComponent<FirstLoadDisabler>().ArrayOfDisabledObjects = new[] { SettingsPanel, EndScreen };
 
             // The tutorial and the bug tips: every run reads them (GameScene.Tutorial.cs).
             BuildTutorialAndBugTips();
@@ -462,7 +453,7 @@ namespace Host
             Crocodile = croc.AddComponent<Crocodile>();
 
             BugGenerator = Make("BugGenerator").AddComponent<BugGenerator>();
-            BugGenerator.BugPrefab = BugPrefab = MakeBug();
+            BugGenerator.BugPrefab = MakeBug();
             BugGenerator.Butterflies = new GameObject[0];
 
             // The hippo brings a toad with hearts out of the water (its clip's events boost it, or feed it to the crocodile).

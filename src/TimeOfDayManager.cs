@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
-    public enum TintTargets { tint_BackStars = 6, tint_Global = 8, tint_Sky = 9 }
+    public enum TintTargets { tint_Sky = 9 }
     public SmartTintParams[] arrTintParams;
     public float CurTimeOfDay;
     public float NativeTimeOfDay;

@@ -228,7 +228,7 @@ namespace Game.Tests
             Start();
             var tod = MySingleton<TimeOfDayManager>.instance;
             var rain = MySingleton<RainManager>.instance;
-            var global = tod.arrTintParams[(int)TimeOfDayManager.TintTargets.tint_Global];
+            var global = tod.arrTintParams.First(t => t.name == "tint_Global");
             Assert.Equal(1f, rain.GetRainAmount());   // a fresh start rains
             Assert.InRange(tod.CurTimeOfDay, 3f, 3.2f);   // night
             Assert.InRange(global.m_CurParams.x, 0.3f, 0.6f);
