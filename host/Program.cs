@@ -103,19 +103,21 @@ namespace Host
             EngineHost.Step();
         }
 
-        /// <summary>What a UI Button's onClick does: calls Component.Method on the scene object of that name.</summary>
+        /// <summary>What a UI Button's onClick does: calls the public Component.Method on the shown (active) scene object of that name.</summary>
         public static string Click(string objectName, string target, string arg)
         {
-            var go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == objectName)
-                ?? Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == objectName);
-            if (go == null) return "no object named " + objectName + "\n";
+            var go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == objectName);
+            if (go == null)
+                return Resources.FindObjectsOfTypeAll<Transform>().Any(t => t.name == objectName) ? objectName + " is not shown\n" : "no object named " + objectName + "\n";
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             var comp = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
             if (comp == null) return objectName + " has no " + typeName + "\n";
-            var method = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1));
-            if (method == null) return typeName + " has no method " + methodName + "\n";
+            var methods = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(m => m.Name == methodName && m.GetParameters().Length == (arg == null ? 0 : 1)).ToList();
+            if (methods.Count == 0) return typeName + " has no method " + methodName + "\n";
+            var method = methods.FirstOrDefault(m => m.IsPublic);
+            if (method == null) return typeName + "." + methodName + " is not public\n";
             object[] values = arg == null ? null : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
             method.Invoke(comp, values);
             EngineHost.Step();
