@@ -51,10 +51,15 @@ namespace Game.Tests
             Assert.Equal(-100f, croc.transform.position.x);
             Play.Frames(600);   // its 3 to 10 s timer
             Assert.InRange(croc.transform.position.x, Toad.transform.position.x - 30f, Toad.transform.position.x + 30f);
+            Assert.False(Toad.IsDead());   // on its rock the toad is safe
 
             Play.Run("hold 24");   // short of the next rock
+            Until(() => Toad.IsInWater() || Toad.IsDead(), 120);
+            Assert.True(Toad.IsInWater());
+            Assert.Equal(0, Toad.GetNumHearts());
             Until(() => Toad.IsDead(), 900);
             Assert.Equal(Frog.DeathTypes.Crocodile, Toad.m_LastDeathType);
+            Assert.True(Toad.GameOver);
             Assert.Equal(1, AllTime.m_NumDeathsByCrocodile);
         }
 

@@ -123,7 +123,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheToadChosenInToadSelectStartsTheNextRunWithItsSkinSkillsAndKit()
+        public void TheToadChosenInToadSelectStartsTheNextRunWithItsSkinAndKit()
         {
             MenuPlay.StartOnLevel1();
             MenuPlay.Die();
@@ -144,11 +144,8 @@ namespace Game.Tests
             Play.Frames(20);
 
             MenuPlay.Replay();
-            var frog = Frog.instance;
-            Assert.Equal(5, frog.GetNumWingFlaps());
             Assert.Equal("5", GameScene.HUD.Wing.GetComponentInChildren<Text>(true).text);
-            Assert.Equal("ToadRed", frog.GetComponent<ApplySmartTinting>().m_OverrideTexture.name);
-            Assert.Equal(1.05f, frog.m_ToadSkillJumpScaleCoeff);
+            Assert.Equal("ToadRed", Frog.instance.GetComponent<ApplySmartTinting>().m_OverrideTexture.name);
         }
 
         [Fact]

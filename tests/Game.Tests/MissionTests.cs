@@ -32,41 +32,9 @@ namespace Game.Tests
 
         static void Drown() { Play.Run("hold 22"); Play.Frames(400); }
 
-        [Fact]
-        public void TheTutorialMissionDoneByPlayAdvancesTheLevelAtGameOverWhichIsSavedAndLoadedWithRankPoints()
-        {
-            string data = Play.Start();
-            Play.Frames(200);
-            Play.Run("swipe 60 130");
-            Play.Frames(60);
-            Jumps(3);
-            Assert.True(Mission<CompleteTutorialMission>().m_Completed);
-            Play.Frames(90);
-            Assert.Equal(1f, Bar(0).fillAmount);
+        internal static Image Bar(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Bar").GetComponent<Image>(); }
 
-            Drown();
-            Assert.True(Frog.instance.IsDead());
-            Assert.Equal(1, Missions.m_CurrentLevelIndex);
-            var saved = SaveGame.instance.m_PlayerProgress;
-            Assert.Equal(1, saved.Level);
-            // The tutorial mission (level 0: no level bonus), the platforms and the firefly.
-            Assert.Equal(500 + StatsManager.instance.m_AllTimeStats.m_NumPlatformsLandedOn * 10 + 20, saved.ToadRankPoints);
-            Play.Frames(1000);
-            string shown = Play.Run("show");
-            Assert.Contains("HUD/EndScreen/Rank: Tadpole", shown);
-            Assert.Contains("HUD/ScoreSummary/PointsToNextRank: " + (ToadRankSystem.instance.m_ToadRankTargets[1] - saved.ToadRankPoints).ToString("0,0"), shown);
-
-            Play.Start(data);
-            Assert.Same(Missions.m_arrLevels[1], Missions.GetActiveLevel());
-            Assert.Same(Mission<NumberOfJumpsMission>().gameObject, Missions.m_arrLevels[1].gameObject);
-            Assert.StartsWith("<b><size=32>Mission #1</size></b>\nComplete 3 Succesful jumps", Description(0));
-            Assert.Contains("SceneRoot/InGameMissionView/Level: Level 1 - Missions", Play.Run("show"));
-            Assert.Empty(EngineHost.Exceptions);
-        }
-
-        static Image Bar(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Bar").GetComponent<Image>(); }
-
-        static string Description(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Description").GetComponent<Text>().text; }
+        internal static string Description(int icon) { return HUD.instance.m_arrMissionIconRoots[icon].GetChild(0).Find("Description").GetComponent<Text>().text; }
 
         [Fact]
         public void EnduranceProgressOutlivesTheRunAndTheProcessWhileSingleRunProgressStartsOver()

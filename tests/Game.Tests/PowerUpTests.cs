@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AHeartSavesTheToadFromTheWaterAndNoneKillsIt()
+        public void AHeartSavesTheToadFromTheWater()
         {
             Landed();
             Play.Run("key B");
@@ -127,35 +127,11 @@ namespace Game.Tests
             Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumCrocodileSaves);
             Play.Frames(180);
             Assert.NotNull(Toad.m_CollidingPlatform);
-
-            HopUntil(() => Toad.IsInWater() || Toad.IsDead());
-            if (!Toad.IsDead()) Toad.OnCrocTouch();    // the crocodile's bite, unless it came already
-            Assert.True(Toad.IsDead());
-            Assert.Equal(Frog.DeathTypes.Crocodile, Toad.m_LastDeathType);
-        }
-
-        [Fact]
-        public void TheCaveAndTheUnderwaterSectionTakeTheToadThereAndBack()
-        {
-            Landed();
-            Play.Run("key L");
-            Play.Frames(90);
-            Assert.True(Toad.m_InCave);
-            Assert.True(Toad.m_CollidingPlatform.GetComponent<Platform>().IsOfType(Platform.PlatformType.CavePlatform));
-            for (int i = 0; i < 8 && Toad.m_InCave; i++) { Play.Run("hold 34"); Play.Frames(90); }
-            Assert.False(Toad.m_InCave);
-
-            Play.Run("key P");
-            Play.Frames(60);
-            Assert.True(Toad.m_InUnderWater && Toad.m_Transform.position.y < -25f);
-            for (int i = 0; i < 30 && Toad.m_InUnderWater; i++) Play.Frames(60);
-            Assert.False(Toad.m_InUnderWater);
-            Assert.True(Toad.m_Transform.position.y > -4f);
-            Assert.Empty(EngineHost.Exceptions);
         }
 
         // The toad falls, through the physics, onto a golden lily or a cave rock's entrance spawned under it from
-        // the real prefab (as the swamp's layer does, without the 30 m and chance rules), goes down or in, and comes back.
+        // the real prefab (as the swamp's layer does, without the 30 m and chance rules), goes down or in (onto a cave
+        // ledge), and comes back (above the water line).
         [Theory]
         [InlineData("GoldenLily", Platform.PlatformType.GoldenLily)]
         [InlineData("CaveRock", Platform.PlatformType.Cave)]
@@ -173,8 +149,14 @@ namespace Game.Tests
             System.Func<bool> there = () => cave ? Toad.m_InCave : Toad.m_InUnderWater && Toad.m_Transform.position.y < -25f;
             for (int i = 0; i < 60 && !there(); i++) Play.Frames(1);
             Assert.True(there());
+            if (cave)
+            {
+                Play.Frames(90);
+                Assert.True(Toad.m_CollidingPlatform.GetComponent<Platform>().IsOfType(Platform.PlatformType.CavePlatform));
+            }
             for (int i = 0; i < 30 && there(); i++) { if (cave) Play.Run("hold 34"); Play.Frames(60); }
             Assert.False(cave ? Toad.m_InCave : Toad.m_InUnderWater);
+            if (!cave) Assert.True(Toad.m_Transform.position.y > -4f);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -141,24 +141,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCrocodileKillsAToadInTheWaterThatHasNoHearts()
-        {
-            var frog = StartReturningPlayer();
-            Play.Frames(240);
-            frog.OnCrocTouch();
-            Assert.False(frog.IsDead());
-
-            FallShort(frog);
-            Assert.True(frog.IsInWater());
-            Assert.Equal(0, frog.GetNumHearts());
-            FramesUntil(frog.IsDead);
-
-            Assert.True(frog.IsDead());
-            Assert.Equal(Frog.DeathTypes.Crocodile, frog.m_LastDeathType);
-            Assert.True(frog.GameOver);
-        }
-
-        [Fact]
         public void GameOverMergesTheSessionIntoTheAllTimeStatsAndSavesThem()
         {
             var history = new PlayerStats { m_NumPlaySessions = 3, m_NumSuccessfulJumps = 10, m_NumPlatformsLandedOn = 12, m_TotalDistance = 20f, m_BestDistance = 0.5f };

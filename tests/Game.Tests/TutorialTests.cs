@@ -24,10 +24,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AtAFreshStartTheToadJumpsOnlyAfterEatingTheFireflyAnd13mFinishTheTutorialAndItsMission()
+        public void AtAFreshStartTheToadJumpsOnlyAfterEatingTheFireflyAnd13mFinishTheTutorialWhoseMissionAdvancesTheLevelAtGameOver()
         {
             var log = new List<string>();
-            Play.Start(log: log.Add);
+            string data = Play.Start(log: log.Add);
             Assert.Contains("Handheld.PlayFullScreenMovie: Openning Animation_1280_Bit_4_6_Audio128.mp4 (Hidden, AspectFill)", log);
             foreach (var n in new[] { "#1 in 1.00:00:00", "#2 in 2.00:00:00", "#3 in 3.00:00:00" })
                 Assert.Contains(log, l => l.StartsWith("Android notification (stand-in): " + n + " ") && l.EndsWith("Your toad misses you! Come back, hop on."));
@@ -55,6 +55,30 @@ namespace Game.Tests
             Assert.True(Tut.m_Complete);
             Assert.Contains("HUD/Tutorial/WellDone/Text: Well done!", Play.Run("show"));
             Assert.True(Play.Find<CompleteTutorialMission>().m_Completed);
+            Play.Frames(90);
+            Assert.Equal(1f, MissionTests.Bar(0).fillAmount);
+
+            // Short hops end the run in the water: the level advances, saved with the rank points, and the next start loads it.
+            for (int i = 0; i < 3 && !Toad.IsDead(); i++) { Play.Run("hold 22"); Play.Frames(400); }
+            Assert.True(Toad.IsDead());
+            var missions = MissionsManager.instance;
+            Assert.Equal(1, missions.m_CurrentLevelIndex);
+            var saved = SaveGame.instance.m_PlayerProgress;
+            Assert.Equal(1, saved.Level);
+            // The tutorial mission (level 0: no level bonus), the platforms and the firefly.
+            Assert.Equal(500 + StatsManager.instance.m_AllTimeStats.m_NumPlatformsLandedOn * 10 + 20, saved.ToadRankPoints);
+            Play.Frames(1000);
+            string shown = Play.Run("show");
+            Assert.Contains("HUD/EndScreen/Rank: Tadpole", shown);
+            Assert.Contains("HUD/ScoreSummary/PointsToNextRank: " + (ToadRankSystem.instance.m_ToadRankTargets[1] - saved.ToadRankPoints).ToString("0,0"), shown);
+            Assert.Empty(EngineHost.Exceptions);
+
+            Play.Start(data);
+            missions = MissionsManager.instance;
+            Assert.Same(missions.m_arrLevels[1], missions.GetActiveLevel());
+            Assert.NotNull(missions.GetActiveLevel().GetComponent<NumberOfJumpsMission>());
+            Assert.StartsWith("<b><size=32>Mission #1</size></b>\nComplete 3 Succesful jumps", MissionTests.Description(0));
+            Assert.Contains("SceneRoot/InGameMissionView/Level: Level 1 - Missions", Play.Run("show"));
             Assert.Empty(EngineHost.Exceptions);
         }
 
