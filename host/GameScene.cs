@@ -17,7 +17,6 @@ namespace Host
         internal static GameObject SceneRoot;        // Menu.SceneRoot: the level (sections, platforms, signs); hidden on the end screen
         internal static GameObject Prefabs;          // inactive root: prefabs live under it (active themselves, so clones are active)
         internal static GameObject HUDCanvas;        // HUD + Menu + their Animator
-        internal static GameObject InGameUI;         // HUD.m_InGameRaycaster's object: distance pill, power-up icons, pause, mission icon roots
         internal static GameObject EndScreen;        // shown by the Animator state Menu.EndScreenMenu
         internal static GameObject RemoveAdsPrompt, ContinueQuestion, SettingsPanel;
         internal static RuntimeAnimatorController HUDController;
@@ -31,7 +30,6 @@ namespace Host
         internal static GameManager GameManager;
         internal static Tutorial Tutorial;
         internal static BugTips BugTips;
-        internal static BugGenerator BugGenerator;
         internal static SectionManager Sections;     // the main SectionManager
         internal static Transform SceneGeneratorRoot, DynamicPlatformsRoot;
         internal static TimeOfDayManager TimeOfDay;
@@ -326,10 +324,10 @@ namespace Host
             HUD = HUDCanvas.AddComponent<HUD>();
             Menu = HUDCanvas.AddComponent<Menu>();
             HUD.m_MenuRaycaster = menuRaycaster;
-            InGameUI = MakeUI("InGameUI", HUDCanvas.transform);
-            HUD.m_InGameRaycaster = InGameUI.AddComponent<GraphicRaycaster>();
-            HUD.m_HUDCanvasGruop = InGameUI.AddComponent<CanvasGroup>();
-            var pill = MakeImage("DistancePill", InGameUI.transform);
+            var inGameUI = MakeUI("InGameUI", HUDCanvas.transform);   // distance pill, power-up icons, pause, mission icon roots
+            HUD.m_InGameRaycaster = inGameUI.AddComponent<GraphicRaycaster>();
+            HUD.m_HUDCanvasGruop = inGameUI.AddComponent<CanvasGroup>();
+            var pill = MakeImage("DistancePill", inGameUI.transform);
             HUD.m_ProgressText = MakeText("DistanceText", pill.transform);
             Image Counter(string name)
             {
@@ -342,10 +340,10 @@ namespace Host
             HUD.Target = Counter("Target");
             HUD.Bubble = Counter("Balloon");
             HUD.Wing = Counter("Wings");
-            HUD.PauseButton = MakeUI("PauseButton", InGameUI.transform).GetComponent<RectTransform>();
+            HUD.PauseButton = MakeUI("PauseButton", inGameUI.transform).GetComponent<RectTransform>();
             HUD.m_arrMissionIconRoots = Enumerable.Range(1, 3).Select(i =>
             {
-                var root = MakeUI("MissionIcon" + i, InGameUI.transform);
+                var root = MakeUI("MissionIcon" + i, inGameUI.transform);
                 MakeImage("CheckBackground", root.transform);
                 return (RectTransform)root.transform;
             }).ToArray();
@@ -452,9 +450,9 @@ namespace Host
             croc.AddComponent<AudioSource>().clip = AudioClip.Create("CrocBite", 1f);
             Crocodile = croc.AddComponent<Crocodile>();
 
-            BugGenerator = Make("BugGenerator").AddComponent<BugGenerator>();
-            BugGenerator.BugPrefab = MakeBug();
-            BugGenerator.Butterflies = new GameObject[0];
+            var bugs = Make("BugGenerator").AddComponent<BugGenerator>();
+            bugs.BugPrefab = MakeBug();
+            bugs.Butterflies = new GameObject[0];
 
             // The hippo brings a toad with hearts out of the water (its clip's events boost it, or feed it to the crocodile).
             var hippo = Make("Hippo", SceneRoot.transform);

@@ -222,6 +222,9 @@ namespace Game.Tests
         {
             MenuPlay.StartOnLevel1();
             var frog = Frog.instance;
+            float[] Skills() => new[] { frog.m_MaxCharge, frog.m_ToadSkillJumpScaleCoeff, frog.m_ToadSkillWingFlapCoeff,
+                frog.m_ToadSkillBalloonDownCoeff, frog.m_ToadSkillShotPreviewCoeff, frog.m_Tongue.TongueSpeed };
+            float[] asBuilt = Skills();   // the green toad at the start, before any skin swap
             // red, gold, green, blue (last: its launch shows the balloon demo, which pauses): key, wings, balloons, aim; max charge, jump, flap, balloon pull, aim line, tongue speed
             foreach (var (key, kit, skills) in new[]
             {
@@ -234,8 +237,8 @@ namespace Game.Tests
                 Play.Run("key " + key);
                 Play.Run("key R");
                 Assert.Equal(kit, new[] { frog.GetNumWingFlaps(), frog.GetNumBubbles(), frog.GetNumSeeLineOfSight() });
-                Assert.Equal(skills, new[] { frog.m_MaxCharge, frog.m_ToadSkillJumpScaleCoeff, frog.m_ToadSkillWingFlapCoeff,
-                    frog.m_ToadSkillBalloonDownCoeff, frog.m_ToadSkillShotPreviewCoeff, frog.m_Tongue.TongueSpeed });
+                Assert.Equal(skills, Skills());
+                if (key == "Alpha7") Assert.Equal(asBuilt, skills);   // green again plays as at the start
                 Play.Frames(240);   // the new run's launch lands the toad (key R works only in a run)
             }
         }

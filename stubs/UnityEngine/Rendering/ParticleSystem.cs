@@ -60,6 +60,8 @@ namespace UnityEngine
 
             public MinMaxCurve(float constant) { m_Constant = constant; }
 
+            public float constant { get { return m_Constant; } }
+
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
     }
