@@ -13,10 +13,10 @@ namespace Game.Tests
         static T Mission<T>() where T : BaseMission { return Missions.GetActiveLevel().GetComponent<T>(); }
 
         // Boots with a save at that level (with those missions of it complete) and earlier runs' stats; the toad lands.
-        static string StartAtLevel(int level, bool[] complete = null, PlayerStats stats = null)
+        static string StartAtLevel(int level, bool[] complete = null, PlayerStats stats = null, int points = 0)
         {
             string data = Play.Start();
-            var progress = new PlayerProgressData { Level = level, StatsHistory = stats ?? new PlayerStats(), SaveVersion = 0x70AD0006 };
+            var progress = new PlayerProgressData { Level = level, StatsHistory = stats ?? new PlayerStats(), SaveVersion = 0x70AD0006, ToadRankPoints = points };
             progress.InLevelMissionCompletion = complete ?? new bool[3];
             progress.MissionProgerss_Int = new int[progress.InLevelMissionCompletion.Length];
             progress.MissionProgress_Float = new float[progress.InLevelMissionCompletion.Length];
@@ -100,6 +100,15 @@ namespace Game.Tests
             Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1));
             Assert.Equal(rank.GetMaxRank(), rank.GetRankFromPoints(int.MaxValue));
             Assert.Equal("Froglet", HUD.instance.GetComponent<Menu>().GetRankName(rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1) + 1));
+
+            // A run that crosses the first rank's points: the score summary ranks up and names the current rank and the next.
+            StartAtLevel(1, points: ToadRankSystem.instance.m_ToadRankTargets[1] - 5);
+            Jumps(1);
+            Drown();
+            Play.Frames(1000);
+            string shown = Play.Run("show");
+            Assert.Contains("HUD/ScoreSummary/CurrentRank: Froglet", shown);
+            Assert.Contains("HUD/ScoreSummary/NextRank: Pond Hopper", shown);
         }
     }
 }
