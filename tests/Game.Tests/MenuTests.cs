@@ -13,17 +13,8 @@ namespace Game.Tests
         // Boots on a save at mission level 1 (no tutorial, pause allowed) with that many runs already played.
         public static void StartOnLevel1(int runs = 0)
         {
-            string data = Play.Start();
-            var progress = SaveGame.instance.m_PlayerProgress;
-            progress.StatsHistory = new PlayerStats { m_NumPlaySessions = runs };
-            progress.Level = 1;
-            progress.InLevelMissionCompletion = new bool[0];
-            progress.MissionProgerss_Int = new int[0];
-            progress.MissionProgress_Float = new float[0];
-            progress.SaveVersion = SaveGame.instance.m_SaveVersion.SaveVersion = 0x70AD0006;
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveVersion", SaveGame.instance.m_SaveVersion);
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveGame", progress);
-            Play.Start(data);
+            Play.StartWithSave(new PlayerProgressData { StatsHistory = new PlayerStats { m_NumPlaySessions = runs }, Level = 1,
+                InLevelMissionCompletion = new bool[0], MissionProgerss_Int = new int[0], MissionProgress_Float = new float[0] });
             Play.Frames(240);   // the launch lands the toad on the first platform
         }
 

@@ -15,15 +15,9 @@ namespace Game.Tests
         // Boots with a save at that level (with those missions of it complete) and earlier runs' stats; the toad lands.
         static string StartAtLevel(int level, bool[] complete = null, PlayerStats stats = null, int points = 0)
         {
-            string data = Play.Start();
-            var progress = new PlayerProgressData { Level = level, StatsHistory = stats ?? new PlayerStats(), SaveVersion = 0x70AD0006, ToadRankPoints = points };
-            progress.InLevelMissionCompletion = complete ?? new bool[3];
-            progress.MissionProgerss_Int = new int[progress.InLevelMissionCompletion.Length];
-            progress.MissionProgress_Float = new float[progress.InLevelMissionCompletion.Length];
-            SaveGame.instance.m_SaveVersion.SaveVersion = 0x70AD0006;
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveVersion", SaveGame.instance.m_SaveVersion);
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveGame", progress);
-            Play.Start(data);
+            complete = complete ?? new bool[3];
+            string data = Play.StartWithSave(new PlayerProgressData { Level = level, StatsHistory = stats ?? new PlayerStats(), ToadRankPoints = points,
+                InLevelMissionCompletion = complete, MissionProgerss_Int = new int[complete.Length], MissionProgress_Float = new float[complete.Length] });
             Play.Frames(200);
             return data;
         }

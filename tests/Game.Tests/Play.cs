@@ -35,6 +35,17 @@ namespace Game.Tests
             return data;
         }
 
+        /// <summary>Boots once to write this save (the current save version), then boots again on it, as a returning player.</summary>
+        public static string StartWithSave(PlayerProgressData progress)
+        {
+            string data = Start();
+            progress.SaveVersion = SaveGame.instance.m_SaveVersion.SaveVersion = 0x70AD0006;
+            SaveGame.PlayerPrefsSerializer.Save("RT_SaveVersion", SaveGame.instance.m_SaveVersion);
+            SaveGame.PlayerPrefsSerializer.Save("RT_SaveGame", progress);
+            Start(data);
+            return data;
+        }
+
         public static string Run(string command) { return Host.Program.Run(command); }
 
         public static void Frames(int n) { EngineHost.Step(n); }

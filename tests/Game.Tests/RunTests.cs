@@ -15,16 +15,8 @@ namespace Game.Tests
         // free, and holds the stats of earlier runs (the tongue used lately, so no tongue hint pauses the first seconds).
         public static Frog StartReturningPlayer(PlayerStats history = null)
         {
-            string data = Play.Start();
-            var progress = SaveGame.instance.m_PlayerProgress;
-            progress.StatsHistory = history ?? new PlayerStats();
-            progress.InLevelMissionCompletion = new[] { true };
-            progress.MissionProgerss_Int = new int[1];
-            progress.MissionProgress_Float = new float[1];
-            progress.SaveVersion = SaveGame.instance.m_SaveVersion.SaveVersion = 0x70AD0006;
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveVersion", SaveGame.instance.m_SaveVersion);
-            SaveGame.PlayerPrefsSerializer.Save("RT_SaveGame", progress);
-            Play.Start(data);
+            Play.StartWithSave(new PlayerProgressData { StatsHistory = history ?? new PlayerStats(),
+                InLevelMissionCompletion = new[] { true }, MissionProgerss_Int = new int[1], MissionProgress_Float = new float[1] });
             return Frog.GetMainFrog();
         }
 
