@@ -26,14 +26,14 @@ public class Sky : MonoBehaviour
     void LateUpdate()
     {
 		float timeOfDay = MySingleton<TimeOfDayManager>.instance.CurTimeOfDay;
-		// Clamped just inside 0..4, so floor and ceil give different sprites and the %4 wrap from
-		// night to morning never triggers.
+		// Clamped to 0..4; 4 minus the tiny Epsilon is still 4 in float, and there the %4 wrap
+		// gives morning on both sides with a blend of 0.
 		timeOfDay = Mathf.Clamp(timeOfDay, Mathf.Epsilon, 4f - Mathf.Epsilon);
 		
 		int lowTimeOfDay = Mathf.FloorToInt(timeOfDay) % 4;
 		int highTimeOfDay = Mathf.CeilToInt(timeOfDay) % 4;
 		
-		float t = timeOfDay - lowTimeOfDay;
+		float t = timeOfDay - Mathf.FloorToInt(timeOfDay);
 	
      
         // _MainTex and _SecondTex are the two time-of-day skies the shader blends by _SkyLerp.
