@@ -15,7 +15,7 @@ public class UnityAdsButton : MonoBehaviour
     public string gameId = string.Empty;
 
     void Start () {    
-        string gameId = null;
+        gameId = null;
 #if UNITY_IOS
             gameId=iosGameId;
 #elif UNITY_ANDROID
