@@ -92,6 +92,10 @@ public class PoemManager : MonoBehaviour
 
         m_PoemLines = m_Poem.Split(new char[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
     }
+    void OnDestroy()
+    {
+        Frog.OnSceneReset -= OnSceneReset;
+    }
     void InsertLayerAfterCurrentLayer(GraphicsLayer _l)
     {
         GraphicsLayer prev = BasePlatformsLayer;
