@@ -251,6 +251,7 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
 
     void OnDestroy()
     {
+        Frog.OnSceneReset -= HandleOnSceneReset;
         // Resets shared materials to white so the tint does not stay on them after this object is
         // gone.
         for (int i = 0; i < arrWaterColorMaterials.Length; ++i)
