@@ -45,7 +45,7 @@ public class HighlightRotator : MonoBehaviour
 			// branch is rarely reached.
 			m_Timer -= Mathf.PI;
 		}
-		m_Image.color = new Color(1,1,1, 0.35f * scaleTo + 0.35f);
-		transform.localEulerAngles = new Vector3(0, 0, (transform.localEulerAngles.z + Time.deltaTime * m_RotateSpeed * scaleTo) % 360);
+		m_Image.color = new Color(1,1,1, 0.35f * scaleTo / m_DefScale + 0.35f);
+		transform.localEulerAngles = new Vector3(0, 0, (transform.localEulerAngles.z + Time.deltaTime * m_RotateSpeed * scaleTo / m_DefScale) % 360);
 	}
 }
