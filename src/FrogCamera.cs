@@ -187,6 +187,7 @@ public class FrogCamera : MySingleton<FrogCamera>
     }
     
     bool bTakingScreenshots = false;
+    int m_NumScreenshots = 0;
     IEnumerator TakeScreenshotBurst(int resMult = 1)
     {
         float fPrevMaxDT = Time.maximumDeltaTime;
@@ -199,7 +200,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 
         bTakingScreenshots = true;
         Debug.Log("Saving screenshots to " + Application.persistentDataPath);
-        int k = 0;
+        int k = m_NumScreenshots;
         while (true)
         {
             ScreenCapture.CaptureScreenshot(Application.persistentDataPath + "/Screenshot" + k.ToString("D2") + ".png", resMult);
@@ -214,6 +215,7 @@ public class FrogCamera : MySingleton<FrogCamera>
             ++k;
             yield return null;
         }
+        m_NumScreenshots = k + 1;
 
         Time.maximumDeltaTime = fPrevMaxDT;
         SaveGame.instance.m_PlayerSettings.ShowFPS = bKeepShowFPS;
