@@ -969,7 +969,7 @@ public class GraphicsLayer : MonoBehaviour
             {
                 // Fills until this layer passes the section's platform layer end; that layer must
                 // already have a last object.
-                float fTargetDistance = sec.m_PlatformsLayer.m_LastObject.transform.position.x + m_LastObjectWidthAfterPivot;
+                float fTargetDistance = sec.m_PlatformsLayer.m_LastObject.transform.position.x + sec.m_PlatformsLayer.m_LastObjectWidthAfterPivot;
 
                 bool bDone = false;
                 while (!bDone)
