@@ -42,8 +42,8 @@ public class Tutorial : MonoBehaviour {
 	public UnityEngine.UI.Image  m_BalloonToolTip_Arrow;
 	public UnityEngine.UI.Image  m_TongueToolTip_Arrow;
 	/// <summary>
-	/// Rest positions captured in Awake, so MidGameRestart can put each tooltip back after a demo
-	/// moved it.
+	/// Rest positions (and the wings tip's text) captured in Awake, so MidGameRestart can put each
+	/// tooltip back after a demo moved it.
 	/// </summary>
 	private Vector3 m_KeepWingToolTipPos;
 	private Vector3 m_KeepBalloonToolTipPos;
@@ -51,6 +51,7 @@ public class Tutorial : MonoBehaviour {
 	private float m_KeepWingToolTipPos_ArrowY;
 	private float m_KeepBalloonToolTipPos_ArrowY;
 	private float m_KeepTongueToolTipPos_ArrowY;
+	private string m_KeepWingToolTipText;
 	
 	public Collider2D 	m_BugTriggerCollider;
 	private Transform 	m_BugTriggerTransform;
@@ -95,6 +96,7 @@ public class Tutorial : MonoBehaviour {
 
 		m_KeepTongueToolTipPos = m_TongueToolTip.transform.position;
 		m_KeepTongueToolTipPos_ArrowY = m_TongueToolTip_Arrow.transform.position.y;
+		m_KeepWingToolTipText = m_WingsToolTip.transform.Find("TipText").GetComponent<Text>().text;
 
 	}
 
@@ -224,8 +226,8 @@ public class Tutorial : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stops every coroutine, then hides all three tooltips and restores their alpha, arrow colour
-	/// and positions. This matters because a coroutine stopped mid-demo never runs its own cleanup.
+	/// Stops every coroutine, then hides all three tooltips and restores their alpha, arrow colour,
+	/// positions and texts. This matters because a coroutine stopped mid-demo never runs its own cleanup.
 	/// </summary>
 	public void MidGameRestart()
 	{
@@ -236,12 +238,14 @@ public class Tutorial : MonoBehaviour {
 		m_WingsToolTip.gameObject.SetActive(false);
 		m_WingsToolTip_Arrow.color = Color.white;
 		m_WingsToolTip.transform.localPosition = m_KeepWingToolTipPos;
+		m_WingsToolTip.transform.Find("TipText").GetComponent<Text>().text = m_KeepWingToolTipText;
 
 		m_BalloonToolTip_Arrow.transform.localPosition = new Vector3(m_BalloonToolTip_Arrow.transform.localPosition.x, m_KeepBalloonToolTipPos_ArrowY, m_BalloonToolTip_Arrow.transform.localPosition.z);
 		m_BalloonToolTip.alpha = 0.0f;
 		m_BalloonToolTip.gameObject.SetActive(false);
 		m_BalloonToolTip_Arrow.color = Color.white;
 		m_BalloonToolTip.transform.localPosition = m_KeepBalloonToolTipPos;
+		m_BalloonToolTip.transform.Find("TipText").GetComponent<Text>().text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_tut_balloon_activate");
 
 		m_TongueToolTip_Arrow.transform.localPosition = new Vector3(m_TongueToolTip_Arrow.transform.localPosition.x, m_KeepTongueToolTipPos_ArrowY, m_TongueToolTip_Arrow.transform.localPosition.z);
 		m_TongueToolTip.alpha = 0.0f;
