@@ -218,7 +218,6 @@ public class ToadExtraAnimations : MonoBehaviour {
                 {
                     WingFlapAS.enabled = false;
                 }
-                WingFlapAS.enabled = false;
             }
             else
             {
