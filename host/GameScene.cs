@@ -116,7 +116,7 @@ namespace Host
             canvas.AddComponent<Canvas>();
             var loader = Make("GameLoader").AddComponent<GameLoader>();
             loader.m_LoadingFunnyText = MakeText("LoadingText", canvas.transform);
-            loader.m_LoadingStrings = new string[11];
+            loader.m_LoadingStrings = new string[10];
             for (int i = 0; i < loader.m_LoadingStrings.Length; i++) loader.m_LoadingStrings[i] = "open_" + i;
         }
 

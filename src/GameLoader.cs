@@ -40,9 +40,9 @@ public class GameLoader : MonoBehaviour
         {
             int max = m_LoadingStrings.Length;
 
-            // Random.Range with ints leaves out the upper bound, so the last loading string index
-            // is never picked and an empty array gives Range(0, -1).
-            int rand = Random.Range(0, max - 1);
+            // Random.Range with ints leaves out the upper bound, so every loading string index
+            // can be picked.
+            int rand = Random.Range(0, max);
 
             // Terms are looked up as "open_<index>"; the text in m_LoadingStrings is never shown,
             // and only the array's length is used.
