@@ -138,13 +138,13 @@ public class BallonToPlatformLand : BaseMission
 
     /// <summary>
     /// Landing on a platform of another type clears the balloon flag; landing on the target type
-    /// keeps it, so repeat landings still complete.
+    /// keeps it, and a finished mission does not complete again.
     /// </summary>
     void OnLandOnPlatform(Platform LandedPlatform)
     {
         if (LandedPlatform.IsOfType(to))
         {
-            if (m_CameFromBallon)
+            if (m_CameFromBallon && !m_Completed)
             {
                 Complete();
             }

@@ -85,6 +85,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFinishedMissionCompletesOnceAndItsPointsCountOnce()
+        {
+            StartAtLevel(8);
+            Play.Run("key G");
+            Play.Run("hold 22");                       // a balloon up in the jump, onto the lily
+            Play.Frames(8);
+            Play.Run("hold 1");
+            Play.Frames(200);
+            Assert.True(Mission<BallonToPlatformLand>().m_Completed);
+            Play.Run("hold 1");                        // a hop on the same lily
+            Play.Frames(90);
+            Assert.Single(HUD.instance.GetComponent<Menu>().m_listMissionsCompleteThisSession);
+        }
+
+        [Fact]
         public void TheRankComesFromThePointsAndIsNamedByItsTerm()
         {
             Play.Start();
