@@ -79,7 +79,7 @@ public class ToadRankSystem : MySingleton<ToadRankSystem>
     {
         for (int i = 0; i < m_ToadRankTargets.Length; ++i)
         {
-            if (m_ToadRankTargets[i] >= pts)
+            if (m_ToadRankTargets[i] > pts)
             {
                 return Mathf.Max(i - 1, 0);
             }
@@ -126,7 +126,7 @@ public class ToadRankSystem : MySingleton<ToadRankSystem>
         {
             for (int i = 0; i < m_ToadUnlockRanks.Length; ++i)
             {
-                if (m_SummeryFinalRank == m_ToadUnlockRanks[i])
+                if (m_SummeryStartingRank < m_ToadUnlockRanks[i] && m_ToadUnlockRanks[i] <= m_SummeryFinalRank)
                 {
                     return true;
                 }
@@ -140,9 +140,9 @@ public class ToadRankSystem : MySingleton<ToadRankSystem>
     {
         if (m_SummeryFinalRank > m_SummeryStartingRank)
         {
-            for (int i = 0; i < m_ToadUnlockRanks.Length; ++i)
+            for (int i = m_ToadUnlockRanks.Length - 1; i >= 0; --i)
             {
-                if (m_SummeryFinalRank == m_ToadUnlockRanks[i])
+                if (m_SummeryStartingRank < m_ToadUnlockRanks[i] && m_ToadUnlockRanks[i] <= m_SummeryFinalRank)
                 {
                     return i;
                 }

@@ -105,7 +105,7 @@ namespace Game.Tests
             Play.Start();
             var rank = ToadRankSystem.instance;
             Assert.Equal(0, rank.GetRankFromPoints(0));
-            Assert.Equal(0, rank.GetRankFromPoints(rank.m_ToadRankTargets[1]));
+            Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1]));
             Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1));
             Assert.Equal(rank.GetMaxRank(), rank.GetRankFromPoints(int.MaxValue));
             Assert.Equal("Froglet", HUD.instance.GetComponent<Menu>().GetRankName(rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1) + 1));
