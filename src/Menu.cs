@@ -510,7 +510,7 @@ public class Menu : MonoBehaviour
 			// m_SummaryStartPts holds the animated value written by HandleSummaryTopBar, so this
 			// is the fraction counted so far. With a start of 1000, a target of 1500 and a current
 			// 1250, it gives 0.5.
-			m_SummaryProgress = ((float)m_SummaryStartPts - (float)startPts) / ((float)m_SummaryTargetPts-(float)startPts);
+			m_SummaryProgress = (m_SummaryTargetPts == startPts) ? 1.0f : ((float)m_SummaryStartPts - (float)startPts) / ((float)m_SummaryTargetPts-(float)startPts);
 			// The small bars fill over the first 85% of the progress and then stay full. At a
 			// progress of 0.425 they show 0.5, so 40 bugs display as 20.
 			float fSmallProgress = Mathf.Clamp01(m_SummaryProgress/0.85f);
