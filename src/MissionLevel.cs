@@ -119,6 +119,8 @@ public class MissionLevel : MonoBehaviour
 	public void SetupIconAlphaDuringLevelCompleteAnimation(){
 		for (int i=0; i<arrMissions.Length; ++i)
 		{
+			if (arrMissionIcons[i] == null)
+				continue;
 			var imgArr = arrMissionIcons[i].GetComponentsInChildren<Image>();
 			for(int j=0; j<imgArr.Length; j++) {
 				Color c=imgArr[j].color;
@@ -143,7 +145,7 @@ public class MissionLevel : MonoBehaviour
 		// call.
 		if (arrMissions [i].m_Completed != arrCompleteStatus [i] || bNoAnimation) {
 			arrCompleteStatus [i] = arrMissions [i].m_Completed;
-			if (i < arrMissions.Length) {
+			if (i < arrMissions.Length && arrMissionIcons[i] != null) {
 				if (arrCompleteStatus [i]) {
 					var imgArr = arrMissionIcons[i].GetComponentsInChildren<Image>();
 					for(int j=0; j<imgArr.Length; j++) {
