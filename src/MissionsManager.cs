@@ -61,7 +61,7 @@ public class MissionsManager : MonoBehaviour
                     if (MissionText.name == "Description")
                     {
                         string currentText = MissionText.GetComponent<Text>().text;
-                        currentText = "<b>Mission #</b>" + ((i * 3) + j + 1) + "</n>" + currentText;
+                        MissionText.GetComponent<Text>().text = "<b>Mission #</b>" + ((i * 3) + j + 1) + "</n>" + currentText;
                     }
                 }
             }
@@ -86,6 +86,9 @@ public class MissionsManager : MonoBehaviour
             if (!itMissions[i].m_Completed)
             {
                 bComplete = false;
+            }
+            if (itMissions[i] == mission)
+            {
                 // The analytics value is level index times 3 plus the mission's position, so level
                 // 2, mission 1 gives 7. This assumes three missions per level.
                 GoogleAnalyticsV3.instance.LogEvent("InGame", "MissionComplete", "MissionComplete", m_ActiveLevel.m_LevelIndex * 3 + i);
