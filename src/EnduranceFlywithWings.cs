@@ -56,10 +56,11 @@ public class EnduranceFlywithWings : BaseMission {
 
     public override void Save(out int int_var, out float float_var)
     {
-        // Folds the session distance into the saved total and zeroes it so the next Save does not
-        // add it twice.
+        // Folds the session distance into the saved total and zeroes it, and moves the baseline to
+        // the distance flown so far, so neither Update nor the next Save adds it twice.
         m_TotalDistanceFlown += m_TotalDistanceFlownThisSession;
         m_TotalDistanceFlownThisSession = 0;
+        m_StartingDistance = StatsManager.instance.GetProgressWithWingsThisSession();
 
         int_var = 0;
         float_var = m_TotalDistanceFlown;

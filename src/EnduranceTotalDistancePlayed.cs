@@ -56,9 +56,9 @@ public class EnduranceTotalDistancePlayed : BaseMission {
     {
         m_TotalDistancePlayed += m_TotalDistancePlayedThisSession;
         m_TotalDistancePlayedThisSession = 0;
-        // After folding, the baseline is zero; the Max in Update keeps the cleared session value
-        // from taking back the distance just saved.
-        m_StartingDistance = 0;
+        // After folding, the baseline is the session distance so far (zero once a run is over),
+        // so Update counts only the distance played after this save.
+        m_StartingDistance = StatsManager.instance.m_SessionStats.m_TotalDistance;
 
         int_var = 0;
         float_var = m_TotalDistancePlayed;
