@@ -45,6 +45,14 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 		Reset();
 	}
 
+	private void OnDestroy()
+	{
+		Frog.OnSceneReset              -= new Frog.SceneReset(Reset);
+		GameManager.OnPauseClick       -= new GameManager.PauseClick(Pause);
+		SaveGame.OnLoad                -= new SaveGame.PostLoadAction(Reset);
+		Frog.OnPreGameOver             -= new Frog.GameOverDelegae(OnGameOver);
+	}
+
 	private void Pause(bool bPause)
 	{
 		int layer;
