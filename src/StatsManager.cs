@@ -258,6 +258,9 @@ public class StatsManager : MonoBehaviour
         CalculateFinalRankPoints();
         HUD.instance.GetComponent<Menu>().PopulateLastSessionData();
         GameServices.instance.PostDistance(m_SessionStats.m_BestDistance);
+        // A wing or balloon segment still open at death is banked before the merge.
+        m_SessionStats.m_TotalDistanceTravelledWithWings = GetProgressWithWingsThisSession();
+        m_SessionStats.m_TotalDistanceTravelledWithBalloon = GetProgressWithBalloonThisSession();
         
         AppendSessionStatsToAllTime();
         Reset();
