@@ -23,6 +23,7 @@ public class CrocSave : BaseMission {
 
     void Reset(){
 		m_CrocCounter = 0;
+		m_KickedByCroc = false;
 	}
 	
 	void OnEnable(){
