@@ -85,12 +85,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFinishedMissionCompletesOnceAndItsPointsCountOnce()
+        {
+            StartAtLevel(8);
+            Play.Run("key G");
+            Play.Run("hold 22");                       // a balloon up in the jump, onto the lily
+            Play.Frames(8);
+            Play.Run("hold 1");
+            Play.Frames(200);
+            Assert.True(Mission<BallonToPlatformLand>().m_Completed);
+            Play.Run("hold 1");                        // a hop on the same lily
+            Play.Frames(90);
+            Assert.Single(HUD.instance.GetComponent<Menu>().m_listMissionsCompleteThisSession);
+        }
+
+        [Fact]
         public void TheRankComesFromThePointsAndIsNamedByItsTerm()
         {
             Play.Start();
             var rank = ToadRankSystem.instance;
             Assert.Equal(0, rank.GetRankFromPoints(0));
-            Assert.Equal(0, rank.GetRankFromPoints(rank.m_ToadRankTargets[1]));
+            Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1]));
             Assert.Equal(1, rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1));
             Assert.Equal(rank.GetMaxRank(), rank.GetRankFromPoints(int.MaxValue));
             Assert.Equal("Froglet", HUD.instance.GetComponent<Menu>().GetRankName(rank.GetRankFromPoints(rank.m_ToadRankTargets[1] + 1) + 1));
