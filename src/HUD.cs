@@ -150,7 +150,7 @@ public class HUD : MonoBehaviour
             }
             Tutorial.instance.OnClearHistory();
         }
-        else
+        if (!DummyHUDForBlurring && dummy_instance != null)
         {
             dummy_instance.MidGameRestart();
         }
