@@ -460,7 +460,7 @@ public class HUD : MonoBehaviour
                 m_arrMissionIconRoots[i].GetChild(0).transform.localScale = new Vector3(0.9f, 0.9f, 1);
 
             }
-            if (m_arrMissionIconBars[i] != null && MissionsManager.instance.GetActiveLevel().arrMissions[i].m_Completed)
+            if (m_arrMissionIconBars[i] != null && i < MissionsManager.instance.GetActiveLevel().arrMissions.Length && MissionsManager.instance.GetActiveLevel().arrMissions[i].m_Completed)
             {
                 // Already completed missions show a full bar with zero alpha, the same state
                 // MissionAchievedAnimationDone leaves.
