@@ -381,7 +381,7 @@ public class MusicManager : MySingleton<MusicManager> {
 		
 		if(bCondition)
 		{
-			
+			Tune.volume = 1;
 			if(!Tune.isPlaying)
 			{
 				

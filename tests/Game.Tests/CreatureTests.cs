@@ -284,6 +284,16 @@ namespace Game.Tests
             Assert.DoesNotContain("arrSunsetTunes", Playing(music));
             Assert.Contains("RainClip", Playing(MySingleton<SwampAmbientSounds>.instance));
 
+            Play.Run("key L");   // a cave: its tune, which fades once the toad hops out and is full again back in
+            Play.Frames(120);
+            var cave = music.GetComponents<AudioSource>().First(s => s.isPlaying && s.clip.name.StartsWith("arrCaveTunes"));
+            for (int i = 0; i < 20 && Toad.m_InCave; i++) { Play.Run("hold 34"); Play.Frames(20); }
+            Play.Frames(60);
+            Assert.InRange(cave.volume, 0.01f, 0.9f);
+            Play.Run("key L");
+            Play.Frames(2);
+            Assert.Equal(1f, cave.volume);
+
             Play.Run("hold 34");
             Play.Run("key K");   // golden wings
             Play.Frames(2);
