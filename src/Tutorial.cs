@@ -87,14 +87,14 @@ public class Tutorial : MonoBehaviour {
 		Frog.OnSceneReset += OnSceneReset;
 		Bug.OnBugEaten += HandleOnBugEaten;
 		
-		m_KeepWingToolTipPos = m_WingsToolTip.transform.position;
-		m_KeepWingToolTipPos_ArrowY = m_WingsToolTip_Arrow.transform.position.y;
+		m_KeepWingToolTipPos = m_WingsToolTip.transform.localPosition;
+		m_KeepWingToolTipPos_ArrowY = m_WingsToolTip_Arrow.transform.localPosition.y;
 
-		m_KeepBalloonToolTipPos = m_BalloonToolTip.transform.position;
-		m_KeepBalloonToolTipPos_ArrowY = m_BalloonToolTip_Arrow.transform.position.y;
+		m_KeepBalloonToolTipPos = m_BalloonToolTip.transform.localPosition;
+		m_KeepBalloonToolTipPos_ArrowY = m_BalloonToolTip_Arrow.transform.localPosition.y;
 
-		m_KeepTongueToolTipPos = m_TongueToolTip.transform.position;
-		m_KeepTongueToolTipPos_ArrowY = m_TongueToolTip_Arrow.transform.position.y;
+		m_KeepTongueToolTipPos = m_TongueToolTip.transform.localPosition;
+		m_KeepTongueToolTipPos_ArrowY = m_TongueToolTip_Arrow.transform.localPosition.y;
 
 	}
 

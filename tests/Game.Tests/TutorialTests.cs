@@ -156,6 +156,10 @@ namespace Game.Tests
             Play.Run("hold 1");
             Assert.False(Game.IsGamePaused());
             Assert.Equal(wings - 1, Toad.GetNumWingFlaps());
+
+            // a newer save loaded mid-game puts the tool tips' arrows back where they rest on their tips
+            SaveGame.instance.LoadMidGame();
+            Assert.Equal(new Vector3(0f, -60f, 0f), Tut.m_WingsToolTip_Arrow.transform.localPosition);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
