@@ -107,10 +107,10 @@ public class Moon : MonoBehaviour
 			{
 				position.y += Mathf.Pow((Mathf.Max(MySingleton<FrogCamera>.instance.m_Transform.position.y, -3.99f) + 4f) * heightScale, heightPower) * heightMultiplier * (1f - introBlend);
 			}
-			// The parent is moved, not this transform, so the rotation above still pivots around
-			// it.
-			this.m_Transform.parent.position = position;
 		}
+		// The parent is moved, not this transform, so the rotation above still pivots around
+		// it.
+		this.m_Transform.parent.position = position;
 	}
 
 	private Transform m_Transform;

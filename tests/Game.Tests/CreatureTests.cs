@@ -265,6 +265,10 @@ namespace Game.Tests
             Assert.Equal(9f, tod.DayCycleSeconds);
             Play.Frames(60);   // past the run's first seconds the moon (or sun) rises from the water's top
             Assert.Equal(water.bounds.max.y, Play.Find<Moon>().transform.parent.position.y, 2);
+            MySingleton<FrogCamera>.instance.m_WaterRenderer = null;   // a swamp with no water layer: the moon still follows the camera
+            Play.Run("hold 34");
+            Play.Frames(100);
+            Assert.Equal(MySingleton<FrogCamera>.instance.m_Transform.position.x, Play.Find<Moon>().transform.parent.position.x, 2);
             Assert.Empty(EngineHost.Exceptions);
         }
 
