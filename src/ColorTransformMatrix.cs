@@ -274,7 +274,7 @@ public class ColorTransformMatrix : MonoBehaviour
 		float rc2 = 1.41421354f / num;
 		yrotateMat(ref identity, rs2, rc2);
 		Vector3 a = new Vector3(0.38f, 0.6f, 0.02f);
-		Vector3 vector = identity * a;
+		Vector3 vector = identity.transpose * a;
 		float dx = vector.x / vector.z;
 		float dy = vector.y / vector.z;
 		zshearMat(ref identity, dx, dy);

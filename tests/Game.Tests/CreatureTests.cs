@@ -256,6 +256,11 @@ namespace Game.Tests
             Assert.Equal(200f, rain.m_RainCircleParticles.emission.rate.constant);
             Assert.Equal(water.bounds.center.y, rain.m_RainCircleParticles.transform.position.y, 2);
 
+            // the colour matrix's hue rotation turns colours round the grey axis and keeps their luminance
+            var hue = Matrix4x4.identity;
+            Vector4 red = ColorTransformMatrix.HueRotate(ref hue, 60f).transpose * new Vector4(1f, 0f, 0f, 0f);
+            Assert.Equal(0.38f, 0.38f * red.x + 0.6f * red.y + 0.02f * red.z, 3);
+
             Play.Run("key T");   // thunder: a flash
             Assert.True(rain.m_fTimeInThunder >= 0f || tod.m_GlobalBrightnessCoeff > 1f);
             Assert.True(global.m_CurParams.x > 1f);

@@ -113,6 +113,18 @@ namespace UnityEngine
             return m;
         }
 
+        public Matrix4x4 transpose
+        {
+            get
+            {
+                Matrix4x4 m = new Matrix4x4();
+                for (int r = 0; r < 4; r++)
+                    for (int c = 0; c < 4; c++)
+                        m[r, c] = this[c, r];
+                return m;
+            }
+        }
+
         // General inverse; the zero matrix when singular.
         public Matrix4x4 inverse
         {
