@@ -1007,10 +1007,11 @@ public class GraphicsLayer : MonoBehaviour
 
     public void DeleteGeneratedObjectsInLayer()
     {
-        while(transform.childCount > 0)
+        while(transform.childCount > (m_NextLayer != null ? 1 : 0))
         {
-            // Destroys one child at a time because the child count drops immediately.
-            Object.DestroyImmediate(transform.GetChild(0).gameObject);
+            // Destroys one child at a time because the child count drops immediately; the first
+            // child is kept when it is the next layer of the chain.
+            Object.DestroyImmediate(transform.GetChild(transform.childCount - 1).gameObject);
         }        
     }
 
