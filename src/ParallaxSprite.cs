@@ -229,11 +229,11 @@ public class ParallaxSprite : MonoBehaviour
 		{
 			this.m_arrOptionalElements[j].MyDespawn();
 		}
-		if (this.CavePart)
+		if (this.CavePart || this.FogOrMist)
 		{
 			for (int k = 0; k < this.m_arrRenderers.Length; k++)
 			{
-				this.m_arrRenderers[k].color = Color.white;
+				this.m_arrRenderers[k].color = this.FogOrMist ? this.m_FogColor : Color.white;
 			}
 		}
 		this.m_RightMostRenderer = null;
