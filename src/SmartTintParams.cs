@@ -61,8 +61,8 @@ public class SmartTintParams : MonoBehaviour
 			const float fGrayFadePerSecond = 0.3f; //from grayscale
 			const float fSatFadePerSecond = 0.5f; //to regular old saturation
 
-			// Brightness goes from 0 back to full over about 3.3 seconds after death, and
-			// saturation over 2 seconds.
+			// The timer runs only while the toad is dead, so behind the end screen brightness
+			// falls from full to 0 over about 3.3 seconds and saturation over 2 seconds.
 			float grayRatio = Mathf.Clamp01(1.0f - MySingleton<TimeOfDayManager>.instance.m_TimeSinceDeath * fGrayFadePerSecond);
 			float satValue = Mathf.Clamp01(1.0f - MySingleton<TimeOfDayManager>.instance.m_TimeSinceDeath * fSatFadePerSecond);
 
