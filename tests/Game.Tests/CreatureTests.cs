@@ -265,6 +265,10 @@ namespace Game.Tests
             Assert.Equal(9f, tod.DayCycleSeconds);
             Play.Frames(60);   // past the run's first seconds the moon (or sun) rises from the water's top
             Assert.Equal(water.bounds.max.y, Play.Find<Moon>().transform.parent.position.y, 2);
+            MySingleton<FrogCamera>.instance.m_WaterRenderer = null;   // a swamp with no water layer: the moon still follows the camera
+            Play.Run("hold 34");
+            Play.Frames(100);
+            Assert.Equal(MySingleton<FrogCamera>.instance.m_Transform.position.x, Play.Find<Moon>().transform.parent.position.x, 2);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -283,6 +287,16 @@ namespace Game.Tests
             Until(() => !Playing(music).Contains("arrSunsetTunes"), 600);
             Assert.DoesNotContain("arrSunsetTunes", Playing(music));
             Assert.Contains("RainClip", Playing(MySingleton<SwampAmbientSounds>.instance));
+
+            Play.Run("key L");   // a cave: its tune, which fades once the toad hops out and is full again back in
+            Play.Frames(120);
+            var cave = music.GetComponents<AudioSource>().First(s => s.isPlaying && s.clip.name.StartsWith("arrCaveTunes"));
+            for (int i = 0; i < 20 && Toad.m_InCave; i++) { Play.Run("hold 34"); Play.Frames(20); }
+            Play.Frames(60);
+            Assert.InRange(cave.volume, 0.01f, 0.9f);
+            Play.Run("key L");
+            Play.Frames(2);
+            Assert.Equal(1f, cave.volume);
 
             Play.Run("hold 34");
             Play.Run("key K");   // golden wings
