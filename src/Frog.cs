@@ -1765,6 +1765,7 @@ public class Frog : MySingleton<Frog>
         m_fSquishVelocity = -m_Velocity.y * 2f;
         m_LastPlatformPosition = m_Transform.position;
 		m_TimeSinceLostCollision = -1;
+		m_TimeInCollisionWithPlatform = 0f;
 		m_PrevPositionRelativeToPlatform = col.collider.transform.InverseTransformPoint(m_Transform.position);
 
 		for (int i = 0; i < col.contacts.Length; i++)

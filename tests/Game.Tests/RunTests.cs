@@ -74,6 +74,15 @@ namespace Game.Tests
             Assert.InRange(frog.transform.position.y - toadY, 1.4f, 2.1f);
             Play.Frames(180);
             Assert.Equal(y, top.position.y, 3);
+
+            // Time stood on earlier platforms does not count toward the next: a platform touched while rising keeps the jump.
+            Play.Run("hold 34");
+            Play.Frames(5);
+            Assert.True(frog.GetVelocity().y > 0f);
+            var next = UnityEngine.Object.FindObjectsOfType<Platform>().OrderBy(p => p.transform.position.x).First(p => p.transform.position.x > frog.transform.position.x + 1f);
+            frog.SendMessage("OnCollisionEnter2D", Touch(next));
+            frog.SendMessage("OnCollisionStay2D", Touch(next));
+            Assert.True(frog.IsInJump());
             Assert.Empty(EngineHost.Exceptions);
         }
 
