@@ -156,6 +156,7 @@ public class Bug : MonoBehaviour
     {
 		StayPut( false );
 		m_bInitialized = false;
+		bGrabbedByTongue = false;
     }
 
 	public delegate void BugEaten( FlyType type );

@@ -37,6 +37,25 @@ namespace Game.Tests
             Assert.Equal(1, Toad.NumInsectsDevoured);
             Assert.Equal(1, StatsManager.instance.m_SessionStats.m_NumBugsEatenByType[(int)Bug.FlyType.Fly]);
             Assert.Equal("5", Shown(HUD.instance.Wing));
+
+            // A bug sent back to the pool while the tongue holds it comes back free, not held and eaten at once.
+            Play.Frames(60);
+            bug = LeanPool.Spawn(BugGenerator.instance.BugPrefab).GetComponent<Bug>();
+            bug.AssignRandomFly(true, Bug.FlyType.Fly);
+            bug.SetLocation(Toad.m_Transform.position + new Vector3(1.5f, 1.5f, 0f), Vector3.zero);
+            bug.StayPut();
+            Play.Run("swipe 60 60");
+            var grabbed = typeof(Bug).GetField("bGrabbedByTongue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            for (int i = 0; i < 20 && !(bool)grabbed.GetValue(bug); i++) Play.Frames(1);
+            Assert.True(Toad.m_Tongue.IsActive());
+            bug.SceneReset();
+            Assert.Same(bug, LeanPool.Spawn(BugGenerator.instance.BugPrefab).GetComponent<Bug>());
+            bug.AssignRandomFly(true, Bug.FlyType.Fly);
+            bug.SetLocation(Toad.m_Transform.position + new Vector3(6f, 3f, 0f), Vector3.zero);
+            bug.StayPut();
+            Play.Frames(30);
+            Assert.True(bug.m_Fly.activeSelf);
+            Assert.Equal(1, Toad.NumInsectsDevoured);
             Assert.Empty(EngineHost.Exceptions);
         }
 
