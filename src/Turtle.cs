@@ -165,15 +165,14 @@ public class Turtle : MonoBehaviour {
 
             SpringJoint2D spring = m_Platform.GetAnchorSpring();
             Vector2 connectedAnchor = spring.connectedAnchor;
-            // From the third stroke on, the anchor keeps sinking every step to dive the platform;
-            // scaled by total game time, so it sinks faster later in a session.
+            // From the third stroke on, the anchor keeps sinking every step to dive the platform.
             if (m_fTimeInSwim > fDivePart && m_NumSwims >= 3) {
                 if (!m_bPlayedDiveSound){
                     MySingleton<MusicManager>.instance.PlayGeneralClip(m_DiveClip);
                     m_bPlayedDiveSound = true;
                 }
 
-                connectedAnchor.y -= (Mathf.Min(fDiveSpeed, m_fTimeInSwim - 0.7f) * fDiveLength) * Time.fixedTime;
+                connectedAnchor.y -= Mathf.Min(fDiveSpeed, m_fTimeInSwim - 0.7f) * fDiveLength;
                 spring.connectedAnchor = connectedAnchor;
 
             }

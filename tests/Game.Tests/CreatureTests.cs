@@ -172,6 +172,8 @@ namespace Game.Tests
             float y = turtle.transform.position.y;
             Until(() => walks == 3, 900);
             Assert.Equal(3, walks);
+            Play.Frames(90);
+            Assert.True(turtle.transform.position.y > y - 0.5f);   // the dive starts slowly, however long the game has run
             Until(() => turtle.transform.position.y < y - 1f, 600);
             Assert.True(turtle.transform.position.y < y - 1f);
             Until(() => Toad.IsInWater() || Toad.IsDead(), 300);   // the toad is left in the water
