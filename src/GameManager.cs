@@ -117,7 +117,8 @@ public class GameManager : MySingleton<GameManager>
                 transChildNdx++; // Start with children next time
 
                 T component = root.GetComponent<T>();
-                if (component != null)
+                // Children were already checked before descending, so only the search root is added here.
+                if (component != null && currentStackIndex == -1)
                 {
                     results[numSearchResults++] = component;
                 }
@@ -127,8 +128,7 @@ public class GameManager : MySingleton<GameManager>
                 trans = root.transform;
                 if (transChildNdx < trans.childCount)
                 {
-                    // Each child is checked here before descending, so on entering the child its
-                    // own -1 step checks it again and can add it twice.
+                    // Each child is checked here before descending; its own -1 step then skips it.
                     T component = trans.GetChild(transChildNdx).GetComponent<T>();
                     if (component != null)
                     {
