@@ -16,7 +16,7 @@ public class Distance : MonoBehaviour
         // Projection length of Pt along AB; below 0 or beyond |AB| it clamps to an end point. With
         // A=(0,0,0), B=(10,0,0), Pt=(4,3,0), SegParam is 0.4 and the distance is 3.
         float product = Vector3.Dot(PtDistVec, vUnitAB);
-        if (product < 0f)
+        if (product <= 0f)
         {
             SegParam = 0f;
             return (Pt - SegA).magnitude;
