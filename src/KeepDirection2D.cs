@@ -47,6 +47,7 @@ public class KeepDirection2D : MonoBehaviour
         // is compared as a sine.
         m_CrossDeadBand = Mathf.Sin(Mathf.Deg2Rad * m_AngleDeadBand);
 
+        m_bYRotateFlip = false;
         if (m_Transform.eulerAngles.y > 90f) // Sprites with a Y rotation flip the x/z values!
         {
             m_bYRotateFlip = true;
