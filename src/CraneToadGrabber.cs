@@ -42,6 +42,10 @@ public class CraneToadGrabber : MySingleton<CraneToadGrabber>
 		}
 		m_fTimeSinceGrab = 0;
 	}
+	void OnDestroy()
+	{
+		Frog.OnSceneReset -= new Frog.SceneReset(OnSceneReset);
+	}
 	public Vector3 GetGrabHotSpot()
 	{
 		return m_Transform.position;

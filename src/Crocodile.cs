@@ -28,6 +28,10 @@ public class Crocodile : MySingleton<Crocodile> {
         RemoveFromScene();
 	}
 
+	void OnDestroy() {
+		Frog.OnSceneReset -= new Frog.SceneReset(SceneReset);
+	}
+
 	public void GoAway(bool bGoAway = true) {
 		m_GoAway = bGoAway;
 	}
