@@ -149,7 +149,7 @@ public class Blimp : MySingleton<Blimp> {
 		}
         m_Active = true;
         m_EngineSound.volume = 0;
-        m_EngineSound.Play();
+        if (!m_EngineSound.isPlaying) m_EngineSound.Play();
 	}
     void GoInactive() {
         MoveToLocation(new Vector3(-20, 10, 0));
