@@ -192,7 +192,7 @@ public class Bug : MonoBehaviour
 
 	/// <summary>
 	/// Picks and shows one bug type and resets particles; puts the bug 5 units past the right
-	/// screen edge, offset from the target. Always returns true.
+	/// screen edge, at the target's height. Always returns true.
 	/// </summary>
 	public bool AssignRandomFly( bool bOverrideFlyType = false, FlyType type = FlyType.DragonFly )
     {
@@ -224,7 +224,7 @@ public class Bug : MonoBehaviour
         
 		float x = MySingleton<FrogCamera>.instance.m_Transform.position.x;
 		float x2 = x + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
-		transform.position = target.position + new Vector3( x2 + 5.0f, 0.0f, 0.0f );
+		transform.position = new Vector3( x2 + 5.0f, target.position.y, target.position.z );
 		
 		m_Bug.gameObject.SetActive( false );
 		m_FireFly.gameObject.SetActive( false );
