@@ -164,7 +164,7 @@ public class SectionManager : MonoBehaviour
 			for (int i = 0; i < m_arrSections.Length; ++ i)
 			{
 				Section curSection = m_arrSections[i];
-				if (curSection == m_ActiveSection)
+				if (curSection == m_ActiveSection || curSection == m_TutorialSection)
 					continue;
 
 				int diffGap = Mathf.Min(Mathf.Abs(curSection.m_DifficultyMin - m_CurDifficulty), Mathf.Abs(curSection.m_DifficultyMax - m_CurDifficulty));
