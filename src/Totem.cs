@@ -61,8 +61,8 @@ public class Totem : MonoBehaviour {
         while (true)
         {
             m_fCurVelocity = 0;
-            // Rests one second at each end of travel.
-            yield return new WaitForSeconds(1f);
+            // Rests m_TopWaitDuration seconds at each end of travel.
+            yield return new WaitForSeconds(m_TopWaitDuration);
             AudioSource AS = MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
             if (AS != null)
             {
@@ -87,7 +87,7 @@ public class Totem : MonoBehaviour {
             m_fCurVelocity = 0;
 
 			
-            yield return new WaitForSeconds(1f);
+            yield return new WaitForSeconds(m_TopWaitDuration);
             AS = MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
             if (AS != null)
             {
