@@ -68,8 +68,8 @@ public class ColorTransformMatrix : MonoBehaviour
 				Color color = Color.Lerp(Color.white, m_TintColor, amount);
 				ScaleMatrix(ref mat, color.r, color.g, color.b);
 				SaturateMat(ref mat, m_Saturate * amount + (1f - amount));
-				float num = m_Scale * amount + (1f - amount);
-				ScaleMatrix(ref mat, num, num, num);
+				float scale = m_Scale * amount + (1f - amount);
+				ScaleMatrix(ref mat, scale, scale, scale);
 			}
 			else
 			{
@@ -78,24 +78,24 @@ public class ColorTransformMatrix : MonoBehaviour
 				LumMatrix(ref mat, amount);
 				ScaleMatrix(ref mat, 1f, 1f - 0.5f * amount, 1f - 0.5f * amount);
 				HueRotate(ref mat, m_Hue * amount);
-				float num2 = m_Scale * amount + (1f - amount);
-				ScaleMatrix(ref mat, num2, num2, num2);
+				float scale = m_Scale * amount + (1f - amount);
+				ScaleMatrix(ref mat, scale, scale, scale);
 				SaturateMat(ref mat, m_Saturate * amount + (1f - amount));
 			}
 		}
 		else
 		{
-			Color color2 = Color.Lerp(Color.white, m_TintColor, amount);
+			Color color = Color.Lerp(Color.white, m_TintColor, amount);
 			// Hue is only applied when strictly positive, so a hue of exactly 0 is skipped as
 			// well.
 			if (m_Hue > 0f)
 			{
 				HueRotate(ref mat, m_Hue * amount);
 			}
-			ScaleMatrix(ref mat, color2.r, color2.g, color2.b);
+			ScaleMatrix(ref mat, color.r, color.g, color.b);
 			SaturateMat(ref mat, m_Saturate * amount + (1f - amount));
-			float num3 = m_Scale * amount + (1f - amount);
-			ScaleMatrix(ref mat, num3, num3, num3);
+			float scale = m_Scale * amount + (1f - amount);
+			ScaleMatrix(ref mat, scale, scale, scale);
 		}
 		m_TotalTransform = mat;
 	}
@@ -120,64 +120,49 @@ public class ColorTransformMatrix : MonoBehaviour
 	/// </summary>
 	public static Matrix4x4 LumMatrix(ref Matrix4x4 mat, float Amount = 1f)
 	{
-		Matrix4x4 matrix4x = default(Matrix4x4);
-		float num = RLUM;
-		float num2 = GLUM;
-		float num3 = BLUM;
-		matrix4x[0, 0] = 1f + (num - 1f) * Amount;
-		matrix4x[0, 1] = num * Amount;
-		matrix4x[0, 2] = num * Amount;
-		matrix4x[0, 3] = 0f;
-		matrix4x[1, 0] = num2 * Amount;
-		matrix4x[1, 1] = 1f + (num2 - 1f) * Amount;
-		matrix4x[1, 2] = num2 * Amount;
-		matrix4x[1, 3] = 0f;
-		matrix4x[2, 0] = num3 * Amount;
-		matrix4x[2, 1] = num3 * Amount;
-		matrix4x[2, 2] = 1f + (num3 - 1f) * Amount;
-		matrix4x[2, 3] = 0f;
-		matrix4x[3, 0] = 0f;
-		matrix4x[3, 1] = 0f;
-		matrix4x[3, 2] = 0f;
-		matrix4x[3, 3] = 1f;
-		mat *= matrix4x;
+		Matrix4x4 lumMat = default(Matrix4x4);
+		lumMat[0, 0] = 1f + (RLUM - 1f) * Amount;
+		lumMat[0, 1] = RLUM * Amount;
+		lumMat[0, 2] = RLUM * Amount;
+		lumMat[0, 3] = 0f;
+		lumMat[1, 0] = GLUM * Amount;
+		lumMat[1, 1] = 1f + (GLUM - 1f) * Amount;
+		lumMat[1, 2] = GLUM * Amount;
+		lumMat[1, 3] = 0f;
+		lumMat[2, 0] = BLUM * Amount;
+		lumMat[2, 1] = BLUM * Amount;
+		lumMat[2, 2] = 1f + (BLUM - 1f) * Amount;
+		lumMat[2, 3] = 0f;
+		lumMat[3, 0] = 0f;
+		lumMat[3, 1] = 0f;
+		lumMat[3, 2] = 0f;
+		lumMat[3, 3] = 1f;
+		mat *= lumMat;
 		return mat;
 	}
 
 	public static Matrix4x4 SaturateMat(ref Matrix4x4 mat, float sat)
 	{
-		Matrix4x4 mat2 = default(Matrix4x4);
-		float num = RLUM;
-		float num2 = GLUM;
-		float num3 = BLUM;
+		Matrix4x4 satMat = default(Matrix4x4);
 		// sat 1 gives identity, sat 0 gives the full luminance matrix, and values above 1 push
 		// colours away from grey.
-		float m = (1f - sat) * num + sat;
-		float m2 = (1f - sat) * num;
-		float m3 = (1f - sat) * num;
-		float m4 = (1f - sat) * num2;
-		float m5 = (1f - sat) * num2 + sat;
-		float m6 = (1f - sat) * num2;
-		float m7 = (1f - sat) * num3;
-		float m8 = (1f - sat) * num3;
-		float m9 = (1f - sat) * num3 + sat;
-		mat2[0, 0] = m;
-		mat2[0, 1] = m2;
-		mat2[0, 2] = m3;
-		mat2[0, 3] = 0f;
-		mat2[1, 0] = m4;
-		mat2[1, 1] = m5;
-		mat2[1, 2] = m6;
-		mat2[1, 3] = 0f;
-		mat2[2, 0] = m7;
-		mat2[2, 1] = m8;
-		mat2[2, 2] = m9;
-		mat2[2, 3] = 0f;
-		mat2[3, 0] = 0f;
-		mat2[3, 1] = 0f;
-		mat2[3, 2] = 0f;
-		mat2[3, 3] = 1f;
-		mat *= mat2;
+		satMat[0, 0] = (1f - sat) * RLUM + sat;
+		satMat[0, 1] = (1f - sat) * RLUM;
+		satMat[0, 2] = (1f - sat) * RLUM;
+		satMat[0, 3] = 0f;
+		satMat[1, 0] = (1f - sat) * GLUM;
+		satMat[1, 1] = (1f - sat) * GLUM + sat;
+		satMat[1, 2] = (1f - sat) * GLUM;
+		satMat[1, 3] = 0f;
+		satMat[2, 0] = (1f - sat) * BLUM;
+		satMat[2, 1] = (1f - sat) * BLUM;
+		satMat[2, 2] = (1f - sat) * BLUM + sat;
+		satMat[2, 3] = 0f;
+		satMat[3, 0] = 0f;
+		satMat[3, 1] = 0f;
+		satMat[3, 2] = 0f;
+		satMat[3, 3] = 1f;
+		mat *= satMat;
 		return mat;
 	}
 
@@ -242,16 +227,14 @@ public class ColorTransformMatrix : MonoBehaviour
 	/// </summary>
 	public static Matrix4x4 SimpleHueRotate(ref Matrix4x4 mat, float rot)
 	{
-		float num = 1.41421354f;
-		float rs = 1f / num;
-		float rc = 1f / num;
+		float rs = 1f / Sqrt2;
+		float rc = 1f / Sqrt2;
 		xrotateMat(ref mat, rs, rc);
-		num = 1.7320508f;
-		float rs2 = -1f / num;
-		float rc2 = 1.41421354f / num;
+		float rs2 = -1f / Sqrt3;
+		float rc2 = Sqrt2 / Sqrt3;
 		yrotateMat(ref mat, rs2, rc2);
-		float rs3 = (float)Math.Sin((double)(rot * 0.0174532924f));
-		float rc3 = (float)Math.Cos((double)(rot * 0.0174532924f));
+		float rs3 = (float)Math.Sin(rot * Mathf.Deg2Rad);
+		float rc3 = (float)Math.Cos(rot * Mathf.Deg2Rad);
 		zrotateMat(ref mat, rs3, rc3);
 		yrotateMat(ref mat, -rs2, rc2);
 		xrotateMat(ref mat, -rs, rc);
@@ -265,21 +248,19 @@ public class ColorTransformMatrix : MonoBehaviour
 	public static Matrix4x4 HueRotate(ref Matrix4x4 mat, float rot)
 	{
 		Matrix4x4 identity = Matrix4x4.identity;
-		float num = 1.41421354f;
-		float rs = 1f / num;
-		float rc = 1f / num;
+		float rs = 1f / Sqrt2;
+		float rc = 1f / Sqrt2;
 		xrotateMat(ref identity, rs, rc);
-		num = 1.7320508f;
-		float rs2 = -1f / num;
-		float rc2 = 1.41421354f / num;
+		float rs2 = -1f / Sqrt3;
+		float rc2 = Sqrt2 / Sqrt3;
 		yrotateMat(ref identity, rs2, rc2);
-		Vector3 a = new Vector3(0.38f, 0.6f, 0.02f);
-		Vector3 vector = identity.transpose * a;
-		float dx = vector.x / vector.z;
-		float dy = vector.y / vector.z;
+		Vector3 lum = new Vector3(RLUM, GLUM, BLUM);
+		Vector3 tiltedLum = identity.transpose * lum;
+		float dx = tiltedLum.x / tiltedLum.z;
+		float dy = tiltedLum.y / tiltedLum.z;
 		zshearMat(ref identity, dx, dy);
-		float rs3 = (float)Math.Sin((double)(rot * 0.0174532924f));
-		float rc3 = (float)Math.Cos((double)(rot * 0.0174532924f));
+		float rs3 = (float)Math.Sin(rot * Mathf.Deg2Rad);
+		float rc3 = (float)Math.Cos(rot * Mathf.Deg2Rad);
 		zrotateMat(ref identity, rs3, rc3);
 		// The shear and tilts must be undone in exact reverse order, or the result is not a pure
 		// rotation around the grey axis.
