@@ -462,7 +462,7 @@ public class GraphicsLayer : MonoBehaviour
         else
         {
             
-            go = (GameObject)Object.Instantiate(prefab);
+            go = Object.Instantiate(prefab);
 
             if (Application.isPlaying)
             {
@@ -679,7 +679,7 @@ public class GraphicsLayer : MonoBehaviour
         }
         fCameraRightBeforeMoving = fCurrCameraBorder;
         
-        float fObjMinY = float.MaxValue;
+        float fObjMinX = float.MaxValue;
         float fObjMaxX = float.MinValue;
         float fObjMaxY = float.MinValue;
 
@@ -690,21 +690,20 @@ public class GraphicsLayer : MonoBehaviour
 
             if (sr.sprite == null)
             {
-                // Despite its name, fObjMinY holds the minimum x of the bounds.
-                fObjMinY = Mathf.Min(fObjMinY, go.transform.position.x);
+                fObjMinX = Mathf.Min(fObjMinX, go.transform.position.x);
                 fObjMaxX = Mathf.Max(fObjMaxX, go.transform.position.x);
                 fObjMaxY = Mathf.Max(fObjMaxY, go.transform.position.y);
             }
             else
             {
-                fObjMinY = Mathf.Min(fObjMinY, sr.bounds.min.x);
+                fObjMinX = Mathf.Min(fObjMinX, sr.bounds.min.x);
                 fObjMaxX = Mathf.Max(fObjMaxX, sr.bounds.max.x);
                 fObjMaxY = Mathf.Max(fObjMaxY, sr.bounds.max.y);
             }
         }
 
         float fObjWidthAfterX = fObjMaxX - go.transform.position.x;
-        float fObjWidthBeforeX = go.transform.position.x - fObjMinY;
+        float fObjWidthBeforeX = go.transform.position.x - fObjMinX;
 
         // Objects wider than 20 units on the main layer are forced to y -4.
         if (fObjWidthAfterX > 20.0f || fObjWidthBeforeX > 20.0f)
@@ -724,11 +723,11 @@ public class GraphicsLayer : MonoBehaviour
 
         // Distance from the pivot back to the left edge, so the new object's left edge sits after
         // the gap.
-        float fObjWidthAfterPivot = ps.transform.position.x - fObjMinY;
+        float fObjWidthAfterPivot = ps.transform.position.x - fObjMinX;
 
         if (m_LastObject != null)
         {
-            fObjMinY = float.MaxValue;
+            fObjMinX = float.MaxValue;
             fObjMaxX = float.MinValue;
             fObjMaxY = float.MinValue;
 
@@ -741,13 +740,13 @@ public class GraphicsLayer : MonoBehaviour
 
                 if (sr.sprite == null)
                 {
-                    fObjMinY = Mathf.Min(fObjMinY, m_LastObject.transform.position.x);
+                    fObjMinX = Mathf.Min(fObjMinX, m_LastObject.transform.position.x);
                     fObjMaxX = Mathf.Max(fObjMaxX, m_LastObject.transform.position.x);
                     fObjMaxY = Mathf.Max(fObjMaxY, m_LastObject.transform.position.y);
                 }
                 else
                 {
-                    fObjMinY = Mathf.Min(fObjMinY, sr.bounds.min.x);
+                    fObjMinX = Mathf.Min(fObjMinX, sr.bounds.min.x);
                     fObjMaxX = Mathf.Max(fObjMaxX, sr.bounds.max.x);
                     fObjMaxY = Mathf.Max(fObjMaxY, sr.bounds.max.y);
                 }
