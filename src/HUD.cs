@@ -773,7 +773,7 @@ public class HUD : MonoBehaviour
         // edge. For example, with a text width of 200, spacing 100 and hearts shown, the edge
         // moves to 300 and the heart eases toward x=250. The order is heart, target, bubble,
         // wings.
-        float powerupx = 0f + ((RectTransform)m_ProgressText.rectTransform).sizeDelta.x;
+        float powerupx = 0f + m_ProgressText.rectTransform.sizeDelta.x;
 
 
 		Color color;

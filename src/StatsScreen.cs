@@ -74,7 +74,7 @@ public class StatsScreen : MonoBehaviour {
 		}
 		else {
 			// initiate a new one and make it a child of m_Content
-			GameObject newItem = Instantiate(m_StatItem.gameObject) as GameObject;
+			GameObject newItem = Instantiate(m_StatItem.gameObject);
 			theNewItem = newItem.GetComponent<RectTransform>();
 			theNewItem.SetParent(m_Content);
 			m_listStats.Add(theNewItem);

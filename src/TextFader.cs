@@ -25,7 +25,7 @@ public class TextFader : MonoBehaviour {
 	public bool StartFullyVisible = false;
 	// Use this for initialization
 	void Awake () {
-		m_Text = (GetComponentInChildren<Text>() as Text);
+		m_Text = GetComponentInChildren<Text>();
 		m_Color = m_Text.color;
 		if (StartFullyVisible) {
 			m_Color.a = 1.0f;
