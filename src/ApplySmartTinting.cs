@@ -48,14 +48,14 @@ public class ApplySmartTinting : MonoBehaviour
 		Vector4 curParams = TintingParams.m_CurParams;
 		// The w component carries saturation; it is sent separately and the vector's w is forced
 		// to 1.
-		float w = curParams.w;
+		float saturation = curParams.w;
 		curParams.w = 1f;
 		if (m_OverrideTexture != null)
 		{
 			for (int i = 0; i < m_arrRenderers.Length; i++)
 			{
 				m_MatPropertyBlocks[i].SetVector(TexLerpID, curParams);
-				m_MatPropertyBlocks[i].SetFloat(SaturationID, w);
+				m_MatPropertyBlocks[i].SetFloat(SaturationID, saturation);
 				m_MatPropertyBlocks[i].SetTexture(MainTexID, m_OverrideTexture);
 				m_arrRenderers[i].SetPropertyBlock(m_MatPropertyBlocks[i]);
 			}
@@ -65,14 +65,14 @@ public class ApplySmartTinting : MonoBehaviour
 			for (int j = 0; j < m_arrRenderers.Length; j++)
 			{
 				m_MatPropertyBlocks[j].SetVector(TexLerpID, curParams);
-				m_MatPropertyBlocks[j].SetFloat(SaturationID, w);
+				m_MatPropertyBlocks[j].SetFloat(SaturationID, saturation);
 				m_arrRenderers[j].SetPropertyBlock(m_MatPropertyBlocks[j]);
 			}
 		}
 		if (m_Material != null)
 		{
 			m_Material.SetVector(TexLerpID, curParams);
-			m_Material.SetFloat(SaturationID, w);
+			m_Material.SetFloat(SaturationID, saturation);
 		}
 	}
 
@@ -82,12 +82,10 @@ public class ApplySmartTinting : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		Vector4 value = new Vector4(1f, 1f, 1f, 1f);
-		float value2 = 1f;
-		if ((bool)m_Material)
+		if (m_Material)
 		{
-			m_Material.SetVector(TexLerpID, value);
-			m_Material.SetFloat(SaturationID, value2);
+			m_Material.SetVector(TexLerpID, new Vector4(1f, 1f, 1f, 1f));
+			m_Material.SetFloat(SaturationID, 1f);
 		}
 	}
 }
