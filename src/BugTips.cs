@@ -43,12 +43,11 @@ public class BugTips : MySingleton<BugTips> {
 		if (Tutorial.instance.m_ShowFirstTutorial && !Tutorial.instance.m_Complete)
 			return;
 		
-		// True means the tip was already seen, in any session or in this one. The name reads
-		// inverted.
-		bool bShowThisTip = (StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)type] || 
+		// True means the tip was already seen, in any session or in this one.
+		bool bTipAlreadyShown = (StatsManager.instance.m_AllTimeStats.m_BugTipShown[(int)type] || 
 							StatsManager.instance.m_SessionStats.m_BugTipShown[(int)type]);
 		
-		if (!bShowThisTip && !m_bTipIsShowing && !m_bSuspendFurtherBugTips)
+		if (!bTipAlreadyShown && !m_bTipIsShowing && !m_bSuspendFurtherBugTips)
 		{
 			StartCoroutine("ShowTip", type);	
 		} 
