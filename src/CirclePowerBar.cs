@@ -133,13 +133,12 @@ public class CirclePowerBar : MySingleton<CirclePowerBar>
             PerCharge = LastCharge;
         }
 	
-        float success = PerCharge;
 		float exp = PerCharge * 4;
 		// The inner ring fills in quarter steps rounded up. For example, 0.3 gives 0.5.
 		int iExp = Mathf.CeilToInt(exp);
         exp = iExp / 4f;
         InnerFull.fillAmount = exp;
-        OuterFull.fillAmount = success;
+        OuterFull.fillAmount = PerCharge;
 		
 		
 		Bounds Current;

@@ -96,7 +96,7 @@ public class PoemManager : MonoBehaviour
     {
         Frog.OnSceneReset -= OnSceneReset;
     }
-    void InsertLayerAfterCurrentLayer(GraphicsLayer _l)
+    void InsertLayerAfterCurrentLayer(GraphicsLayer newLayer)
     {
         GraphicsLayer prev = BasePlatformsLayer;
         while (prev != null && prev.m_Disabled)
@@ -106,10 +106,10 @@ public class PoemManager : MonoBehaviour
 
         if (prev != null)
         {
-            _l.enabled = true;
-            _l.m_Disabled = false;
+            newLayer.enabled = true;
+            newLayer.m_Disabled = false;
 
-            prev.LayerChain_AddBefore(_l, true);
+            prev.LayerChain_AddBefore(newLayer, true);
         }
         else
         {
@@ -279,9 +279,7 @@ public class PoemManager : MonoBehaviour
                 m_Text.text += "<color=#" + FormatColor(c) + ">" + m_OriginalString.Substring(w.start, w.length) + "</color>";
             }
 
-            Frog gm_Frog = Frog.GetMainFrog();
-
-            gm_Frog.GetNormalFrogFrame();
+            Frog.GetMainFrog().GetNormalFrogFrame();
         }
     }
     string FormatColor(Color c)
