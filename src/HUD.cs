@@ -242,14 +242,14 @@ public class HUD : MonoBehaviour
 
     private IEnumerator MissionIconBarAnimation(int icon)
     {
-        float alpha = 0f;
+        float fill = 0f;
         // This fills over about 1 s of unscaled time, so it still runs while paused. The last
         // frame can set a fill just above 1.
-        while (alpha < 1f)
+        while (fill < 1f)
         {
-            alpha += Time.unscaledDeltaTime;
+            fill += Time.unscaledDeltaTime;
 
-            m_arrMissionIconBars[icon].fillAmount = alpha;
+            m_arrMissionIconBars[icon].fillAmount = fill;
 
             yield return null;
         }
@@ -432,10 +432,10 @@ public class HUD : MonoBehaviour
             {
                 // Each root's first child must contain "Bar" and optionally "Description". Without
                 // a bar, that slot is nulled and skipped by UpdateMissions.
-                Transform paper = m_arrMissionIconRoots[i].GetChild(0).Find("Bar");
-                if (paper != null)
+                Transform barObj = m_arrMissionIconRoots[i].GetChild(0).Find("Bar");
+                if (barObj != null)
                 {
-                    m_arrMissionIconBars[i] = paper.GetComponent<Image>();
+                    m_arrMissionIconBars[i] = barObj.GetComponent<Image>();
                 }
                 else
                 {

@@ -215,15 +215,15 @@ public class Menu : MonoBehaviour
 		{
 			BaseMission m = m_listMissionsCompleteThisSession[i];
 			m_SummaryCurrentMissionIndex = i;
-			MissionLevel l = m.GetComponent<MissionLevel>();
+			MissionLevel missionLevel = m.GetComponent<MissionLevel>();
 			// Missions whose MissionLevel index is 0 get no icon in the summary.
-			if (l.m_LevelIndex == 0)
+			if (missionLevel.m_LevelIndex == 0)
 			{
 				continue;
 			}
 
 			// First set is parent
-			l.MoveIconForSummary(m, m_SummaryMissionIconRoot);
+			missionLevel.MoveIconForSummary(m, m_SummaryMissionIconRoot);
 
 			// Then start anim
 			m_Animator.SetBool("ShowMissionIconSummary", true);
@@ -263,7 +263,7 @@ public class Menu : MonoBehaviour
 					}
 					yield return null;
 				}
-				l.RestoreIconFromSummary(m);
+				missionLevel.RestoreIconFromSummary(m);
 			}
 		}
 		m_bSummaryMissionsDone = true;
@@ -536,8 +536,8 @@ public class Menu : MonoBehaviour
 		m_Animator.SetBool("ShowMissionIconSummary", false);
 		if (LastMissionIconInSummary != null)
 		{
-			MissionLevel l = LastMissionIconInSummary.GetComponent<MissionLevel>();
-			l.RestoreIconFromSummary(LastMissionIconInSummary);
+			MissionLevel missionLevel = LastMissionIconInSummary.GetComponent<MissionLevel>();
+			missionLevel.RestoreIconFromSummary(LastMissionIconInSummary);
 		}
 		MusicManager.instance.PlayGeneralClip(m_SummeryOutClip);
 		m_Animator.SetTrigger("EndSummary");
