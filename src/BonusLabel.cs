@@ -32,10 +32,10 @@ public class BonusLabel : MonoBehaviour {
 		
 		if(LastBonusLabel)
 		{
-			Vector3 v1 = LastBonusLabel.transform.position;
+			Vector3 lastLabelPos = LastBonusLabel.transform.position;
 			// A label within 0.2 viewport width of the previous one is pushed at least 0.12 below
 			// it, so they do not overlap.
-			if(Mathf.Abs(v1.x - vCurPos.x) < 0.2f)
+			if(Mathf.Abs(lastLabelPos.x - vCurPos.x) < 0.2f)
 			{
 				vCurPos.y = Mathf.Min (vCurPos.y, LastBonusLabel.transform.position.y + OffsetFromLastLabel );
 				transform.position = vCurPos;

@@ -433,17 +433,17 @@ public class ParallaxSprite : MonoBehaviour
 				return;
 			}
 		}
-		FrogCamera instance = MySingleton<FrogCamera>.instance;
+		FrogCamera frogCamera = MySingleton<FrogCamera>.instance;
 		Vector3 delta;
 		if (this.bFirstTimeUpdate)
 		{
 			// On the first update the camera's total movement is used so a freshly placed layer
 			// catches up to where it would be.
-			delta = instance.m_TotalDeltaMovement;
+			delta = frogCamera.m_TotalDeltaMovement;
 		}
 		else
 		{
-			delta = instance.m_DeltaMovement;
+			delta = frogCamera.m_DeltaMovement;
 		}
 		if (this.SkyScaleY)
 		{
@@ -518,9 +518,9 @@ public class ParallaxSprite : MonoBehaviour
 			}
 			else
 			{
-				Color color2 = this.m_arrRenderers[0].color;
-				color2.a = Mathf.Clamp01(color2.a + Time.deltaTime);
-				this.m_arrRenderers[0].color = color2;
+				Color color = this.m_arrRenderers[0].color;
+				color.a = Mathf.Clamp01(color.a + Time.deltaTime);
+				this.m_arrRenderers[0].color = color;
 			}
 			Vector3 anchorPosition = MySingleton<FrogCamera>.instance.m_Transform.position;
 			anchorPosition.z = 0f;

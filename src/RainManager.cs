@@ -47,10 +47,10 @@ public class RainManager : MySingleton<RainManager>
 		}
 
 
-		ParticleSystem.EmissionModule RainCircleParticles = m_RainCircleParticles.emission;
+		ParticleSystem.EmissionModule rainCircleEmission = m_RainCircleParticles.emission;
         // Starts the ring particles with no emission; Update sets the real rate from the rain
         // amount.
-        RainCircleParticles.rate = new ParticleSystem.MinMaxCurve(0.0f);
+        rainCircleEmission.rate = new ParticleSystem.MinMaxCurve(0.0f);
 
 
 		m_TimeToThunder = 0f;
