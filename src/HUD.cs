@@ -669,13 +669,13 @@ public class HUD : MonoBehaviour
 
 	public void UpdateWings(int count)
 	{
-		bool bump = false;
-        // This bumps when there was no count before or the count did not rise. The text is only
+		bool bSmallBump = false;
+        // Small bump when there was no count before or the count did not rise. The text is only
         // ever written from count.ToString() or cleared, so int.Parse reads back the previous
         // count.
         if (WingText.text == string.Empty || count <= int.Parse(WingText.text))
 		{
-			bump = true;
+			bSmallBump = true;
 		}
 
 		// Zero or negative counts clear the text and hide the icon.
@@ -690,15 +690,15 @@ public class HUD : MonoBehaviour
 			bShowWings = false;
 		}
 
-		Wing.GetComponent<UIScaleBumper>().Bump(bump);
+		Wing.GetComponent<UIScaleBumper>().Bump(bSmallBump);
     }
 
 	public void UpdateBubbles(int count)
 	{
-		bool bump = false;
+		bool bSmallBump = false;
 		if (BubbleText.text == string.Empty || count <= int.Parse(BubbleText.text))
 		{
-			bump = true;
+			bSmallBump = true;
 		}
 
 		if(count > 0)
@@ -712,15 +712,15 @@ public class HUD : MonoBehaviour
 			bShowBubble = false;
 		}
 
-        Bubble.GetComponent<UIScaleBumper>().Bump(bump);
+        Bubble.GetComponent<UIScaleBumper>().Bump(bSmallBump);
 	}
 
 	public void UpdateHearts(int count)
 	{
-		bool bump = false;
+		bool bSmallBump = false;
 		if (HeartText.text == string.Empty || count <= int.Parse(HeartText.text))
 		{
-			bump = true;
+			bSmallBump = true;
 		}
 
 		if(count > 0)
@@ -734,15 +734,15 @@ public class HUD : MonoBehaviour
 			bShowHeart = false;
 		}
 
-		Heart.GetComponent<UIScaleBumper>().Bump(bump);
+		Heart.GetComponent<UIScaleBumper>().Bump(bSmallBump);
 	}
 
 	public void UpdateTarget(int count)
 	{
-		bool bump = false;
+		bool bSmallBump = false;
 		if (TargetText.text == string.Empty || count <= int.Parse(TargetText.text))
 		{
-			bump = true;
+			bSmallBump = true;
 		}
 
 		if(count > 0)
@@ -756,7 +756,7 @@ public class HUD : MonoBehaviour
 			bShowTarget = false;
 		}
 
-		Target.GetComponent<UIScaleBumper>().Bump(bump);
+		Target.GetComponent<UIScaleBumper>().Bump(bSmallBump);
 	}
 
 	private float HeartVel = 0;
