@@ -140,10 +140,10 @@ namespace Host
             waterLayer.WaterScaleY = true;
             var pivot = Make("MoonPivot", SceneRoot.transform);
             var moon = MakeSprite(pivot, "Moon", 1.5f, 1.5f, "Moon", 0f, 6f);
-            var m = Moon = moon.gameObject.AddComponent<Moon>();
-            m.m_MoonSprite = moon;
-            m.m_MoonGraphics = moon.sprite;
-            m.m_SunGraphics = Sprite.Create("Sun", 1.5f, 1.5f);
+            Moon = moon.gameObject.AddComponent<Moon>();
+            Moon.m_MoonSprite = moon;
+            Moon.m_MoonGraphics = moon.sprite;
+            Moon.m_SunGraphics = Sprite.Create("Sun", 1.5f, 1.5f);
         }
 
         // The poem: its words appear one a jump in a text of the HUD.

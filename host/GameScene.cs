@@ -300,13 +300,13 @@ namespace Host
             HUDCanvas.AddComponent<CanvasScaler>();
             var menuRaycaster = HUDCanvas.AddComponent<GraphicRaycaster>();
 
-            var c = HUDController = new RuntimeAnimatorController("HUD");
-            c.Bools("ShowBigMissionIcons", "ShowHTP", "EndScreen", "CleanScreen", "SettingsMenu", "StatsMenu", "ToadSelectMenu", "LeaderMenu", "CreditsMenu", "ShowMissionIconSummary")
+            HUDController = new RuntimeAnimatorController("HUD");
+            HUDController.Bools("ShowBigMissionIcons", "ShowHTP", "EndScreen", "CleanScreen", "SettingsMenu", "StatsMenu", "ToadSelectMenu", "LeaderMenu", "CreditsMenu", "ShowMissionIconSummary")
                 .Trigger("AchieveMission1", "AchieveMission2", "AchieveMission3", "LevelCleared", "EndSummary", "RankUp");
-            c.AddLayer("Tips").AddState("NoTip");
-            c.AddLayer("HowToPlay").AddState("Small", 0.25f);
-            c.AddLayer("Missions").AddState("Start", 0.25f);
-            var menu = c.AddLayer("Menu");
+            HUDController.AddLayer("Tips").AddState("NoTip");
+            HUDController.AddLayer("HowToPlay").AddState("Small", 0.25f);
+            HUDController.AddLayer("Missions").AddState("Start", 0.25f);
+            var menu = HUDController.AddLayer("Menu");
             // The end screen: after the score summary, EndScreenMenu shows the panel and its clip's event lets the buttons work.
             menu.AddState("Default", 0.25f).SetActive("EndScreen", false);
             menu.AddState("ScoreSummary", 0.5f);
@@ -315,11 +315,11 @@ namespace Host
             menu.AddTransition("ScoreSummary", "EndScreenMenu", 0.25f).When("EndSummary");
             menu.AddTransition("EndScreenMenu", "Default", 0.1f).When("EndScreen", false);
             menu.AddTransition("ScoreSummary", "Default", 0.1f).When("EndScreen", false);
-            c.AddLayer("Layer4").AddState("Idle");
-            c.AddLayer("Layer5").AddState("Idle");
-            c.AddLayer("RankUp").AddState("Idle");
-            c.AddLayer("IconSummary").AddState("Idle");
-            HUDCanvas.AddComponent<Animator>().runtimeAnimatorController = c;
+            HUDController.AddLayer("Layer4").AddState("Idle");
+            HUDController.AddLayer("Layer5").AddState("Idle");
+            HUDController.AddLayer("RankUp").AddState("Idle");
+            HUDController.AddLayer("IconSummary").AddState("Idle");
+            HUDCanvas.AddComponent<Animator>().runtimeAnimatorController = HUDController;
 
             HUD = HUDCanvas.AddComponent<HUD>();
             Menu = HUDCanvas.AddComponent<Menu>();
