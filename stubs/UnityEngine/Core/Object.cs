@@ -85,7 +85,7 @@ namespace UnityEngine
     {
         internal static Object Clone(Object original)
         {
-            if (IsNullObj(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original is GameObject g ? g : original is Component c ? c.gameObject : null;
             if (srcRoot == null) return original; // assets (sprites, clips, materials) are shared as they are
             var map = new Dictionary<Object, Object>();
@@ -99,8 +99,6 @@ namespace UnityEngine
             EngineHost.ActivateNew(root);
             return map[original];
         }
-
-        static bool IsNullObj(Object o) { return Object.IsNull(o); }
 
         static GameObject CloneObjects(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
