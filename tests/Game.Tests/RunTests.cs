@@ -27,7 +27,7 @@ namespace Game.Tests
             for (int i = 0; i < max && !done(); i++) Play.Frames(1);
         }
 
-        // From a platform (2.2 to 2.6 wide, gaps of 2 to 2.5), `hold 20` falls short of the next one.
+        // From a platform (2.2 to 2.6 wide, gaps of 2 to 2.5), `hold 24` falls short of the next one.
         static void FallShort(Frog frog)
         {
             Play.Run("hold 24");
