@@ -327,8 +327,7 @@ public class Frog : MySingleton<Frog>
 	{
 		// 0 at launch speed, 0.5 at the top of the jump, and 1 when falling at launch speed. A
 		// zero max speed divides by zero and gives NaN.
-		float res = Mathf.Clamp01(((1 - m_Velocity.y / m_fMaxJumpVel)) * 0.5f);
-		return res;
+		return Mathf.Clamp01(((1 - m_Velocity.y / m_fMaxJumpVel)) * 0.5f);
 	}
     public float m_JumpSpeedup = 1.0f;
 	public float m_FrogJumpScale = 1.7f;
@@ -358,7 +357,7 @@ public class Frog : MySingleton<Frog>
 	private float m_fSquishVelocity;
 	public float m_NormalizedSquish;
 	
-    private Vector3 m_vStartingUp;
+    private Vector3 m_vTargetUp;
     public Vector2 m_JumpOutVector = new Vector2( 1, 2 );
 	[HideInInspector]
     public Vector3 m_LastJumpPosition;
@@ -497,7 +496,7 @@ public class Frog : MySingleton<Frog>
     {
         m_Velocity = new Vector2(0f, 0f);
 
-        m_vStartingUp = m_Transform.up;
+        m_vTargetUp = m_Transform.up;
 
         m_UIButtonSource = gameObject.AddComponent<AudioSource>();
         m_ChargeSource = gameObject.AddComponent<AudioSource>();
@@ -861,7 +860,7 @@ public class Frog : MySingleton<Frog>
 			// Converts the chosen step back to a charge. For example, m_MaxCharge 1.5 and
 			// m_MinCharge 0.04 give a range of 1.2 down to 0.08; step 2 gives 1.2 - 1.12 * 0.2 =
 			// 0.976.
-			m_ChargingTime = MaxChargeTemp - (MaxChargeTemp - MinChargeTemp) * ((float)ClosestTo1 / 10f);
+			m_ChargingTime = MaxChargeTemp - (MaxChargeTemp - MinChargeTemp) * (ClosestTo1 / 10f);
 		}
 
         m_bJumping = true;
@@ -1312,22 +1311,22 @@ public class Frog : MySingleton<Frog>
 				// The physics might not simulate in a constant framerate.
 				// Whenever the square decides to simulate there might have been many frames of time that have passed.
 				// In order to fix it we collect all the time since the last physics simulation ended and simulate until we're caught up with current time.
-				float m_Stiffness = 350f;
-				float m_Damping = 15f;
-                float m_TimeToAdvance = Time.fixedDeltaTime;
+				float fStiffness = 350f;
+				float fDamping = 15f;
+                float fTimeToAdvance = Time.fixedDeltaTime;
 				m_fSquishSimulationTime += Time.deltaTime;
 				// Runs a spring at fixed steps until it catches up with real time, so the bounce
 				// back to a squash of 1 behaves the same at any frame rate. Velocity and amount
 				// are clamped to keep it stable.
-				while (m_fSquishSimulationTime > m_TimeToAdvance)
+				while (m_fSquishSimulationTime > fTimeToAdvance)
 				{
-					float acceleration = ((1f - m_SquishAmount) * m_Stiffness) - (m_fSquishVelocity * m_Damping);
-					m_fSquishVelocity += acceleration * m_TimeToAdvance;
+					float acceleration = ((1f - m_SquishAmount) * fStiffness) - (m_fSquishVelocity * fDamping);
+					m_fSquishVelocity += acceleration * fTimeToAdvance;
 					m_fSquishVelocity = Mathf.Clamp(m_fSquishVelocity, -20f, 50f);
-					m_SquishAmount += m_fSquishVelocity * m_TimeToAdvance;
+					m_SquishAmount += m_fSquishVelocity * fTimeToAdvance;
 					m_SquishAmount = Mathf.Clamp(m_SquishAmount, 0.1f, 3f);
 
-					m_fSquishSimulationTime -= m_TimeToAdvance;
+					m_fSquishSimulationTime -= fTimeToAdvance;
 				}
             }
 
@@ -1672,34 +1671,34 @@ public class Frog : MySingleton<Frog>
 
     public void SpecialScoreEvent(int ScoreEvent)
     {
-        // Oxx is 0, so every event currently adds 0 points.
-        int Oxx = 0;
+        // BasePoints is 0, so every event currently adds 0 points.
+        int BasePoints = 0;
         int points = 0;
         switch (ScoreEvent)
         {
             case 1: //normal jump
-                points = Oxx;
+                points = BasePoints;
                 break;
             case 2: //wings
-                points = Oxx * 3;
+                points = BasePoints * 3;
                 break;
             case 3: //balloon
-                points = Oxx * 2;
+                points = BasePoints * 2;
                 break;
             case 4: //short jump to very narrow platform
-                points = Oxx * 5;
+                points = BasePoints * 5;
                 break;
             case 5:
-                points = Oxx * 8;
+                points = BasePoints * 8;
                 break;
             case 6:
-                points = Oxx * 10;
+                points = BasePoints * 10;
                 break;
             case 7:
-                points = Oxx * 15;
+                points = BasePoints * 15;
                 break;
             case 8: //kill owl with tongue
-                points = Oxx * 25;
+                points = BasePoints * 25;
                 break;
         }
         Score += points;
@@ -1729,7 +1728,7 @@ public class Frog : MySingleton<Frog>
 		if (CollisionNormalAccumulator.magnitude > 0.1f)
 			CollisionNormalAccumulator.Normalize();
 		else
-			CollisionNormalAccumulator = m_vStartingUp;
+			CollisionNormalAccumulator = m_vTargetUp;
 
 		float fMaxFriction = 6;
 		
@@ -1752,8 +1751,8 @@ public class Frog : MySingleton<Frog>
 		m_Collider2D.sharedMaterial.friction = fMaxFriction;
 		// The target up direction leans toward vertical while friction is on (6 / 3 = 2 is added
 		// to y), which keeps the toad fairly upright on slopes.
-		m_vStartingUp = new Vector3(CollisionNormalAccumulator.x, CollisionNormalAccumulator.y + fMaxFriction / 3f, 0.0f);
-		m_vStartingUp.Normalize();
+		m_vTargetUp = new Vector3(CollisionNormalAccumulator.x, CollisionNormalAccumulator.y + fMaxFriction / 3f, 0.0f);
+		m_vTargetUp.Normalize();
 		// Cleared after use so the next frame only counts normals from new contacts.
 		CollisionNormalAccumulator = new Vector2(0.0f, 0.0f);
 		bHadFixedUpdate = false;
@@ -1958,14 +1957,14 @@ public class Frog : MySingleton<Frog>
 			// about 0.71 of the full-charge strength.
 			float JumpStrengthTemp = GetCurrenJumpForceAmount();
 
-			Vector2 v2TestVelocity = m_JumpOutVector * JumpStrengthTemp;
+			Vector2 v2JumpForce = m_JumpOutVector * JumpStrengthTemp;
 			// AddForce in the default force mode is scaled by the fixed step, so dividing by it
 			// turns the jump vector into a one-step velocity change of m_JumpOutVector * strength
 			// (scaled by the body's mass).
-			v2TestVelocity /= Time.fixedDeltaTime;
+			v2JumpForce /= Time.fixedDeltaTime;
 
 			m_bInWater = false;
-			m_RigidBody2D.AddForce(v2TestVelocity);
+			m_RigidBody2D.AddForce(v2JumpForce);
 			// Keeps landing checks and water entry from firing in the frames before the velocity
 			// takes effect; LateUpdate clears it again.
 			m_bJustAddedForce = true;
@@ -1978,7 +1977,7 @@ public class Frog : MySingleton<Frog>
 			{
 				// Pushes the platform back with the opposite force at the toad's feet, so jumping
 				// rocks the platform it leaves.
-				m_CollidingPlatform.GetComponent<Rigidbody2D>().AddForceAtPosition(-v2TestVelocity, m_Transform.position);
+				m_CollidingPlatform.GetComponent<Rigidbody2D>().AddForceAtPosition(-v2JumpForce, m_Transform.position);
 				m_TimeSinceLostCollision = -1;
 				m_PrevPlatform = m_CollidingPlatform.GetComponent<Platform>();
 				// Collision is dropped in the same step that the force is applied, so the next
@@ -2028,8 +2027,7 @@ public class Frog : MySingleton<Frog>
 			Vector2 Force = new Vector2(0f, fDepth * 20f);
 			m_RigidBody2D.AddForce(Force);
 
-			Vector2 Force2 = new Vector2(5.0f, 0f);
-			m_RigidBody2D.AddForce(Force2);
+			m_RigidBody2D.AddForce(new Vector2(5.0f, 0f));
 
 			if (!m_bJumping || m_Velocity.y < 0)
 			{
@@ -2071,8 +2069,8 @@ public class Frog : MySingleton<Frog>
         }
 
 		// The cross product's z sign tells which way to rotate so the toad's up points along
-		// m_vStartingUp; the torque size scales with that misalignment.
-		Vector3 v3AngularDirection = Vector3.Cross(m_Transform.up, m_vStartingUp);
+		// m_vTargetUp; the torque size scales with that misalignment.
+		Vector3 v3AngularDirection = Vector3.Cross(m_Transform.up, m_vTargetUp);
 		m_RigidBody2D.AddTorque(v3AngularDirection.z * 10 * m_FrogGlobalScale);
 		
         m_Velocity = m_RigidBody2D.velocity;
