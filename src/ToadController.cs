@@ -180,14 +180,14 @@ public class ToadController : MySingleton<ToadController>
 
             // Cache History
             float swipeMin = m_SwipeMinimum_cm / 2.54f;
-            bool isNewFinger = false;
+            bool isKnownFinger = false;
 
             for (int cacheIndex = 0; cacheIndex < m_FingersHistoryList.Count; cacheIndex++)
             {
                 FingerHistory fh = m_FingersHistoryList[cacheIndex];
                 if (m_FingersHistoryList[cacheIndex].fingerId == tempTouch.fingerId)
                 {
-                    isNewFinger = true;
+                    isKnownFinger = true;
 
                     fh.totalTime += Time.unscaledDeltaTime;
                     fh.history_idx += 1;
@@ -360,7 +360,7 @@ public class ToadController : MySingleton<ToadController>
 
             } // for [cached finger index]
 
-            if (isNewFinger == false && tempTouch.phase == TouchPhase.Began)
+            if (isKnownFinger == false && tempTouch.phase == TouchPhase.Began)
             {
                 m_bDuringSwipe = true;
 
