@@ -131,11 +131,11 @@ public class Tongue : MySingleton<Tongue>
 			// Unparenting briefly gives the tongue an absolute scale that is not multiplied by the
 			// parent's scale; the parent is first reset to 1 so that reattaching keeps the world
 			// scale equal to TongueScale.
-			Transform de = transform.parent;
+			Transform parent = transform.parent;
             transform.parent.localScale = new Vector3(1, 1, 1);
             transform.parent = null;
             transform.localScale = new Vector3(TongueScale, TongueScale * 0.75f, TongueScale);
-            transform.parent = de;
+            transform.parent = parent;
 
             // ToungeHotspots must have at least as many entries as sprites, since both are indexed
             // by iCurSprite.
@@ -206,9 +206,7 @@ public class Tongue : MySingleton<Tongue>
 		float fToBugAngle = -Vector2.Angle(Direction, new Vector2(1.0f, 0.0f)) *
 				Mathf.Sign(Vector3.Cross(Direction, new Vector3(1.0f, 0.0f, 0.0f)).z);
 
-		float fCurAngle = fTargetAngle;
-
-		float fAngleDiff = Mathf.DeltaAngle(fCurAngle, fToBugAngle);
+		float fAngleDiff = Mathf.DeltaAngle(fTargetAngle, fToBugAngle);
 
 		// Aim assist only bends the tongue toward bugs within m_AimAssistAngle degrees of the
 		// current aim, and it is cleared again at the end of every LateUpdate, so BugNearby has to
