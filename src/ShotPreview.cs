@@ -63,9 +63,9 @@ public class ShotPreview : MySingleton<ShotPreview>
 		}
 		Vector3 vel = new Vector3(frog.m_JumpOutVector.x, frog.m_JumpOutVector.y, 0) * fSpeed;
 
-		// Velocity divided by mass, so accel is actually the launch velocity of an impulse and is
+		// Velocity divided by mass, so curVel is the launch velocity of an impulse and is
 		// updated with gravity and drag each step.
-		Vector3 accel = vel / body.mass;
+		Vector3 curVel = vel / body.mass;
 		Vector3 pos = frog.m_Transform.position;
 
 		Vector3 prevRealPos = pos;
@@ -81,7 +81,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 
 		float fTimeDelta = Time.fixedDeltaTime;
 
-		Vector3 trueVel = new Vector3(0, 0, 0);
+		Vector3 stepMove = new Vector3(0, 0, 0);
 		float fTrueDist = 0;
 
 		if (!bSilent)
@@ -124,11 +124,11 @@ public class ShotPreview : MySingleton<ShotPreview>
 			{
 				prevRealPos = pos;
 				Vector3 grav = Physics2D.gravity * body.gravityScale;
-				accel += grav * fTimeDelta;
-				accel *= Mathf.Clamp01(1 - fTimeDelta * body.drag);
-				trueVel = accel * fTimeDelta + 0.5f * grav * fTimeDelta * fTimeDelta;
-				pos += trueVel;
-				fTrueDist = trueVel.magnitude;
+				curVel += grav * fTimeDelta;
+				curVel *= Mathf.Clamp01(1 - fTimeDelta * body.drag);
+				stepMove = curVel * fTimeDelta + 0.5f * grav * fTimeDelta * fTimeDelta;
+				pos += stepMove;
+				fTrueDist = stepMove.magnitude;
 				nextDistance += fTrueDist;
 				totalDistance += fTrueDist;
 			}
@@ -283,8 +283,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 		// lingers longer during the jump.
 		m_fLineIntensity = Mathf.Clamp01(m_fLineIntensity);
 
-		Color start = m_Color;
-		start = MySingleton<TimeOfDayManager>.instance.m_ShotLineColor;
+		Color start = MySingleton<TimeOfDayManager>.instance.m_ShotLineColor;
 		start.a *= m_fLineIntensity;
 		Color end = start;
 
