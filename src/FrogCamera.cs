@@ -122,12 +122,12 @@ public class FrogCamera : MySingleton<FrogCamera>
 
 		// The follow position is worked out and clamped here, but the camera then goes back to the
 		// start menu position, and only m_CurrentPosition and m_PrevPos keep the result.
-		Vector3 zoomArea = m_FollowTarget.position;
+		Vector3 followPos = m_FollowTarget.position;
 
         m_CurFrogPosInCamSpace = m_FrogPosInCameraSpace;
 		Vector3 viewportDesired = m_Camera.ViewportToWorldPoint(m_FrogPosInCameraSpace);
 
-		Vector3 diff = viewportDesired - zoomArea;
+		Vector3 diff = viewportDesired - followPos;
 		diff.z = 0;
 		Vector3 desired = m_Transform.position - diff;
 
@@ -338,7 +338,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 		}
 		else
 		{
-			Vector3 zoomArea = m_FollowTarget.position;
+			Vector3 followPos = m_FollowTarget.position;
 
         	Vector3 DeltaVelocity = (Vector3)MySingleton<Frog>.instance.GetVelocity() - m_ToadLastVelocity;
 			m_ToadLastVelocity = MySingleton<Frog>.instance.GetVelocity();
@@ -346,12 +346,12 @@ public class FrogCamera : MySingleton<FrogCamera>
 			m_CurrentVelocity += DeltaVelocity * 0.0f;
 
             float fLimitY = -2;
-            if (zoomArea.y > fLimitY && !MySingleton<Frog>.instance.m_GoldenWings && !MySingleton<Frog>.instance.m_InCave)
+            if (followPos.y > fLimitY && !MySingleton<Frog>.instance.m_GoldenWings && !MySingleton<Frog>.instance.m_InCave)
             {
                 m_CurFrogPosInCamSpace = m_FrogPosInCameraSpace;
                 // The higher the frog is above y = -2, the further up the screen it is placed,
                 // rising 0.05 per unit with a cap of 0.7.
-                m_CurFrogPosInCamSpace.y += (zoomArea.y - fLimitY) * 0.05f;
+                m_CurFrogPosInCamSpace.y += (followPos.y - fLimitY) * 0.05f;
                 m_CurFrogPosInCamSpace.y = Mathf.Min(m_CurFrogPosInCamSpace.y, 0.7f);
             }
             else
@@ -385,7 +385,7 @@ public class FrogCamera : MySingleton<FrogCamera>
             
             Vector3 newFollowTarget = m_Camera.ViewportToWorldPoint(m_CurFrogPosInCamSpace);
 
-            Vector3 diff = newFollowTarget - zoomArea;
+            Vector3 diff = newFollowTarget - followPos;
 
             diff.z = 0;
 
@@ -549,10 +549,7 @@ public class FrogCamera : MySingleton<FrogCamera>
             // display two fractional digits (f2 format)
             float fFps = accum / frames;
 
-            string format = System.String.Format("{0:F2} FPS ", fFps);
-
-
-            m_FPSText.text = format;
+            m_FPSText.text = System.String.Format("{0:F2} FPS ", fFps);
 
             timeleft = updateInterval;
             accum = 0.0F;
