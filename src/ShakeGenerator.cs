@@ -23,32 +23,32 @@ public class ShakeGenerator : MonoBehaviour
 
         for (int i = 0; i < num_samples; ++i)
         {
-            float F = (float)i / (float)(num_samples - 1);
-            float G = Random.value * 2f - 1f;
+            float fFraction = (float)i / (float)(num_samples - 1);
+            float fRandom = Random.value * 2f - 1f;
 
-            float rev_F = 1f - F;
-            float H = G * amplitude * rev_F;
-            float T = F * fTime;
-            arrXframes[i].value = H;
-            arrXframes[i].time = T;
+            float fRemaining = 1f - fFraction;
+            float fValue = fRandom * amplitude * fRemaining;
+            float fKeyTime = fFraction * fTime;
+            arrXframes[i].value = fValue;
+            arrXframes[i].time = fKeyTime;
 
-            G = Random.value * 2f - 1f;
-            H = G * amplitude * rev_F;
-            arrYframes[i].value = H;
-            arrYframes[i].time = T;
+            fRandom = Random.value * 2f - 1f;
+            fValue = fRandom * amplitude * fRemaining;
+            arrYframes[i].value = fValue;
+            arrYframes[i].time = fKeyTime;
                  
             //2) set the tangent or not
             if (i > 0)
             {
                 // Both tangents at each joint share the segment slope, so the curve is piecewise
                 // linear. An fTime of 0 gives a zero time step here.
-                float J = ((arrXframes[i].value - arrXframes[i - 1].value) / (arrXframes[i].time - arrXframes[i - 1].time));
-                arrXframes[i - 1].outTangent = J;
-                arrXframes[i].inTangent = J;
+                float fSlope = ((arrXframes[i].value - arrXframes[i - 1].value) / (arrXframes[i].time - arrXframes[i - 1].time));
+                arrXframes[i - 1].outTangent = fSlope;
+                arrXframes[i].inTangent = fSlope;
 
-                J = ((arrYframes[i].value - arrYframes[i-1].value) / (arrYframes[i].time - arrYframes[i - 1].time));
-                arrYframes[i - 1].outTangent = J;
-                arrYframes[i].inTangent = J;
+                fSlope = ((arrYframes[i].value - arrYframes[i-1].value) / (arrYframes[i].time - arrYframes[i - 1].time));
+                arrYframes[i - 1].outTangent = fSlope;
+                arrYframes[i].inTangent = fSlope;
             }
         }
         //Set the animation Curve
@@ -71,9 +71,7 @@ public class ShakeGenerator : MonoBehaviour
             fTime = m_CurveLength;
         }
             
-        Vector2 shake_vec = new Vector2(m_ShakeX.Evaluate(fTime), m_ShakeY.Evaluate(fTime));
-
-        return shake_vec;
+        return new Vector2(m_ShakeX.Evaluate(fTime), m_ShakeY.Evaluate(fTime));
     }
 
 }
