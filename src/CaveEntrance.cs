@@ -7,27 +7,27 @@ public class CaveEntrance : OptionalElement
 
 	public override bool CheckForRemoval()
 	{
-		bool flag = false;
+		bool bRemove = false;
 		if (MySingleton<Frog>.instance.m_fGameProgress < m_MinCaveDist)
 		{
-			flag = true;
+			bRemove = true;
 		}
 		// Base chance 0.5, divided by 3 after a cave was entered and by (caves so far + 1).
 		// Example: entered once with one cave section: 0.5/3/2 ≈ 0.083.
-		float num = 0.5f;
+		float fKeepChance = 0.5f;
 		if (MySingleton<Frog>.instance.m_EnteredCaveThisGo)
 		{
-			num /= 3f;
+			fKeepChance /= 3f;
 		}
 		if (MySingleton<Frog>.instance.m_HadCaveSectionThisGo > 0)
 		{
-			num /= (float)(MySingleton<Frog>.instance.m_HadCaveSectionThisGo + 1);
+			fKeepChance /= MySingleton<Frog>.instance.m_HadCaveSectionThisGo + 1;
 		}
-		if (UnityEngine.Random.value > num)
+		if (UnityEngine.Random.value > fKeepChance)
 		{
-			flag = true;
+			bRemove = true;
 		}
-		if (flag)
+		if (bRemove)
 		{
 			Remove();
 			return true;

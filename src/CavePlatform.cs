@@ -27,8 +27,8 @@ public class CavePlatform : MonoBehaviour
 		if (MySingleton<Frog>.instance.m_TimeInCave < 1.5f)
 		{
 			// Fully hidden for the first 0.75 s in a cave, then fades in over the next 0.5 s.
-			float num = Mathf.Clamp01(MySingleton<Frog>.instance.m_TimeInCave * 2f - 1.5f);
-			m_CurrAlpha *= num;
+			float fFadeIn = Mathf.Clamp01(MySingleton<Frog>.instance.m_TimeInCave * 2f - 1.5f);
+			m_CurrAlpha *= fFadeIn;
 		}
 		else
 		{
@@ -36,9 +36,9 @@ public class CavePlatform : MonoBehaviour
 			if (y < 18f)
 			{
 				// Below height 18 the platform fades out across 4 units, reaching 0 at height 14.
-				float num2 = 1f - (18f - y) / 4f;
-				num2 = Mathf.Clamp01(num2);
-				m_CurrAlpha *= num2;
+				float fFadeOut = 1f - (18f - y) / 4f;
+				fFadeOut = Mathf.Clamp01(fFadeOut);
+				m_CurrAlpha *= fFadeOut;
 			}
 		}
 		Color color = m_Renderer.color;
