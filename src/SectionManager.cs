@@ -192,19 +192,19 @@ public class SectionManager : MonoBehaviour
 		// Walks through the cumulative weights: with weights 50 and 30, a roll of 0..49 picks
 		// index 0 and 50..79 picks index 1.
 		int randWeight = Random.Range(0, totalWeight);
-		int chosenWeight = -1;
+		int chosenIndex = -1;
 		
 		while (randWeight >= 0)
 		{
-			chosenWeight++;
-			randWeight -= m_arrShortList[chosenWeight].m_Weight;
+			chosenIndex++;
+			randWeight -= m_arrShortList[chosenIndex].m_Weight;
 		}
 		
-		chosenWeight = Mathf.Clamp(chosenWeight, 0, m_arrShortList.Length - 1);
+		chosenIndex = Mathf.Clamp(chosenIndex, 0, m_arrShortList.Length - 1);
 
 		Section prevSection = m_ActiveSection;
 
-		Section newSection = m_arrShortList[chosenWeight];
+		Section newSection = m_arrShortList[chosenIndex];
         newSection.gameObject.SetActive(true);
 		newSection.transform.SetParent(m_SceneGeneratorRoot.transform);
 		// Replace must see the old section before it is disabled, so it can carry on that
