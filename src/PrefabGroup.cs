@@ -117,8 +117,7 @@ public class PrefabGroup : MonoBehaviour {
         index = Random.Range(0, arrPrefabs.Length);
       }
     }
-    GameObject newPrefab = arrPrefabs[index];
-    return newPrefab;
+    return arrPrefabs[index];
   }
 
   void Start() {
