@@ -16,59 +16,58 @@ public class CreatePrefabPools : MonoBehaviour
 		{
 			LeanPool.RootOfAllPools = base.transform;
 		}
-		GraphicsLayer[] array = Resources.FindObjectsOfTypeAll<GraphicsLayer>();
-		foreach (GraphicsLayer graphicsLayer in array)
+		foreach (GraphicsLayer graphicsLayer in Resources.FindObjectsOfTypeAll<GraphicsLayer>())
 		{
 			for (int j = 0; j < graphicsLayer.m_arrPrefabs.Length; j++)
 			{
-				GameObject gameObject = graphicsLayer.m_arrPrefabs[j];
-				if (!(gameObject != null))
+				GameObject prefab = graphicsLayer.m_arrPrefabs[j];
+				if (prefab == null)
 				{
 					continue;
 				}
 				// A PrefabGroup stands for its members, so each member gets its own pool instead
 				// of the group object.
-				PrefabGroup component = gameObject.GetComponent<PrefabGroup>();
-				if ((bool)component)
+				PrefabGroup group = prefab.GetComponent<PrefabGroup>();
+				if (group)
 				{
-					for (int k = 0; k < component.arrPrefabs.Length; k++)
+					for (int k = 0; k < group.arrPrefabs.Length; k++)
 					{
 						// Skips prefabs that already have a pool, as several layers can share one
 						// prefab.
-						if (!(LeanPool.AllPools.Find((LeanPool pr) => pr.Prefab == component.arrPrefabs[k]) == null))
+						if (LeanPool.AllPools.Find((LeanPool pr) => pr.Prefab == group.arrPrefabs[k]) != null)
 						{
 							continue;
 						}
-						LeanPool component2 = new GameObject(component.arrPrefabs[k].name + " Pool").AddComponent<LeanPool>();
-						component2.Prefab = component.arrPrefabs[k];
+						LeanPool pool = new GameObject(group.arrPrefabs[k].name + " Pool").AddComponent<LeanPool>();
+						pool.Prefab = group.arrPrefabs[k];
 						// EdgeCloud prefabs preload 10 instances, all others 5.
-						if (component2.Prefab.name.Contains("EdgeCloud"))
+						if (pool.Prefab.name.Contains("EdgeCloud"))
 						{
-							component2.Preload = 10;
+							pool.Preload = 10;
 						}
 						else
 						{
-							component2.Preload = 5;
+							pool.Preload = 5;
 						}
-						component2.UpdatePreload();
+						pool.UpdatePreload();
 						// The pool object is deactivated right after preloading.
-						component2.gameObject.SetActive(value: false);
+						pool.gameObject.SetActive(value: false);
 					}
 				}
-				else if (LeanPool.AllPools.Find((LeanPool pr) => pr.Prefab == gameObject) == null)
+				else if (LeanPool.AllPools.Find((LeanPool pr) => pr.Prefab == prefab) == null)
 				{
-					LeanPool component3 = new GameObject(gameObject.name + " Pool").AddComponent<LeanPool>();
-					component3.Prefab = gameObject;
-					if (component3.Prefab.name.Contains("EdgeCloud"))
+					LeanPool pool = new GameObject(prefab.name + " Pool").AddComponent<LeanPool>();
+					pool.Prefab = prefab;
+					if (pool.Prefab.name.Contains("EdgeCloud"))
 					{
-						component3.Preload = 10;
+						pool.Preload = 10;
 					}
 					else
 					{
-						component3.Preload = 5;
+						pool.Preload = 5;
 					}
-					component3.UpdatePreload();
-					component3.gameObject.SetActive(value: false);
+					pool.UpdatePreload();
+					pool.gameObject.SetActive(value: false);
 				}
 			}
 		}
