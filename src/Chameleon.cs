@@ -12,11 +12,11 @@ public class Chameleon : OptionalElement
 			Remove();
 			return true;
 		}
-		SideBranch componentInParent = GetComponentInParent<SideBranch>();
-		if (componentInParent != null)
+		SideBranch sideBranch = GetComponentInParent<SideBranch>();
+		if (sideBranch != null)
 		{
 			// Marks the branch so it knows a chameleon sits on it.
-			componentInParent.m_HasChameleon = true;
+			sideBranch.m_HasChameleon = true;
 		}
 		return false;
 	}
