@@ -119,17 +119,16 @@ public class Owl : MySingleton<Owl> {
                 AbortCatch();
             }
 
-            float fCamTop = MySingleton<FrogCamera>.instance.m_Transform.position.y;
-            // Adds orthographic size to the camera centre y, so this is the top screen edge
-            // despite its name.
-            float fCamBot = fCamTop + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
-            float fCamEdgeX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-            float fCamLeft = fCamEdgeX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
-            float fCamRight = fCamEdgeX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            float fCamCenterY = MySingleton<FrogCamera>.instance.m_Transform.position.y;
+            // Adds orthographic size to the camera centre y, so this is the top screen edge.
+            float fCamTop = fCamCenterY + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
+            float fCamCenterX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+            float fCamLeft = fCamCenterX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            float fCamRight = fCamCenterX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
 
 
             if (m_AbortCatch) { //owl has failed to catch the frog and is going away, remove it from the scene
-                if (m_Transform.position.y > fCamBot + 3.0f || m_Transform.position.x < fCamLeft - 3.0f || m_Transform.position.x > fCamRight + 3.0f) {
+                if (m_Transform.position.y > fCamTop + 3.0f || m_Transform.position.x < fCamLeft - 3.0f || m_Transform.position.x > fCamRight + 3.0f) {
                     ResetOwlPosition(false);
                 }
             } else if (!m_CatchMode) {
@@ -205,7 +204,7 @@ public class Owl : MySingleton<Owl> {
                     toTarget.Normalize();
                     // When already tilted past its heading, the pull is reduced by 0.4 per degree
                     // of tilt.
-                    toTarget *= (20.0f - (float)m_RotationZ * m_Direction * 0.4f); //decrease to balance out being in mid-air
+                    toTarget *= (20.0f - m_RotationZ * m_Direction * 0.4f); //decrease to balance out being in mid-air
                 }
                 
                 if (fMag < 5) {
@@ -270,8 +269,8 @@ public class Owl : MySingleton<Owl> {
     /// parked and inactive.
     /// </summary>
     void ResetOwlPosition(bool bGoCatchToad=true) {
-        float fCamEdgeX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-        float fCamLeft = fCamEdgeX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+        float fCamCenterX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+        float fCamLeft = fCamCenterX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
         Vector3 vResetPos = new Vector3(fCamLeft - 6, 3.0f, 0.0f);
         m_Transform.position = vResetPos;
         m_Velocity = new Vector3(0.0f, 0.0f, 0.0f);
