@@ -123,12 +123,12 @@ public class Blimp : MySingleton<Blimp> {
             m_ChasingToad = true;
             m_Velocity = new Vector2(0, 0);
             float fFrogCamX = FrogCamera.instance.m_Transform.position.x;
-            // Despite the name, this is the camera's left edge; the blimp spawns 2 units beyond it
-            // and 1 unit above the top edge.
-            float fFrogCamXRight = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+            // The camera's left edge; the blimp spawns 2 units beyond it and 1 unit above the top
+            // edge.
+            float fFrogCamXLeft = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
             float fFrogCamY = FrogCamera.instance.m_Transform.position.y;
             float fFrogCamYTop = fFrogCamY + FrogCamera.instance.m_Camera.orthographicSize;
-            MoveToLocation(new Vector3(fFrogCamXRight - 2, fFrogCamYTop + 1, 0), false);
+            MoveToLocation(new Vector3(fFrogCamXLeft - 2, fFrogCamYTop + 1, 0), false);
 
             GoActive();
 
@@ -174,7 +174,7 @@ public class Blimp : MySingleton<Blimp> {
         int iAppearance = Mathf.FloorToInt(Frog.instance.m_fGameProgress / (m_AppearEveryMeters+ m_AppearForMeters)) + 1;
         // This is the progress made since the current appearance began. For appearance 1 with the
         // defaults it is progress - 25, and the blimp escapes once this exceeds 10.
-        float fNormalizedTime = Frog.instance.m_fGameProgress - m_CurAppearance*m_AppearEveryMeters - Mathf.Max(0, m_CurAppearance - 1)* m_AppearForMeters;
+        float fProgressInAppearance = Frog.instance.m_fGameProgress - m_CurAppearance*m_AppearEveryMeters - Mathf.Max(0, m_CurAppearance - 1)* m_AppearForMeters;
         // This is the progress at which the next appearance is due. With the defaults it is 25
         // after zero appearances and 60 after one.
         float fMetersUntilNextBlimp = (m_CurAppearance + 1) * m_AppearEveryMeters + m_CurAppearance * m_AppearForMeters;
@@ -184,10 +184,10 @@ public class Blimp : MySingleton<Blimp> {
             if( m_bToadStillJumping ) {
                 // stay close to camera until the toad stops jumping
                 float fFrogCamX = FrogCamera.instance.m_Transform.position.x;
-                float fFrogCamXRight = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+                float fFrogCamXLeft = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
                 float fFrogCamY = FrogCamera.instance.m_Transform.position.y;
                 float fFrogCamYTop = fFrogCamY + FrogCamera.instance.m_Camera.orthographicSize;
-                MoveToLocation(new Vector3(fFrogCamXRight -2.25f, fFrogCamYTop +1, 0), false);
+                MoveToLocation(new Vector3(fFrogCamXLeft -2.25f, fFrogCamYTop +1, 0), false);
                 GoActive();
 
                 if (!Frog.instance.IsInJump())
@@ -218,7 +218,7 @@ public class Blimp : MySingleton<Blimp> {
             }
             
             // Escape conditions
-            if( fNormalizedTime > m_AppearForMeters || 
+            if( fProgressInAppearance > m_AppearForMeters || 
                 Frog.instance.m_InUnderWater ||
                 Frog.instance.m_InCave ||
                 Frog.instance.m_GoldenWings ) {
@@ -238,11 +238,11 @@ public class Blimp : MySingleton<Blimp> {
                 float fFrogCamY = FrogCamera.instance.m_Transform.position.y;
                 float fFrogCamYTop = fFrogCamY + FrogCamera.instance.m_Camera.orthographicSize;
                 float fFrogCamX = FrogCamera.instance.m_Transform.position.x;
-                float fFrogCamXRight = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+                float fFrogCamXLeft = fFrogCamX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
 
                 // The engine fades out within 4 units of the camera's left and top edges, reaching
                 // zero once the body is fully off screen.
-                fMaxVolume *= Mathf.Clamp01(( m_BodySprite.bounds.max.x - fFrogCamXRight )*0.25f);
+                fMaxVolume *= Mathf.Clamp01(( m_BodySprite.bounds.max.x - fFrogCamXLeft )*0.25f);
                 fMaxVolume *= Mathf.Clamp01((fFrogCamYTop - m_BodySprite.bounds.min.y) * 0.25f);
 
                 m_EngineSound.volume = fMaxVolume;
