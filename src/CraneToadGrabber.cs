@@ -57,17 +57,17 @@ public class CraneToadGrabber : MySingleton<CraneToadGrabber>
 			m_fTimeSinceGrab += Time.deltaTime;
 
 			// The close and pull-in take one third of a second.
-			float a = Mathf.Clamp01(m_fTimeSinceGrab*3);
+			float fGrabProgress = Mathf.Clamp01(m_fTimeSinceGrab*3);
 
 			if(m_RightArm != null)
 			{
-				m_RightArm.transform.localEulerAngles = Vector3.Lerp(m_RightArmDefaultRot, new Vector3(0,0,0), a);
-				m_LeftArm.transform.localEulerAngles = Vector3.Lerp(m_LeftArmDefaultRot, new Vector3(0,0,0), a);
-				m_MiddleArm.transform.localPosition = m_MiddleArmDefaultPos + new Vector3(0,-0.25f*a,0);
+				m_RightArm.transform.localEulerAngles = Vector3.Lerp(m_RightArmDefaultRot, new Vector3(0,0,0), fGrabProgress);
+				m_LeftArm.transform.localEulerAngles = Vector3.Lerp(m_LeftArmDefaultRot, new Vector3(0,0,0), fGrabProgress);
+				m_MiddleArm.transform.localPosition = m_MiddleArmDefaultPos + new Vector3(0,-0.25f*fGrabProgress,0);
 			}
 
 			// Pulls the frog from where it was grabbed to the claw's hot spot as the claw closes.
-			MySingleton<Frog>.instance.m_Transform.position = Vector3.Lerp( transform.TransformPoint( m_ToadRelativePosition ), m_Transform.position, a);
+			MySingleton<Frog>.instance.m_Transform.position = Vector3.Lerp( transform.TransformPoint( m_ToadRelativePosition ), m_Transform.position, fGrabProgress);
 			MySingleton<Frog>.instance.m_Transform.rotation = m_ToadRelativeRotation * transform.rotation;
 
 			if(m_ReverseAngleOnGrab)
