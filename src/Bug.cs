@@ -222,9 +222,9 @@ public class Bug : MonoBehaviour
         m_CacheEmissionModule.rate = m_EmissionZero;
 		m_DashDistance = 0.32f;
         
-		float x = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-		float x2 = x + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
-		transform.position = new Vector3( x2 + 5.0f, target.position.y, target.position.z );
+		float fCamX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+		float fCamRight = fCamX + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
+		transform.position = new Vector3( fCamRight + 5.0f, target.position.y, target.position.z );
 		
 		m_Bug.gameObject.SetActive( false );
 		m_FireFly.gameObject.SetActive( false );
@@ -549,12 +549,11 @@ public class Bug : MonoBehaviour
 		UpdateParticleSystems();
 
 		Vector3 newPos;
-		float curScreenLeft = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+		float curScreenCenter = MySingleton<FrogCamera>.instance.m_Transform.position.x;
 		// Camera x is taken as the screen centre: right edge = centre + half width
-		// (orthographicSize * aspect) and curScreenLeftHalf = centre - half width. curScreenLeft
-		// is therefore the centre.
-		float curScreenRight = curScreenLeft + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
-		float curScreenLeftHalf = curScreenLeft - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		// (orthographicSize * aspect) and left edge = centre - half width.
+		float curScreenRight = curScreenCenter + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		float curScreenLeft = curScreenCenter - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
 		if ( !bGrabbedByTongue && !bDead )
         {
 			if ( m_Type == FlyType.Fish )
@@ -665,14 +664,14 @@ public class Bug : MonoBehaviour
 					}
 
 					//	This way if a fly is just so outrageously far away, it can recover and get back to us.
-					if ( transform.position.x > curScreenRight + 1.0f || ( transform.position.x < curScreenLeftHalf - 1.0f && !MySingleton<Frog>.instance.IsDead() ) )
+					if ( transform.position.x > curScreenRight + 1.0f || ( transform.position.x < curScreenLeft - 1.0f && !MySingleton<Frog>.instance.IsDead() ) )
 					{
 						// Skipped near the target so normalizing a near-zero vector cannot set a
 						// zero direction.
 						if ( toT.magnitude > 0.01f )
                         {
 							currentVelocity = toT.normalized * currentVelocity.magnitude;
-							boost += Mathf.Max( transform.position.x - curScreenRight - 1.0f, curScreenLeftHalf - 1.0f - transform.position.x );
+							boost += Mathf.Max( transform.position.x - curScreenRight - 1.0f, curScreenLeft - 1.0f - transform.position.x );
 						}
 					}
 
@@ -697,7 +696,7 @@ public class Bug : MonoBehaviour
 		}
 
 		//	That's it.
-		if ( BaseLocation.x < curScreenLeft - MySingleton<FrogCamera>.instance.m_KillDistanceFromCenter )
+		if ( BaseLocation.x < curScreenCenter - MySingleton<FrogCamera>.instance.m_KillDistanceFromCenter )
         {
 			SceneReset();
 		}

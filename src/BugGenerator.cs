@@ -21,11 +21,10 @@ public class BugGenerator : MySingleton<BugGenerator>
 		if(MySingleton<Frog>.instance.m_GoldenWings || MySingleton<Frog>.instance.m_InUnderWater)
 		{
 			// Get where the camera is
-			float fCameraLeftX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-			// Right edge is camera x plus the orthographic half-height times aspect, so the camera
-			// transform x is treated as the left edge; e.g. size 10 at aspect 1.6 gives 16 units
-			// to the right.
-			float fCameraRightX = fCameraLeftX + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
+			float fCameraX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+			// Right edge is camera x plus the orthographic half-height times aspect; e.g. size 10 at
+			// aspect 1.6 gives 16 units to the right.
+			float fCameraRightX = fCameraX + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
 
 			// If first one, set next on next frame after the first one is created
 			if(m_fLastGoldenWingsBugDistanceX<0)
@@ -198,13 +197,13 @@ public class BugGenerator : MySingleton<BugGenerator>
 		}
 		// How frequently to generate bugs
 		float fRequiredFreq;
-		float fPercentSeen = MySingleton<Frog>.instance.m_fGameProgress;
+		float fProgress = MySingleton<Frog>.instance.m_fGameProgress;
 		// Spacing in progress units widens as the game goes on: 2.3 below 15, 4 below 30, then 5.
-		if(fPercentSeen<15.0f)
+		if(fProgress<15.0f)
 		{
 			fRequiredFreq = 2.3f;
 		}
-		else if(fPercentSeen<30.0f)
+		else if(fProgress<30.0f)
 		{
 			fRequiredFreq = 4f;
 		}
