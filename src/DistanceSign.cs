@@ -16,23 +16,23 @@ public class DistanceSign : MonoBehaviour
 	/// </summary>
 	public void SetDistance(int dist)
 	{
-		int num = dist % 10;
+		int ones = dist % 10;
 		dist /= 10;
-		int num2 = dist % 10;
+		int tens = dist % 10;
 		dist /= 10;
-		int num3 = dist % 10;
-		m_Digit_3.sprite = m_Numbers[num];
-		if (num2 > 0 || num3 > 0)
+		int hundreds = dist % 10;
+		m_Digit_3.sprite = m_Numbers[ones];
+		if (tens > 0 || hundreds > 0)
 		{
-			m_Digit_2.sprite = m_Numbers[num2];
+			m_Digit_2.sprite = m_Numbers[tens];
 		}
 		else
 		{
 			m_Digit_2.sprite = null;
 		}
-		if (num3 > 0)
+		if (hundreds > 0)
 		{
-			m_Digit_1.sprite = m_Numbers[num3];
+			m_Digit_1.sprite = m_Numbers[hundreds];
 		}
 		else
 		{
