@@ -111,7 +111,7 @@ public class ButterFly : MonoBehaviour
             colliderIndex = (colliderIndex + 1) % numColliders;
             OptionalElement optional = polyCollider.GetComponent<OptionalElement>();
             // Colliders of removed optional elements are skipped.
-            if (!(optional != null) || !optional.isRemoved())
+            if (optional == null || !optional.isRemoved())
             {
                 Vector2[] path = polyCollider.GetPath(0);
                 for (int i = 0; i < path.Length; i++)
