@@ -171,20 +171,20 @@ void Awake ()
     float m_TimeSinceLastLandingSound = 0;
     IEnumerator m_TrackingCoroutine;
 
-    public void MakeJumpAwaySound(Platform LandedPlatform, float fJumpSize) {
+    public void MakeJumpAwaySound(Platform FromPlatform, float fJumpSize) {
         m_LastLandedPlatform = null;
         // Jump strength is clamped to 0..1 and mapped to a volume of 0.35..1, so even a tiny hop
         // stays audible.
         var scaledVolume = Mathf.Clamp01(fJumpSize)*0.65f + 0.35f;
-        if (LandedPlatform.IsOfType(Platform.PlatformType.Log) ||
-            LandedPlatform.IsOfType(Platform.PlatformType.Lily) ||
-            LandedPlatform.IsOfType(Platform.PlatformType.Turtle) 
+        if (FromPlatform.IsOfType(Platform.PlatformType.Log) ||
+            FromPlatform.IsOfType(Platform.PlatformType.Lily) ||
+            FromPlatform.IsOfType(Platform.PlatformType.Turtle) 
             )
         {
             MusicManager.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(FloaterSplishes), scaledVolume);
         }
-        if (LandedPlatform.IsOfType(Platform.PlatformType.Boat) ||
-            LandedPlatform.IsOfType(Platform.PlatformType.Barrel)
+        if (FromPlatform.IsOfType(Platform.PlatformType.Boat) ||
+            FromPlatform.IsOfType(Platform.PlatformType.Barrel)
             )
         {
             // Boats and barrels creak on stronger jumps and splash on weak ones; this uses the raw
@@ -197,16 +197,16 @@ void Awake ()
                 MusicManager.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(FloaterSplishes), scaledVolume);
             }
         }
-        if (LandedPlatform.IsOfType(Platform.PlatformType.Leaf)  ||
-            LandedPlatform.IsOfType(Platform.PlatformType.Flower))
+        if (FromPlatform.IsOfType(Platform.PlatformType.Leaf)  ||
+            FromPlatform.IsOfType(Platform.PlatformType.Flower))
         {
-            TrackCreaking(LandedPlatform, LeafCreaks);
+            TrackCreaking(FromPlatform, LeafCreaks);
         }
-        if (LandedPlatform.IsOfType(Platform.PlatformType.Branch) )
+        if (FromPlatform.IsOfType(Platform.PlatformType.Branch) )
         {
-            TrackCreaking(LandedPlatform, BranchCreaks);
+            TrackCreaking(FromPlatform, BranchCreaks);
         }
-        if (LandedPlatform.IsOfType(Platform.PlatformType.DistanceSign))
+        if (FromPlatform.IsOfType(Platform.PlatformType.DistanceSign))
         {
             MusicManager.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(SignpostCreaks), scaledVolume);
         }
