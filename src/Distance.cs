@@ -30,8 +30,8 @@ public class Distance : MonoBehaviour
             else
             {
                 SegParam = product / dAB;
-                Vector3 vPdel = Vector3.Lerp(SegA, SegB, SegParam);
-                return (vPdel - Pt).magnitude;
+                Vector3 vClosest = Vector3.Lerp(SegA, SegB, SegParam);
+                return (vClosest - Pt).magnitude;
             }
     }
 }
