@@ -40,7 +40,7 @@ public class GameManager : MySingleton<GameManager>
     {
         // Distance thresholds in metres, ascending: 5, 15, 25, then every 25 from 50 (s=3 gives
         // 50, s=4 gives 75, s=10 gives 225).
-        m_DistanceSigns = new int[QuickSearch_MaxStackSize];
+        m_DistanceSigns = new int[256];
         m_DistanceSigns[0] = 5;
         m_DistanceSigns[1] = 15;
         m_DistanceSigns[2] = 25;
