@@ -6,10 +6,10 @@ using UnityEngine;
 /// </summary>
 public class CatchAllBugsInOneRun : BaseMission
 {
-    bool m_BugType2;
-    bool m_BugType3;
-    bool m_BugType4;
-    bool m_BugType5;
+    bool m_DragonFlyEaten;
+    bool m_FireFlyEaten;
+    bool m_FlyEaten;
+    bool m_LadyBugEaten;
     public int m_TotalBugs = 4;
 
     public override string GetDisplayName()
@@ -19,10 +19,10 @@ public class CatchAllBugsInOneRun : BaseMission
 
     public void Reset()
     {
-        m_BugType2 = false;
-        m_BugType3 = false;
-        m_BugType4 = false;
-        m_BugType5 = false;
+        m_DragonFlyEaten = false;
+        m_FireFlyEaten = false;
+        m_FlyEaten = false;
+        m_LadyBugEaten = false;
     }
 
     void OnEnable()
@@ -44,26 +44,26 @@ public class CatchAllBugsInOneRun : BaseMission
         switch (type)
         {
             case Bug.FlyType.DragonFly:
-                m_BugType2 = true;
+                m_DragonFlyEaten = true;
                 ShowProgress("Catch all 4 bug types in single run" + " (" + GetProgress() + "%)");
                 break;
             case Bug.FlyType.FireFly:
-                m_BugType3 = true;
+                m_FireFlyEaten = true;
                 ShowProgress("Catch all 4 bug types in single run" + " (" + GetProgress() + "%)");
                 break;
             case Bug.FlyType.Fly:
-                m_BugType4 = true;
+                m_FlyEaten = true;
                 ShowProgress("Catch all 4 bug types in single run" + " (" + GetProgress() + "%)");
                 break;
             case Bug.FlyType.LadyBug:
-                m_BugType5 = true;
+                m_LadyBugEaten = true;
                 ShowProgress("Catch all 4 bug types in single run" + " (" + GetProgress() + "%)");
                 break;
         }
 
         // Checked after every bug so completion fires once, on the first bug that fills the last
         // missing type.
-        if (m_BugType2 && m_BugType3 && m_BugType4 && m_BugType5 && !m_Completed)
+        if (m_DragonFlyEaten && m_FireFlyEaten && m_FlyEaten && m_LadyBugEaten && !m_Completed)
         {
             Complete();
         }
@@ -73,19 +73,19 @@ public class CatchAllBugsInOneRun : BaseMission
     {
         int BugCounter = 0;
 
-        if (m_BugType2)
+        if (m_DragonFlyEaten)
         {
             BugCounter++;
         }
-        if (m_BugType3)
+        if (m_FireFlyEaten)
         {
             BugCounter++;
         }
-        if (m_BugType4)
+        if (m_FlyEaten)
         {
             BugCounter++;
         }
-        if (m_BugType5)
+        if (m_LadyBugEaten)
         {
             BugCounter++;
         }
