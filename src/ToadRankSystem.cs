@@ -30,8 +30,8 @@ public class ToadRankSystem : MySingleton<ToadRankSystem>
             m_ToadRankTargets[0] = 0;
             for(int i = 1; i < 10; ++i)
             {
-                float battery_mult = (float)(m_PointsPerMission + m_MissionLevelPointBonus * 3 * i) / (float)(m_PointsPerMission);
-                int rank_delta = Mathf.CeilToInt(test_pts * battery_mult / 100f) * 100;
+                float mission_level_mult = (float)(m_PointsPerMission + m_MissionLevelPointBonus * 3 * i) / (float)(m_PointsPerMission);
+                int rank_delta = Mathf.CeilToInt(test_pts * mission_level_mult / 100f) * 100;
                 if (i == 0)
                 {
                     m_ToadRankTargets[i] = rank_delta;
