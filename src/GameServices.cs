@@ -77,9 +77,9 @@ public class GameServices : MySingleton<GameServices>
         };
 
 
-        Prime31.GPGManager.loadSnapshotFailedEvent += delegate(string obj)
+        Prime31.GPGManager.loadSnapshotFailedEvent += delegate(string error)
         {
-            Debug.Log("Failed to load data " + obj);
+            Debug.Log("Failed to load data " + error);
         };
 
         Prime31.GPGManager.loadSnapshotSucceededEvent += delegate(Prime31.GPGSnapshot data)
@@ -87,9 +87,9 @@ public class GameServices : MySingleton<GameServices>
             SaveGame.instance.AndroidDataLoadedSuccess(data);
         };
 
-        Prime31.GPGManager.saveSnapshotFailedEvent += delegate(string obj)
+        Prime31.GPGManager.saveSnapshotFailedEvent += delegate(string error)
         {
-            Debug.Log("Failed to save data " + obj);
+            Debug.Log("Failed to save data " + error);
         };
 
         Prime31.GPGManager.saveSnapshotSucceededEvent += delegate()
@@ -124,14 +124,14 @@ public class GameServices : MySingleton<GameServices>
             m_LeaderboardResults = new List<LeaderboardsResult>();
             for (int i = 0; i < scores.Count; ++i)
             {
-                string m_Name = "unknown";
+                string playerName = "unknown";
                 if (_hasFriends == true)
                 {
-                    m_Name = scores[i].displayName;
+                    playerName = scores[i].displayName;
                 }
                 LeaderboardsResult result;
                 result.rank = (int)scores[i].rank;
-                result.name = m_Name;
+                result.name = playerName;
                 // Scores are stored multiplied by 100 (see PostDistance), so 1234 shows as
                 // "12.34".
                 result.value = (scores[i].value/100f).ToString("0.00");
