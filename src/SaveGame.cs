@@ -53,11 +53,11 @@ public class SaveGame : MonoBehaviour
         {
             Debug.Log("Version Name Loaded");
             // deserialize the data and Save it to (runtimeHandler)
-            BinaryFormatter bf1 = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter();
 
             MemoryStream savedDataVersion = new MemoryStream(System.Convert.FromBase64String(System.Text.Encoding.UTF8.GetString(theData.snapshotData)));
 
-            m_SaveVersion = (SaveGameVersion)bf1.Deserialize(savedDataVersion);
+            m_SaveVersion = (SaveGameVersion)bf.Deserialize(savedDataVersion);
             PlayerPrefsSerializer.Save(m_SaveVersionName, m_SaveVersion);
 
         }
@@ -66,17 +66,17 @@ public class SaveGame : MonoBehaviour
             Debug.Log("Game Data Loaded");
 
             // deserialize the data and Save it to (runtimeHandler)
-            BinaryFormatter bf2 = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter();
 
             MemoryStream savedData = new MemoryStream(System.Convert.FromBase64String(System.Text.Encoding.UTF8.GetString(theData.snapshotData)));
-            PlayerProgressData obj = (PlayerProgressData)bf2.Deserialize(savedData);
+            PlayerProgressData cloudProgress = (PlayerProgressData)bf.Deserialize(savedData);
 
             // only load from cloud if it has more successful jumps than the local stats
-            if (obj.StatsHistory.m_NumSuccessfulJumps > StatsManager.instance.m_AllTimeStats.m_NumSuccessfulJumps)
+            if (cloudProgress.StatsHistory.m_NumSuccessfulJumps > StatsManager.instance.m_AllTimeStats.m_NumSuccessfulJumps)
             {
                 Debug.Log("Loading from Cloud");
                 // Save it to PP
-                PlayerPrefsSerializer.Save(m_SaveGameName, obj);
+                PlayerPrefsSerializer.Save(m_SaveGameName, cloudProgress);
                 LoadMidGame();
             }
 
