@@ -218,11 +218,11 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 					{
 						MissionLines[i].enabled = true;
 						
-						Color temp = MissionLines[i].color;
+						Color lineColor = MissionLines[i].color;
 						// The strike line copies the text's current alpha so it fades together
 						// with its mission.
-						temp.a = Missions[i].color.a; 
-						MissionLines[i].color = temp;
+						lineColor.a = Missions[i].color.a; 
+						MissionLines[i].color = lineColor;
 						MissionLines[i].rectTransform.sizeDelta = new Vector2(Missions[i].rectTransform.rect.width,16);
 						
 					}
@@ -255,9 +255,9 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 				{
 					MissionLines[i].enabled = true;
 					
-					Color temp = MissionLines[i].color;
-					temp.a = Missions[i].color.a; 
-					MissionLines[i].color = temp;
+					Color lineColor = MissionLines[i].color;
+					lineColor.a = Missions[i].color.a; 
+					MissionLines[i].color = lineColor;
 					MissionLines[i].rectTransform.sizeDelta = new Vector2(Missions[i].rectTransform.rect.width,16);
 				}
 				else
@@ -267,8 +267,8 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 			}
 			
 			// Start fading out once we are too far offscreen
-			float offset = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-			float minPosition = offset - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize*
+			float cameraX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+			float minPosition = cameraX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize*
 									MySingleton<FrogCamera>.instance.m_Camera.aspect;
 			// Once the overlay's x falls left of the camera centre by half the view width, the
 			// fade-out clock starts from the current time.

@@ -130,9 +130,9 @@ public class MissionLevel : MonoBehaviour
 				imgArr[j].color = c;
 			}
 			Image bg = arrMissionIcons[i].transform.parent.GetChild(1).GetComponent<Image>();
-			Color c2=bg.color;
-			c2.a = 0;
-			bg.color = c2;
+			Color bgColor=bg.color;
+			bgColor.a = 0;
+			bg.color = bgColor;
 		}
 	}
 	public void UpdateMissionCheckMarks(int i, bool bNoAnimation = false)
@@ -156,9 +156,9 @@ public class MissionLevel : MonoBehaviour
 						imgArr[j].color = c;
 					}
 					Image bg = arrMissionIcons[i].transform.parent.GetChild(1).GetComponent<Image>();
-					Color c2=bg.color;
-					c2.a = 1;
-					bg.color = c2;
+					Color bgColor=bg.color;
+					bgColor.a = 1;
+					bg.color = bgColor;
 				} else {
 					var imgArr = arrMissionIcons[i].GetComponentsInChildren<Image>();
 					for(int j=0; j<imgArr.Length; j++) {
@@ -167,9 +167,9 @@ public class MissionLevel : MonoBehaviour
 						imgArr[j].color = c;
 					}
 					Image bg = arrMissionIcons[i].transform.parent.GetChild(1).GetComponent<Image>();
-					Color c2=bg.color;
-					c2.a = 0;
-					bg.color = c2;
+					Color bgColor=bg.color;
+					bgColor.a = 0;
+					bg.color = bgColor;
 				}
 			}
 		}
@@ -199,7 +199,7 @@ public class MissionLevel : MonoBehaviour
 
 	}
 
-	public void MoveIconForSummary(BaseMission m, Transform m_SummaryMissionIconRoot)
+	public void MoveIconForSummary(BaseMission m, Transform summaryMissionIconRoot)
 	{
 		for(int i=0; i<arrMissions.Length; i++)
 		{
@@ -214,7 +214,7 @@ public class MissionLevel : MonoBehaviour
 				m_MissionAnchorMaxKeepForSummary = iconRT.anchorMax;
 				m_MissionLocalScaleKeepForSummary = iconRT.localScale;
 
-				arrMissionIcons[i].transform.SetParent(m_SummaryMissionIconRoot);
+				arrMissionIcons[i].transform.SetParent(summaryMissionIconRoot);
 				arrMissionIcons[i].transform.SetAsFirstSibling();
 				iconRT.anchorMin = new Vector2(0.5f, 0.5f);
 				iconRT.anchorMax = new Vector2(0.5f, 0.5f);
@@ -259,9 +259,9 @@ public class MissionLevel : MonoBehaviour
 
 			if (arrMissionIcons != null && i < arrMissionIcons.Length && arrMissionIcons[i] != null) {
 				Image bg = arrMissionIcons[i].transform.parent.GetChild(1).GetComponent<Image>();
-				Color c2=bg.color;
-				c2.a = 0;
-				bg.color = c2;
+				Color bgColor=bg.color;
+				bgColor.a = 0;
+				bg.color = bgColor;
 
 				// Icons return under this object hidden, so the next StartLevel can move them to
 				// the HUD again.
