@@ -41,15 +41,10 @@ public class LastSecEscapeBlimp : BaseMission {
 	void Jumped(Platform P, float Streanght){
 	
 		
-		Vector3 FrogPos = new Vector3();
+		Vector3 FrogPos = MySingleton<Frog>.instance.transform.position;
+		Vector3 BlimpPos = MySingleton<Blimp>.instance.m_ToadGrabber.GetGrabHotSpot();
 		
-		FrogPos = MySingleton<Frog>.instance.transform.position;
-		Vector3 BlimpPos = new Vector3();
-		
-		BlimpPos = MySingleton<Blimp>.instance.m_ToadGrabber.GetGrabHotSpot();
-		
-		Vector3 d = FrogPos - BlimpPos;
-		float Distance = d.magnitude;
+		float Distance = (FrogPos - BlimpPos).magnitude;
 		
 		// Closer than 0.95 units counts as a last-second escape.
 		if(Distance < 0.95f){
