@@ -169,7 +169,7 @@ public class ParallaxSprite : MonoBehaviour
 				{
 					if (spriteRenderer.gameObject.activeSelf)
 					{
-						if (!(this.m_RightMostRenderer == null))
+						if (this.m_RightMostRenderer != null)
 						{
 							if (spriteRenderer.bounds.max.x <= this.m_RightMostRenderer.bounds.max.x)
 							{
