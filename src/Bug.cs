@@ -73,7 +73,7 @@ public class Bug : MonoBehaviour
 
 	void Awake()
     {
-		MainFrog = MySingleton<Frog>.instance;
+		MainFrog = Frog.instance;
 		target = MainFrog.m_Transform;
 		m_Sprite = GetComponent<SpriteRenderer>();
 
@@ -222,8 +222,8 @@ public class Bug : MonoBehaviour
         m_CacheEmissionModule.rate = m_EmissionZero;
 		m_DashDistance = 0.32f;
         
-		float fCamX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-		float fCamRight = fCamX + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
+		float fCamX = FrogCamera.instance.m_Transform.position.x;
+		float fCamRight = fCamX + (FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect);
 		transform.position = new Vector3( fCamRight + 5.0f, target.position.y, target.position.z );
 		
 		m_Bug.gameObject.SetActive( false );
@@ -240,22 +240,22 @@ public class Bug : MonoBehaviour
 		// Golden roll happens only for plain flies once game progress passes 35. Base chance 0.15,
 		// divided by 3 if m_EnterGoldenBugThisGo, then by (golden count + 1): e.g. one golden
 		// already and the flag set gives 0.15 / 3 / 2 = 0.025.
-		if ( m_Type == FlyType.Fly && MySingleton<Frog>.instance.m_fGameProgress > 35.0f )
+		if ( m_Type == FlyType.Fly && Frog.instance.m_fGameProgress > 35.0f )
         {
 			float fGoldenChance = 0.15f;
-			if ( MySingleton<Frog>.instance.m_EnterGoldenBugThisGo )
+			if ( Frog.instance.m_EnterGoldenBugThisGo )
             {
 				fGoldenChance /= 3.0f;
 			}
-			if ( MySingleton<Frog>.instance.m_HadGoldenBugThisGo > 0 )
+			if ( Frog.instance.m_HadGoldenBugThisGo > 0 )
             {
-				fGoldenChance /= (float)( MySingleton<Frog>.instance.m_HadGoldenBugThisGo + 1 );
+				fGoldenChance /= (float)( Frog.instance.m_HadGoldenBugThisGo + 1 );
 			}
 			if ( UnityEngine.Random.value < fGoldenChance )
             {
 				m_Type = FlyType.GoldenFly;
 				// Counting here lowers the odds for every later fly in the same go.
-				MySingleton<Frog>.instance.m_HadGoldenBugThisGo++;
+				Frog.instance.m_HadGoldenBugThisGo++;
 			}
 		}
 
@@ -334,7 +334,7 @@ public class Bug : MonoBehaviour
 				m_CacheEmissionModule.rate = new ParticleSystem.MinMaxCurve(30.0f);
 			}
 
-			m_DashedLineParticles.startColor = MySingleton<TimeOfDayManager>.instance.m_ShotLineColor;
+			m_DashedLineParticles.startColor = TimeOfDayManager.instance.m_ShotLineColor;
 		}else
         {
 			m_DashedLineParticles.gameObject.SetActive( false );
@@ -443,7 +443,7 @@ public class Bug : MonoBehaviour
 			}
             else if (fDist < 4.0f)
             {
-                MySingleton<Tongue>.instance.BugNearby( newPos );
+                Tongue.instance.BugNearby( newPos );
 			}
 		}
 	}
@@ -463,7 +463,7 @@ public class Bug : MonoBehaviour
 		}
 
 		//	If the game's paused, do nothing.
-		if ( MySingleton<GameManager>.instance.IsGamePaused() )
+		if ( GameManager.instance.IsGamePaused() )
 		{
 			return;
 		}
@@ -508,9 +508,9 @@ public class Bug : MonoBehaviour
 
 				// Bounds check lets BugEatenPerType be shorter than the enum; types without an
 				// entry are eaten silently.
-				if ( (int)m_Type < MySingleton<ToadSounds>.instance.BugEatenPerType.Length )
+				if ( (int)m_Type < ToadSounds.instance.BugEatenPerType.Length )
 				{
-					MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.BugEatenPerType[ (int)m_Type ], 1.0f, null, 0.0f);
+					MusicManager.instance.PlayGeneralClip(ToadSounds.instance.BugEatenPerType[ (int)m_Type ], 1.0f, null, 0.0f);
 				}
 			
 				//	Turn it all off.
@@ -549,11 +549,11 @@ public class Bug : MonoBehaviour
 		UpdateParticleSystems();
 
 		Vector3 newPos;
-		float curScreenCenter = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+		float curScreenCenter = FrogCamera.instance.m_Transform.position.x;
 		// Camera x is taken as the screen centre: right edge = centre + half width
 		// (orthographicSize * aspect) and left edge = centre - half width.
-		float curScreenRight = curScreenCenter + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
-		float curScreenLeft = curScreenCenter - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		float curScreenRight = curScreenCenter + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+		float curScreenLeft = curScreenCenter - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
 		if ( !bGrabbedByTongue && !bDead )
         {
 			if ( m_Type == FlyType.Fish )
@@ -607,7 +607,7 @@ public class Bug : MonoBehaviour
 					curAngularVelocity += ( TurnAngularVelocity - curAngularVelocity ) * ( 30.0f / Mathf.Max( 1.0f, distToT ) ) * Time.deltaTime;
 
 					// Once the frog is dead no steering back is applied.
-					if ( MySingleton<Frog>.instance.IsDead() )
+					if ( Frog.instance.IsDead() )
 					{
 						distToT = 1.0f;
 					}else if ( distToT > fTurnFactor )
@@ -664,7 +664,7 @@ public class Bug : MonoBehaviour
 					}
 
 					//	This way if a fly is just so outrageously far away, it can recover and get back to us.
-					if ( transform.position.x > curScreenRight + 1.0f || ( transform.position.x < curScreenLeft - 1.0f && !MySingleton<Frog>.instance.IsDead() ) )
+					if ( transform.position.x > curScreenRight + 1.0f || ( transform.position.x < curScreenLeft - 1.0f && !Frog.instance.IsDead() ) )
 					{
 						// Skipped near the target so normalizing a near-zero vector cannot set a
 						// zero direction.
@@ -696,7 +696,7 @@ public class Bug : MonoBehaviour
 		}
 
 		//	That's it.
-		if ( BaseLocation.x < curScreenCenter - MySingleton<FrogCamera>.instance.m_KillDistanceFromCenter )
+		if ( BaseLocation.x < curScreenCenter - FrogCamera.instance.m_KillDistanceFromCenter )
         {
 			SceneReset();
 		}

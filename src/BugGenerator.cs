@@ -18,13 +18,13 @@ public class BugGenerator : MySingleton<BugGenerator>
 	void Update()
 	{
 		// Golden wings?
-		if(MySingleton<Frog>.instance.m_GoldenWings || MySingleton<Frog>.instance.m_InUnderWater)
+		if(Frog.instance.m_GoldenWings || Frog.instance.m_InUnderWater)
 		{
 			// Get where the camera is
-			float fCameraX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+			float fCameraX = FrogCamera.instance.m_Transform.position.x;
 			// Right edge is camera x plus the orthographic half-height times aspect; e.g. size 10 at
 			// aspect 1.6 gives 16 units to the right.
-			float fCameraRightX = fCameraX + (MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect);
+			float fCameraRightX = fCameraX + (FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect);
 
 			// If first one, set next on next frame after the first one is created
 			if(m_fLastGoldenWingsBugDistanceX<0)
@@ -42,9 +42,9 @@ public class BugGenerator : MySingleton<BugGenerator>
 				Bug TempBug = NewBug.GetComponent<Bug>();
 
 				// Set who it's target is
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 
-				if(MySingleton<Frog>.instance.m_GoldenWings)
+				if(Frog.instance.m_GoldenWings)
 				{	
 					// Golden bees
 					TempBug.AssignRandomFly(true, Bug.FlyType.LadyBug);
@@ -79,7 +79,7 @@ public class BugGenerator : MySingleton<BugGenerator>
 		GameObject NewBug=null;
 		NewBug = LeanPool.Spawn(BugPrefab);		
 		Bug TempBug = NewBug.GetComponent<Bug>();
-		TempBug.target = MySingleton<Frog>.instance.transform;
+		TempBug.target = Frog.instance.transform;
 		TempBug.AssignRandomFly(true, Bug.FlyType.FireFly);
 		// Fixed tutorial spot with a near-zero second vector, unlike the (1,1,0) used for normal
 		// spawns.
@@ -89,14 +89,14 @@ public class BugGenerator : MySingleton<BugGenerator>
 		TempBug.StayPut(true);
 		// Counts the tutorial bug as the last placed, so spacing in PlatformCreated is measured
 		// from the frog's current x.
-		m_LastBugDistance = MySingleton<Frog>.instance.m_Transform.position.x;
+		m_LastBugDistance = Frog.instance.m_Transform.position.x;
 	}
 
 	// Add butterfly to platform
 	public void AddButterfly(GameObject platform)
 	{
 		// NO butterflies when in golden wings mode!
-		if(MySingleton<Frog>.instance.m_GoldenWings)
+		if(Frog.instance.m_GoldenWings)
 		{
 			return;
 		}
@@ -112,7 +112,7 @@ public class BugGenerator : MySingleton<BugGenerator>
 		// Create
 		GameObject NewBug = LeanPool.Spawn(BugPrefab);		
 		Bug TempBug = NewBug.GetComponent<Bug>();
-		TempBug.target = MySingleton<Frog>.instance.transform;
+		TempBug.target = Frog.instance.transform;
 		TempBug.AssignRandomFly(true, Bug.FlyType.ButterFly);
 		TempBug.SetLocation(platform.transform.position, new Vector3(0,0,0));
 
@@ -143,11 +143,11 @@ public class BugGenerator : MySingleton<BugGenerator>
 	/// </summary>
 	public void PlatformCreated(float PrevPlatformEndX, float NewPlatformStartX, float PlatformAvgY, float PrevPlatformY)
 	{
-		if(MySingleton<Frog>.instance.m_GoldenWings)
+		if(Frog.instance.m_GoldenWings)
 		{
 			return;
 		}
-		if(MySingleton<Frog>.instance.m_InCave)
+		if(Frog.instance.m_InCave)
 		{
 			// Cave platforms above y 100 get a cluster of four bug types at the end of the
 			// previous platform, ignoring progress spacing.
@@ -159,28 +159,28 @@ public class BugGenerator : MySingleton<BugGenerator>
 				Bug TempBug=null;
 				NewBug = LeanPool.Spawn(BugPrefab);		
 				TempBug = NewBug.GetComponent<Bug>();
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 				TempBug.AssignRandomFly(true, Bug.FlyType.DragonFly);
 				TempBug.SetLocation(new Vector3(fX,fY,0),new Vector3(1,1,0));
 				if( CreateInParent!=null ){ TempBug.transform.parent = CreateInParent;}
 				m_NumCreatedBugs++;					// Increment created bugs
 				NewBug = LeanPool.Spawn(BugPrefab);		
 				TempBug = NewBug.GetComponent<Bug>();
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 				TempBug.AssignRandomFly(true, Bug.FlyType.Fly);
 				TempBug.SetLocation(new Vector3(fX,fY,0),new Vector3(1,1,0));
 				if( CreateInParent!=null ){ TempBug.transform.parent = CreateInParent;}
 				m_NumCreatedBugs++;					// Increment created bugs
 				NewBug = LeanPool.Spawn(BugPrefab);		
 				TempBug = NewBug.GetComponent<Bug>();
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 				TempBug.AssignRandomFly(true, Bug.FlyType.LadyBug);
 				TempBug.SetLocation(new Vector3(fX,fY,0),new Vector3(1,1,0));
 				if( CreateInParent!=null ){ TempBug.transform.parent = CreateInParent;}
 				m_NumCreatedBugs++;					// Increment created bugs
 				NewBug = LeanPool.Spawn(BugPrefab);		
 				TempBug = NewBug.GetComponent<Bug>();
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 				TempBug.AssignRandomFly(true, Bug.FlyType.FireFly);
 				TempBug.SetLocation(new Vector3(fX,fY,0),new Vector3(1,1,0));
 				if( CreateInParent!=null ){ TempBug.transform.parent = CreateInParent;}
@@ -197,7 +197,7 @@ public class BugGenerator : MySingleton<BugGenerator>
 		}
 		// How frequently to generate bugs
 		float fRequiredFreq;
-		float fProgress = MySingleton<Frog>.instance.m_fGameProgress;
+		float fProgress = Frog.instance.m_fGameProgress;
 		// Spacing in progress units widens as the game goes on: 2.3 below 15, 4 below 30, then 5.
 		if(fProgress<15.0f)
 		{
@@ -257,7 +257,7 @@ public class BugGenerator : MySingleton<BugGenerator>
 			Bug TempBug = NewBug.GetComponent<Bug>();
 
 			// Set who it's target is
-			TempBug.target = MySingleton<Frog>.instance.transform;
+			TempBug.target = Frog.instance.transform;
 
 			// Force fire fly on first
 			if(m_NumCreatedBugs==0)
@@ -297,7 +297,7 @@ public class BugGenerator : MySingleton<BugGenerator>
 
 				NewBug = LeanPool.Spawn(BugPrefab);		
 				TempBug = NewBug.GetComponent<Bug>();
-				TempBug.target = MySingleton<Frog>.instance.transform;
+				TempBug.target = Frog.instance.transform;
 				TempBug.AssignRandomFly(true, TempType);
 				TempBug.SetLocation(new Vector3(GenerateX,GenerateY,0),new Vector3(1,1,0));
 				if( CreateInParent!=null ){ TempBug.transform.parent = CreateInParent;}

@@ -183,7 +183,7 @@ public class ButterFly : MonoBehaviour
                         Vector3 edgeDir = edge.normalized;
                         // Edge spots need a non-tiny edge, the same direction rule, and must sit
                         // no lower than 0.2 below death height.
-                        if (edge.magnitude > 0.05f && edgeDir.x < 0f && placePos.y > MySingleton<Frog>.instance.m_fDeathY - 0.2f)
+                        if (edge.magnitude > 0.05f && edgeDir.x < 0f && placePos.y > Frog.instance.m_fDeathY - 0.2f)
                         {
                             if (skipCount == 0)
                             {
@@ -236,7 +236,7 @@ public class ButterFly : MonoBehaviour
                 this.TimeToVelChange = this.m_Animator.speed * 8f;
             }
             // Flees when the frog comes within 2 units, or at once if it sits below death height.
-            if ((MySingleton<Frog>.instance.m_Transform.position - this.m_Transform.position).magnitude < 2f || this.m_Transform.position.y < MySingleton<Frog>.instance.m_fDeathY)
+            if ((Frog.instance.m_Transform.position - this.m_Transform.position).magnitude < 2f || this.m_Transform.position.y < Frog.instance.m_fDeathY)
             {
                 this.m_Flying = true;
                 this.TimeToVelChange = 0.5f;
@@ -251,7 +251,7 @@ public class ButterFly : MonoBehaviour
                 if(OnButterflyScared!=null)
                 {
                     // The sound event is skipped for butterflies below death height.
-                    if(this.m_Transform.position.y > MySingleton<Frog>.instance.m_fDeathY)
+                    if(this.m_Transform.position.y > Frog.instance.m_fDeathY)
                     {
                         OnButterflyScared();
                     }

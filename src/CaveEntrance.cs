@@ -8,20 +8,20 @@ public class CaveEntrance : OptionalElement
 	public override bool CheckForRemoval()
 	{
 		bool bRemove = false;
-		if (MySingleton<Frog>.instance.m_fGameProgress < m_MinCaveDist)
+		if (Frog.instance.m_fGameProgress < m_MinCaveDist)
 		{
 			bRemove = true;
 		}
 		// Base chance 0.5, divided by 3 after a cave was entered and by (caves so far + 1).
 		// Example: entered once with one cave section: 0.5/3/2 ≈ 0.083.
 		float fKeepChance = 0.5f;
-		if (MySingleton<Frog>.instance.m_EnteredCaveThisGo)
+		if (Frog.instance.m_EnteredCaveThisGo)
 		{
 			fKeepChance /= 3f;
 		}
-		if (MySingleton<Frog>.instance.m_HadCaveSectionThisGo > 0)
+		if (Frog.instance.m_HadCaveSectionThisGo > 0)
 		{
-			fKeepChance /= MySingleton<Frog>.instance.m_HadCaveSectionThisGo + 1;
+			fKeepChance /= Frog.instance.m_HadCaveSectionThisGo + 1;
 		}
 		if (UnityEngine.Random.value > fKeepChance)
 		{
@@ -33,7 +33,7 @@ public class CaveEntrance : OptionalElement
 			return true;
 		}
 		// Only kept entrances are counted, lowering the chance for later ones.
-		MySingleton<Frog>.instance.m_HadCaveSectionThisGo++;
+		Frog.instance.m_HadCaveSectionThisGo++;
 		return false;
 	}
 }

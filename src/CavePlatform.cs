@@ -15,7 +15,7 @@ public class CavePlatform : MonoBehaviour
 	{
 		// Visible when nothing is being landed on, when this is the platform, or on the first
 		// landing in a cave; other platforms fade out.
-		if (MySingleton<Frog>.instance.m_CollidingPlatform == null || MySingleton<Frog>.instance.m_CollidingPlatform == base.transform || MySingleton<Frog>.instance.m_FirstLandInCave)
+		if (Frog.instance.m_CollidingPlatform == null || Frog.instance.m_CollidingPlatform == base.transform || Frog.instance.m_FirstLandInCave)
 		{
 			m_CurrAlpha += Time.deltaTime * 3f;
 		}
@@ -24,15 +24,15 @@ public class CavePlatform : MonoBehaviour
 			m_CurrAlpha -= Time.deltaTime * 2f;
 		}
 		m_CurrAlpha = Mathf.Clamp01(m_CurrAlpha);
-		if (MySingleton<Frog>.instance.m_TimeInCave < 1.5f)
+		if (Frog.instance.m_TimeInCave < 1.5f)
 		{
 			// Fully hidden for the first 0.75 s in a cave, then fades in over the next 0.5 s.
-			float fFadeIn = Mathf.Clamp01(MySingleton<Frog>.instance.m_TimeInCave * 2f - 1.5f);
+			float fFadeIn = Mathf.Clamp01(Frog.instance.m_TimeInCave * 2f - 1.5f);
 			m_CurrAlpha *= fFadeIn;
 		}
 		else
 		{
-			float y = MySingleton<Frog>.instance.m_Transform.position.y;
+			float y = Frog.instance.m_Transform.position.y;
 			if (y < 18f)
 			{
 				// Below height 18 the platform fades out across 4 units, reaching 0 at height 14.

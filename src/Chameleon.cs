@@ -5,7 +5,7 @@ public class Chameleon : OptionalElement
 {
 	public override bool CheckForRemoval()
 	{
-		float fGameProgress = MySingleton<Frog>.instance.m_fGameProgress;
+		float fGameProgress = Frog.instance.m_fGameProgress;
 		// Kept only with about a 5% chance and only from progress 100 on.
 		if (UnityEngine.Random.value <= 0.95f || fGameProgress < 100f)
 		{

@@ -67,19 +67,19 @@ public class CraneToadGrabber : MySingleton<CraneToadGrabber>
 			}
 
 			// Pulls the frog from where it was grabbed to the claw's hot spot as the claw closes.
-			MySingleton<Frog>.instance.m_Transform.position = Vector3.Lerp( transform.TransformPoint( m_ToadRelativePosition ), m_Transform.position, fGrabProgress);
-			MySingleton<Frog>.instance.m_Transform.rotation = m_ToadRelativeRotation * transform.rotation;
+			Frog.instance.m_Transform.position = Vector3.Lerp( transform.TransformPoint( m_ToadRelativePosition ), m_Transform.position, fGrabProgress);
+			Frog.instance.m_Transform.rotation = m_ToadRelativeRotation * transform.rotation;
 
 			if(m_ReverseAngleOnGrab)
 			{
-				Vector3 TempEulerAngle = MySingleton<Frog>.instance.m_Transform.eulerAngles;
+				Vector3 TempEulerAngle = Frog.instance.m_Transform.eulerAngles;
 				if (TempEulerAngle.z > 180)
 				{
 					TempEulerAngle.z -= 360;
 				}
 				// Flips and reduces the frog's tilt to a quarter, after wrapping it to -180..180.
 				TempEulerAngle.z *= -0.25f;
-				MySingleton<Frog>.instance.m_Transform.eulerAngles = TempEulerAngle;
+				Frog.instance.m_Transform.eulerAngles = TempEulerAngle;
 			}
 		}
 		else
@@ -87,26 +87,26 @@ public class CraneToadGrabber : MySingleton<CraneToadGrabber>
 			m_fTimeSinceGrab = 0;
 
 			// Grabs once the frog is within the radius; the kill happens on the same frame.
-			if( ( m_Transform.position - MySingleton<Frog>.instance.m_Transform.position).magnitude <= m_GrabRadius )
+			if( ( m_Transform.position - Frog.instance.m_Transform.position).magnitude <= m_GrabRadius )
 			{
-				m_ToadRelativeRotation = MySingleton<Frog>.instance.m_Transform.rotation * Quaternion.Inverse( transform.rotation );
-				m_ToadRelativePosition = transform.InverseTransformPoint( MySingleton<Frog>.instance.m_Transform.position );
+				m_ToadRelativeRotation = Frog.instance.m_Transform.rotation * Quaternion.Inverse( transform.rotation );
+				m_ToadRelativePosition = transform.InverseTransformPoint( Frog.instance.m_Transform.position );
 				m_bGrabbingToad = true;
 				m_fTimeSinceGrab = 0;
 
 				if(m_OnBlimp)
 				{
-					MySingleton<MusicManager>.instance.PlayGeneralClip(m_ClawGrabClip,1.0f, null);
-					MySingleton<Frog>.instance.KillFrog(Frog.DeathTypes.Blimp);
+					MusicManager.instance.PlayGeneralClip(m_ClawGrabClip,1.0f, null);
+					Frog.instance.KillFrog(Frog.DeathTypes.Blimp);
 				}
 				else if(m_OnOwl)
 				{
-					MySingleton<Frog>.instance.KillFrog(Frog.DeathTypes.Owl);
+					Frog.instance.KillFrog(Frog.DeathTypes.Owl);
 				}
 				else
 				{
 					// Any claw not flagged blimp or owl kills as night owl.
-					MySingleton<Frog>.instance.KillFrog(Frog.DeathTypes.NightOwl);
+					Frog.instance.KillFrog(Frog.DeathTypes.NightOwl);
 				}
 			}
 		}	

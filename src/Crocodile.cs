@@ -56,8 +56,8 @@ public class Crocodile : MySingleton<Crocodile> {
             }
         } else {
             bool bInWater = Frog.GetMainFrog().IsInWater();
-            float fCamPosX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-            float fCamEdge = fCamPosX + m_SwimDirection * MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            float fCamPosX = FrogCamera.instance.m_Transform.position.x;
+            float fCamEdge = fCamPosX + m_SwimDirection * FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
             // Left only once fully past the leading screen edge (edge plus half sprite width) and
             // only while the frog is dry, so a chase is never dropped mid-water.
             if (m_SwimDirection * transform.position.x > m_SwimDirection * fCamEdge + m_Renderer.bounds.extents.x && !bInWater) {
@@ -166,10 +166,10 @@ public class Crocodile : MySingleton<Crocodile> {
         } else {
             m_SwimDirection = -1.0f;
         }
-        float fCamPosX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+        float fCamPosX = FrogCamera.instance.m_Transform.position.x;
         // Edge opposite the swim direction, so it enters from behind the screen side it swims
         // toward.
-        float fCamEdge = fCamPosX - m_SwimDirection * MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+        float fCamEdge = fCamPosX - m_SwimDirection * FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
         transform.localScale = new Vector3(-Mathf.Abs(transform.localScale.x) * m_SwimDirection, transform.localScale.y, 1.0f);
         // Placed half a sprite width beyond that edge and one unit below the resting depth.
         transform.position = new Vector3(fCamEdge - m_SwimDirection * m_Renderer.bounds.extents.x, m_AverageSwimY - 1.0f, 0.0f);

@@ -69,7 +69,7 @@ public class Frog : MySingleton<Frog>
 
 	public static Frog GetMainFrog()
 	{
-		return MySingleton<Frog>.instance;
+		return Frog.instance;
 	}
 
 	public int GetNumPanics() { return m_PanicPowerup; }
@@ -245,8 +245,8 @@ public class Frog : MySingleton<Frog>
 			m_BrokenBit = BitToTargetTo;
 			// Rotation and position are stored relative to the nearest piece, so LateUpdate can
 			// keep the toad attached while the piece moves.
-			m_ToadRelativeRotation_ToBrokenBit = MySingleton<Frog>.instance.m_Transform.rotation * Quaternion.Inverse(m_BrokenBit.transform.rotation);
-			m_ToadRelativePosition_ToBrokenBit = m_BrokenBit.transform.InverseTransformPoint(MySingleton<Frog>.instance.m_Transform.position);
+			m_ToadRelativeRotation_ToBrokenBit = Frog.instance.m_Transform.rotation * Quaternion.Inverse(m_BrokenBit.transform.rotation);
+			m_ToadRelativePosition_ToBrokenBit = m_BrokenBit.transform.InverseTransformPoint(Frog.instance.m_Transform.position);
 		}
 	}
 
@@ -311,7 +311,7 @@ public class Frog : MySingleton<Frog>
 
 	public bool IsLastJumpExpectedToLandInWater()
     {
-        return MySingleton<ShotPreview>.instance.m_bLastTestInWater;
+        return ShotPreview.instance.m_bLastTestInWater;
     }
 
 
@@ -817,7 +817,7 @@ public class Frog : MySingleton<Frog>
 		// resets the run.
 		while (true)
 		{
-			bool bResult = MySingleton<ShotPreview>.instance.PredictJumpOnPlatform(m_ChargingTime);
+			bool bResult = ShotPreview.instance.PredictJumpOnPlatform(m_ChargingTime);
 			if (bResult)
 			{
 				bFoundPath = true;
@@ -988,7 +988,7 @@ public class Frog : MySingleton<Frog>
 			m_vCurPhysicsSmoothingOffset = new Vector3(0f, 0f, 0f);
 		}
 
-        ToadController ToadCon = MySingleton<ToadController>.instance;
+        ToadController ToadCon = ToadController.instance;
 
         ToadCon.ProcessControls();
 
@@ -1137,7 +1137,7 @@ public class Frog : MySingleton<Frog>
 		m_Velocity = m_RigidBody2D.velocity;
         m_RigidBody2D.gravityScale = m_JumpSpeedup;
 
-        m_RigidBody2D.mass = Mathf.Pow(MySingleton<Frog>.instance.m_FrogGlobalScale, 1f) / m_JumpSpeedup;
+        m_RigidBody2D.mass = Mathf.Pow(Frog.instance.m_FrogGlobalScale, 1f) / m_JumpSpeedup;
 
 		// Jump scale falls as gravity speedup rises so a full charge covers roughly the same
 		// ground; with m_JumpSpeedup = 1 this is 1 / (0.1693 - 0.0264), about 7.0, before the toad
@@ -1239,7 +1239,7 @@ public class Frog : MySingleton<Frog>
 						bChargeHandled = true;
 
 						// Charging without a platform, or while paused, cancels the jump instead.
-						if (m_CollidingPlatform == null || MySingleton<GameManager>.instance.IsGamePaused())
+						if (m_CollidingPlatform == null || GameManager.instance.IsGamePaused())
 						{
 							CancelJump();
 
@@ -1630,7 +1630,7 @@ public class Frog : MySingleton<Frog>
     {
         if (IsDead())
         {
-            if ( MySingleton<CraneToadGrabber>.instance.m_bGrabbingToad )
+            if ( CraneToadGrabber.instance.m_bGrabbingToad )
             {
                 m_Tongue.HideTongue();
             }
@@ -1926,12 +1926,12 @@ public class Frog : MySingleton<Frog>
 
     public float GetCurrenJumpForceAmount()
     {
-		return Mathf.Pow(m_ChargingTime / m_MaxCharge, 0.5f) * m_FrogJumpScale * MySingleton<Frog>.instance.m_FrogGlobalScale;
+		return Mathf.Pow(m_ChargingTime / m_MaxCharge, 0.5f) * m_FrogJumpScale * Frog.instance.m_FrogGlobalScale;
     }
 
 	public float GetJumpForceAmountForCharge(float fChargeTime)
 	{
-		return Mathf.Pow(fChargeTime / m_MaxCharge, 0.5f) * m_FrogJumpScale * MySingleton<Frog>.instance.m_FrogGlobalScale;
+		return Mathf.Pow(fChargeTime / m_MaxCharge, 0.5f) * m_FrogJumpScale * Frog.instance.m_FrogGlobalScale;
 	}
 
     void FixedUpdate()

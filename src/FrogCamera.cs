@@ -76,7 +76,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 
 		Frog.OnSceneReset += Reset;
 
-		m_FollowTarget = MySingleton<Frog>.instance.transform;
+		m_FollowTarget = Frog.instance.transform;
 
         m_BaseDefaultZoom_4by3 = m_Camera.orthographicSize;
         float fAspectRatio = (float) Screen.width / (float) Screen.height;
@@ -143,7 +143,7 @@ public class FrogCamera : MySingleton<FrogCamera>
         m_KillDistanceFromCenter = Mathf.Max(m_DefaultZoom * 1.25f, m_CurrentZoom) * m_Camera.aspect;
 
 		m_LimitY = 0.5f;
-		if (MySingleton<Frog>.instance.m_InUnderWater || m_Transform.position.y < m_LimitY)
+		if (Frog.instance.m_InUnderWater || m_Transform.position.y < m_LimitY)
 		{
 			m_LimitY = -400;
 		}
@@ -264,7 +264,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 
         AccelerometerOffset = OldGyro;
 
-        if (MySingleton<Frog>.instance.m_InCave || MySingleton<Frog>.instance.m_InUnderWater)
+        if (Frog.instance.m_InCave || Frog.instance.m_InUnderWater)
         {
             AccelerometerOffset = new Vector3(0.0f, 0.0f, 0.0f);
         }
@@ -297,7 +297,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 	void PropagateCamera()
 	{
         float dTime = Time.deltaTime;
-        if (MySingleton<GameManager>.instance.IsGamePaused() || dTime < Mathf.Epsilon)
+        if (GameManager.instance.IsGamePaused() || dTime < Mathf.Epsilon)
         {
             // While paused or when deltaTime is zero, unscaled time clamped between 1/60 and 1/30
             // is used instead, so SmoothDamp keeps advancing without making large jumps.
@@ -311,7 +311,7 @@ public class FrogCamera : MySingleton<FrogCamera>
         // builds up; it is added back at the end.
         m_Transform.position -= LastUsedAccelerometerOffset;
 
-		if (MySingleton<Frog>.instance.GameState == Frog.GameStatus.InStartScreen)
+		if (Frog.instance.GameState == Frog.GameStatus.InStartScreen)
 		{
 			m_vExternalMove += (Vector3)m_CamShake.SampleShake(m_fTimeSinceShake);
             m_fTimeSinceShake += Time.deltaTime; 
@@ -340,13 +340,13 @@ public class FrogCamera : MySingleton<FrogCamera>
 		{
 			Vector3 followPos = m_FollowTarget.position;
 
-        	Vector3 DeltaVelocity = (Vector3)MySingleton<Frog>.instance.GetVelocity() - m_ToadLastVelocity;
-			m_ToadLastVelocity = MySingleton<Frog>.instance.GetVelocity();
+        	Vector3 DeltaVelocity = (Vector3)Frog.instance.GetVelocity() - m_ToadLastVelocity;
+			m_ToadLastVelocity = Frog.instance.GetVelocity();
 			// Multiplied by zero, so the frog's change in velocity has no effect on the camera.
 			m_CurrentVelocity += DeltaVelocity * 0.0f;
 
             float fLimitY = -2;
-            if (followPos.y > fLimitY && !MySingleton<Frog>.instance.m_GoldenWings && !MySingleton<Frog>.instance.m_InCave)
+            if (followPos.y > fLimitY && !Frog.instance.m_GoldenWings && !Frog.instance.m_InCave)
             {
                 m_CurFrogPosInCamSpace = m_FrogPosInCameraSpace;
                 // The higher the frog is above y = -2, the further up the screen it is placed,
@@ -360,11 +360,11 @@ public class FrogCamera : MySingleton<FrogCamera>
             }
 
 
-            float fAddZoomY = (MySingleton<Frog>.instance.m_Transform.position.y - 1.0f) * 0.3f;
+            float fAddZoomY = (Frog.instance.m_Transform.position.y - 1.0f) * 0.3f;
 
             fAddZoomY = Mathf.Clamp(fAddZoomY, 0, 4.0f);
 
-            if (MySingleton<Blimp>.instance.IsAcivelyChasing())
+            if (Blimp.instance.IsAcivelyChasing())
             {
                 m_BlimpAddX = Mathf.Clamp(m_BlimpAddX + dTime * 0.05f, 0.0f, 0.2f);
                 fAddZoomY = Mathf.Max(fAddZoomY, 2.0f);
@@ -394,7 +394,7 @@ public class FrogCamera : MySingleton<FrogCamera>
             // The lowest camera height rises by half of any zoom beyond the default; underwater
             // the floor is effectively removed.
             m_LimitY = 0.5f + ((m_TargetZoom + fAddZoomY) - m_DefaultZoom) * 0.5f;
-			if (MySingleton<Frog>.instance.m_InUnderWater)
+			if (Frog.instance.m_InUnderWater)
 			{
 				m_LimitY = -400;
 			}
@@ -406,18 +406,18 @@ public class FrogCamera : MySingleton<FrogCamera>
 
             // The special states below override the follow height in order, and the last one that
             // applies wins.
-            if (MySingleton<Frog>.instance.m_GoldenWings)
+            if (Frog.instance.m_GoldenWings)
             {
                 fAddZoomY *= 0.65f;
                 desired.y = 20.0f;
             }
 
-            if (MySingleton<Frog>.instance.m_InUnderWater)
+            if (Frog.instance.m_InUnderWater)
             {
                 desired.y = -35;
             }
 
-            if (MySingleton<Frog>.instance.m_InCave)
+            if (Frog.instance.m_InCave)
             {
                 float fDepth = transform.position.y - 10.0f;
                 fDepth = Mathf.Clamp(fDepth, 0.0f, 10.0f) / 10.0f;
@@ -448,7 +448,7 @@ public class FrogCamera : MySingleton<FrogCamera>
 
             // Early in a run the follow damping eases from 2.0 to 0.5 over about 1.25 seconds and
             // then back up to 1.0, making the camera catch up quickly at first.
-            float fDampTimeAfterJump = MySingleton<Frog>.instance.GetTimeSinceStartOfGame() * 0.8f;
+            float fDampTimeAfterJump = Frog.instance.GetTimeSinceStartOfGame() * 0.8f;
             if (fDampTimeAfterJump > 1.0f)
             {
                 fDampTimeAfterJump = Mathf.Clamp01(fDampTimeAfterJump - 1.0f);
@@ -459,7 +459,7 @@ public class FrogCamera : MySingleton<FrogCamera>
                 fAccelerationCoeff = Mathf.SmoothStep(2.0f, 0.5f, fDampTimeAfterJump);
             }
 
-			if (MySingleton<Frog>.instance.IsDead())
+			if (Frog.instance.IsDead())
             {
 				// When the frog is dead the target is the current position, so the camera glides
 				// to a stop while shake still applies.
@@ -471,8 +471,8 @@ public class FrogCamera : MySingleton<FrogCamera>
 			{
 				float fPrev = m_CurrentZoom;
 
-				float fAddZoomY2 = (MySingleton<Frog>.instance.m_ToadSkillJumpScaleCoeff - 1.0f) * 10.0f;
-				if (MySingleton<Frog>.instance.m_InUnderWater || MySingleton<Frog>.instance.m_InCave)
+				float fAddZoomY2 = (Frog.instance.m_ToadSkillJumpScaleCoeff - 1.0f) * 10.0f;
+				if (Frog.instance.m_InUnderWater || Frog.instance.m_InCave)
 				{
 					fAddZoomY2 = 0;
 				}

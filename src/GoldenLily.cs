@@ -7,6 +7,6 @@ public class GoldenLily : MonoBehaviour
 	private void Start()
 	{
 		// Counted once per spawned lily, when it first starts.
-		MySingleton<Frog>.instance.m_HadUnderWaterThisGo++;
+		Frog.instance.m_HadUnderWaterThisGo++;
 	}
 }

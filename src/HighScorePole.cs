@@ -27,7 +27,7 @@ public class HighScorePole : MonoBehaviour
         }
 
         // Once beaten the flag stays up; if not beaten it is reset every frame.
-        if (MySingleton<Frog>.instance.m_fGameProgress > StatsManager.instance.m_AllTimeStats.m_BestDistance)
+        if (Frog.instance.m_fGameProgress > StatsManager.instance.m_AllTimeStats.m_BestDistance)
         {
             if (m_bWasDown)
             {
@@ -40,7 +40,7 @@ public class HighScorePole : MonoBehaviour
                 m_Flag.GetComponent<Rigidbody2D>().isKinematic = false;
                 m_bWasDown = false;
 
-                MySingleton<UISounds>.instance.PlayPersonalBest();
+                UISounds.instance.PlayPersonalBest();
             }
         }
         else

@@ -14,7 +14,7 @@ public class Hippo : MonoBehaviour {
 	bool m_bPlayedMoveSound;
 
 	void Start () {
-		m_Frog = MySingleton<Frog>.instance;
+		m_Frog = Frog.instance;
 		m_Animator = GetComponent<Animator>();
 
 		m_Transform = transform;
@@ -54,7 +54,7 @@ public class Hippo : MonoBehaviour {
 			                                          vMoveTo,
 			                                          ref m_HippoVelocity,
 			                                          1.0f,
-			                                          10.0f + Mathf.Max(MySingleton<Frog>.instance.m_Transform.position.x - m_Transform.position.x - 10.0f,0.0f));
+			                                          10.0f + Mathf.Max(Frog.instance.m_Transform.position.x - m_Transform.position.x - 10.0f,0.0f));
 			}
 
 
@@ -68,7 +68,7 @@ public class Hippo : MonoBehaviour {
 		if (m_Frog.IsInWater() && m_Frog.m_CollidingPlatform == null) { //if the toad is in the water, come and boost it
 			if (m_Frog.GetNumHearts() > 0) {
 				if (!m_bPlayedMoveSound) {
-					MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.HippoMove);
+					MusicManager.instance.PlayGeneralClip(ToadSounds.instance.HippoMove);
 					m_bPlayedMoveSound = true;
 				}
 				m_Animator.SetBool(m_GoBoostToadHash, true);

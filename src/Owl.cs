@@ -80,7 +80,7 @@ public class Owl : MySingleton<Owl> {
         }
         if (!m_AbortCatch && OnEscapedOwl != null) {
             OnEscapedOwl();
-            MySingleton<MusicManager>.instance.PlayGeneralClip(m_OwlRetreatClip);
+            MusicManager.instance.PlayGeneralClip(m_OwlRetreatClip);
         }
         m_AbortCatch = true;
         m_CatchMode = false;
@@ -108,7 +108,7 @@ public class Owl : MySingleton<Owl> {
         }
 
         if (m_Active) {
-            Vector3 vToFrog = MySingleton<Frog>.instance.m_Transform.position - m_GrabSpot.position;
+            Vector3 vToFrog = Frog.instance.m_Transform.position - m_GrabSpot.position;
             if (m_Caught) {
                 // Zero target after a catch keeps the owl swinging in place rather than chasing
                 // the carried frog.
@@ -119,12 +119,12 @@ public class Owl : MySingleton<Owl> {
                 AbortCatch();
             }
 
-            float fCamCenterY = MySingleton<FrogCamera>.instance.m_Transform.position.y;
+            float fCamCenterY = FrogCamera.instance.m_Transform.position.y;
             // Adds orthographic size to the camera centre y, so this is the top screen edge.
-            float fCamTop = fCamCenterY + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
-            float fCamCenterX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-            float fCamLeft = fCamCenterX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
-            float fCamRight = fCamCenterX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            float fCamTop = fCamCenterY + FrogCamera.instance.m_Camera.orthographicSize;
+            float fCamCenterX = FrogCamera.instance.m_Transform.position.x;
+            float fCamLeft = fCamCenterX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+            float fCamRight = fCamCenterX + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
 
 
             if (m_AbortCatch) { //owl has failed to catch the frog and is going away, remove it from the scene
@@ -134,7 +134,7 @@ public class Owl : MySingleton<Owl> {
             } else if (!m_CatchMode) {
                 if (m_Transform.position.x > fCamLeft - 1.0f && !m_bPlayedWhoosh) {
                     m_bPlayedWhoosh = true;
-                    MySingleton<MusicManager>.instance.PlayGeneralClip(m_OwlWhoosh);
+                    MusicManager.instance.PlayGeneralClip(m_OwlWhoosh);
                 }
                 if (vToFrog.magnitude < 5.0f) { //owl is sufficiently close to the frog
                     m_Animator.SetBool("Catch", true);
@@ -146,11 +146,11 @@ public class Owl : MySingleton<Owl> {
                         m_Animator.SetBool("Flap", true);
                         m_Animator.SetBool("Catch", false);
                         m_Caught = true;
-                        MySingleton<MusicManager>.instance.PlayGeneralClip(m_OwlGrabClip);
+                        MusicManager.instance.PlayGeneralClip(m_OwlGrabClip);
                     } else {
                         // Once in catch mode, a miss is when the frog gets more than 6 units away
                         // or, when catching from water, leaves the water.
-                        if (vToFrog.magnitude > 6.0f || (m_bCatchFromWater && !MySingleton<Frog>.instance.IsInWater())) {
+                        if (vToFrog.magnitude > 6.0f || (m_bCatchFromWater && !Frog.instance.IsInWater())) {
                             AbortCatch(); //owl missed the catch
                         }
                     }
@@ -160,8 +160,8 @@ public class Owl : MySingleton<Owl> {
             // While inactive it waits off screen and is sent again only when the frog is sitting
             // in water with no hearts and the blimp is not chasing.
             m_Animator.enabled = false; //no animations
-            if (MySingleton<Frog>.instance.IsInWater() && !MySingleton<Frog>.instance.IsInJump() &&
-                MySingleton<Frog>.instance.GetNumHearts() == 0 && !MySingleton<Blimp>.instance.IsAcivelyChasing()) {
+            if (Frog.instance.IsInWater() && !Frog.instance.IsInJump() &&
+                Frog.instance.GetNumHearts() == 0 && !Blimp.instance.IsAcivelyChasing()) {
                 ResetOwlPosition();
             }
         }
@@ -175,7 +175,7 @@ public class Owl : MySingleton<Owl> {
             float fAirResistFlap = 0.1f; //multilier when flapping
 
             Vector3 toTarget;
-            toTarget = MySingleton<Frog>.instance.m_Transform.position - m_GrabSpot.position;
+            toTarget = Frog.instance.m_Transform.position - m_GrabSpot.position;
             if (!m_CatchMode) {
                 toTarget.Normalize();
                 toTarget *= 20.0f;
@@ -226,7 +226,7 @@ public class Owl : MySingleton<Owl> {
 	}
 
     void LateUpdate() {
-        Vector3 toFrog = MySingleton<Frog>.instance.m_Transform.position - m_GrabSpot.position;
+        Vector3 toFrog = Frog.instance.m_Transform.position - m_GrabSpot.position;
         Vector3 vAxis = new Vector3(m_Direction, 0.0f, 0.0f);
         if (m_Active) {
             if (m_AbortCatch) { //owl has failed to catch the frog and is going away
@@ -269,8 +269,8 @@ public class Owl : MySingleton<Owl> {
     /// parked and inactive.
     /// </summary>
     void ResetOwlPosition(bool bGoCatchToad=true) {
-        float fCamCenterX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-        float fCamLeft = fCamCenterX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+        float fCamCenterX = FrogCamera.instance.m_Transform.position.x;
+        float fCamLeft = fCamCenterX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
         Vector3 vResetPos = new Vector3(fCamLeft - 6, 3.0f, 0.0f);
         m_Transform.position = vResetPos;
         m_Velocity = new Vector3(0.0f, 0.0f, 0.0f);

@@ -212,7 +212,7 @@ public class Platform : MonoBehaviour {
 
     if (BreakingPlatform) {
       // The further the frog gets, the more likely platforms break
-      float breakChance = MySingleton<Frog>.instance.m_fGameProgress / 150f;
+      float breakChance = Frog.instance.m_fGameProgress / 150f;
       if (m_ArrayOfBrokenBits == null || m_ArrayOfBrokenBits.Length == 0 || m_ArrayOfBreakingSprites == null || m_ArrayOfBreakingSprites.Length == 0) {
         Debug.LogError("Platform is breaking but not sprites / parts were provided!");
         return;
@@ -273,7 +273,7 @@ public class Platform : MonoBehaviour {
       m_DrowningLoopSource.Play();
       // fade out as the frog moves away
       while (m_DrowningLoopSource.volume >= Mathf.Epsilon) {
-        float fDist = (MySingleton<Frog>.instance.m_Transform.position - m_Transform.position).magnitude;
+        float fDist = (Frog.instance.m_Transform.position - m_Transform.position).magnitude;
         // Volume stays full within 1 unit and fades linearly to silence at 9 units. The loop ends
         // once the volume reaches zero.
         fDist = Mathf.Clamp01((fDist - 1f) / 8f);
@@ -291,7 +291,7 @@ public class Platform : MonoBehaviour {
   }
 
   private void HandleBreakingPlatform() {
-    Frog frog = MySingleton<Frog>.instance;
+    Frog frog = Frog.instance;
     if (!m_Broken) {
       if (m_TimeOnPlatform == 0) {
         if (!frog.IsInJump() && frog.m_CollidingPlatform == m_Transform) {
@@ -309,9 +309,9 @@ public class Platform : MonoBehaviour {
           // Breaking drops collision and hides the main sprite. Loose bits animate in its place.
           DisableCollision();
           GetComponent<SpriteRenderer>().enabled = false;
-          MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.FloatingPlatform_Break, 1f, m_Transform, 0f);
-          if (MySingleton<Frog>.instance.m_CollidingPlatform == m_Transform) {
-            MySingleton<FrogCamera>.instance.StartCamShake(0.25f, 0.15f);
+          MusicManager.instance.PlayGeneralClip(ToadSounds.instance.FloatingPlatform_Break, 1f, m_Transform, 0f);
+          if (Frog.instance.m_CollidingPlatform == m_Transform) {
+            FrogCamera.instance.StartCamShake(0.25f, 0.15f);
           }
 
           // bits fly apart to the left, right and straight down
@@ -327,10 +327,10 @@ public class Platform : MonoBehaviour {
               m_ArrayOfBitVelocities[i] = new Vector3(0, -1f, 0);
             }
           }
-          MySingleton<Frog>.instance.PlatformJustBroke(this);
+          Frog.instance.PlatformJustBroke(this);
         } else if (stage >= 1 && stage != previousStage) {
-          MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.FloatingPlatform_Crack, 1f, m_Transform, 0f);
-          MySingleton<FrogCamera>.instance.StartCamShake(0.25f, 0.035f * stage);
+          MusicManager.instance.PlayGeneralClip(ToadSounds.instance.FloatingPlatform_Crack, 1f, m_Transform, 0f);
+          FrogCamera.instance.StartCamShake(0.25f, 0.035f * stage);
           GetComponent<SpriteRenderer>().sprite = m_ArrayOfBreakingSprites[stage - 1];
         }
       }
@@ -351,7 +351,7 @@ public class Platform : MonoBehaviour {
 
         if (!m_BrokenSplashPlayed && pos.y <= -4f) {
           m_BrokenSplashPlayed = true;
-          MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.FloatingPlatform_Splash, 1f, m_Transform, 0f);
+          MusicManager.instance.PlayGeneralClip(ToadSounds.instance.FloatingPlatform_Splash, 1f, m_Transform, 0f);
         }
       }
     }
@@ -361,11 +361,11 @@ public class Platform : MonoBehaviour {
     if (m_bNeedsInit) {
       return;
     }
-    if (MySingleton<GameManager>.instance.IsGamePaused()) {
+    if (GameManager.instance.IsGamePaused()) {
       return;
     }
 
-    Frog frog = MySingleton<Frog>.instance;
+    Frog frog = Frog.instance;
 
     // Enable collision when the falling frog is above the platform
     if (!CollisionEnabled && !m_Broken && !FrogOverlapsTrigger) {
@@ -388,7 +388,7 @@ public class Platform : MonoBehaviour {
               if (hit.collider == m_Trigger && hit.distance > 5f) {
                 EnableCollision();
                 m_AbleToStandOn = true;
-                m_Collider.sharedMaterial = MySingleton<GameManager>.instance.m_StandOnPhysicsMaterial;
+                m_Collider.sharedMaterial = GameManager.instance.m_StandOnPhysicsMaterial;
               }
             }
           } else {
@@ -396,7 +396,7 @@ public class Platform : MonoBehaviour {
             // raycast check below.
             EnableCollision();
             m_AbleToStandOn = false;
-            m_Collider.sharedMaterial = MySingleton<GameManager>.instance.m_BounceFromPhysicsMaterial;
+            m_Collider.sharedMaterial = GameManager.instance.m_BounceFromPhysicsMaterial;
           }
         }
       }
@@ -413,7 +413,7 @@ public class Platform : MonoBehaviour {
           RaycastHit2D hit = arrTempHits[i];
           if (hit.collider == m_Trigger && hit.distance > 5f) {
             m_AbleToStandOn = true;
-            m_Collider.sharedMaterial = MySingleton<GameManager>.instance.m_StandOnPhysicsMaterial;
+            m_Collider.sharedMaterial = GameManager.instance.m_StandOnPhysicsMaterial;
           }
         }
       }
@@ -464,7 +464,7 @@ public class Platform : MonoBehaviour {
       m_TimeOnPlatform += Time.deltaTime;
       // Assumes clouds have an anchor spring with no connected body. Otherwise this is null.
       Vector2 anchor = m_LocationAnchorSpring.connectedAnchor;
-      float sinkRate = MySingleton<Frog>.instance.m_fGameProgress / 200f;
+      float sinkRate = Frog.instance.m_fGameProgress / 200f;
       // Sinking starts 0.5 s after landing and ramps to full over the next second, scaled by
       // progress/200.
       anchor.y -= sinkRate * Mathf.Clamp(m_TimeOnPlatform - 0.5f, 0, 1) * Time.deltaTime;
@@ -492,7 +492,7 @@ public class Platform : MonoBehaviour {
 
   public void FrogJumpedFromMe() {
     if (!DrowningPlatform) {
-      if (MySingleton<Frog>.instance.m_bLastJumpIsBig || MySingleton<Frog>.instance.IsInWater()) {
+      if (Frog.instance.m_bLastJumpIsBig || Frog.instance.IsInWater()) {
         if (!NeverDisableCollision) {
           m_bDisabledCollisionWhenJumpedFromMe = true;
           DisableCollision();

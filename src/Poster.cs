@@ -39,10 +39,10 @@ public class Poster : OptionalElement {
 
     // sometimes change sprite
     if (transform.lossyScale.x > 0.45f) { // Sometimes the game spawns very small textures.
-        int length = MySingleton<PosterManager>.instance.m_Posters.Length;
+        int length = PosterManager.instance.m_Posters.Length;
         int index = Random.Range(0, length);
 
-        GetComponent<SpriteRenderer>().sprite = MySingleton<PosterManager>.instance.m_Posters[index];
+        GetComponent<SpriteRenderer>().sprite = PosterManager.instance.m_Posters[index];
         return false;
     }
     Remove();
@@ -52,7 +52,7 @@ public class Poster : OptionalElement {
   public void Take() {
     // Guard so the sound and event fire once per poster, even on repeated contacts.
     if (m_bTaken == false) {
-      MySingleton<Frog>.instance.PlayPosterTakenSound();
+      Frog.instance.PlayPosterTakenSound();
       m_bTaken = true;
       m_fRotateRate = Random.Range(-20f, 20f);
 

@@ -73,10 +73,10 @@ public class PrefabGroup : MonoBehaviour {
         if (GoldenLilyIndex != -1) {
           // Golden lilies are much more rare the more times you go underwater
           float fGoldenLilyProb = DefaultGoldenLilyProbability;
-          if (MySingleton<Frog>.instance.m_HadUnderWaterThisGo > 0) {
-            fGoldenLilyProb /= MySingleton<Frog>.instance.m_HadUnderWaterThisGo + 1;
+          if (Frog.instance.m_HadUnderWaterThisGo > 0) {
+            fGoldenLilyProb /= Frog.instance.m_HadUnderWaterThisGo + 1;
           }
-          if (MySingleton<Frog>.instance.m_EnterUnderWaterThisGo) {
+          if (Frog.instance.m_EnterUnderWaterThisGo) {
             fGoldenLilyProb /= 3.0f;
           }
           // The golden lily weight is rebuilt from the default each call, divided by underwater
@@ -91,7 +91,7 @@ public class PrefabGroup : MonoBehaviour {
         }
         // Clamping to Epsilon means a prefab with min distance 0 stays eligible even at zero
         // progress.
-        float progress = Mathf.Max(MySingleton<Frog>.instance.m_fGameProgress, Mathf.Epsilon);
+        float progress = Mathf.Max(Frog.instance.m_fGameProgress, Mathf.Epsilon);
         for (int i = 0; i < arrPrefabs.Length; i++) {
           // Prefabs whose min distance exceeds progress are excluded from this pick.
           if (progress < arrMinDistance[i]) {

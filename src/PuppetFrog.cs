@@ -64,7 +64,7 @@ public class PuppetFrog : MonoBehaviour
 	{
 		m_Frog = Frog.GetMainFrog();
 
-		m_ToadBody = MySingleton<Frog>.instance.transform.Find("Toad_Body").GetComponent<SpriteRenderer>();
+		m_ToadBody = Frog.instance.transform.Find("Toad_Body").GetComponent<SpriteRenderer>();
 	}
 
 	/// <summary>
@@ -73,7 +73,7 @@ public class PuppetFrog : MonoBehaviour
 	/// </summary>
 	public void ReplaceSkin(Sprite[] newSkin)
 	{
-		SpriteRenderer[] arr = MySingleton<Frog>.instance.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
+		SpriteRenderer[] arr = Frog.instance.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
 		foreach( SpriteRenderer spr in arr ) 
 		{
 			for( int i = 0; i < newSkin.Length; ++i ) 
@@ -100,9 +100,9 @@ public class PuppetFrog : MonoBehaviour
 		// override.
 		gameObject.GetComponent<ApplySmartTinting>().m_OverrideTexture = newSkin[0].texture;
 
-		MySingleton<Frog>.instance.m_Tongue.ReplaceSkin(newSkin);
-		MySingleton<Frog>.instance.m_ToadExtras.ReplaceSkin(newSkin);
-		MySingleton<Frog>.instance.DeterminToadSkills();
+		Frog.instance.m_Tongue.ReplaceSkin(newSkin);
+		Frog.instance.m_ToadExtras.ReplaceSkin(newSkin);
+		Frog.instance.DeterminToadSkills();
 	}
 
 	public void JumpIsStarting()
@@ -116,7 +116,7 @@ public class PuppetFrog : MonoBehaviour
 
 	public void UpdateAnimationParams()
 	{
-		if (MySingleton<GameManager>.instance.IsGamePaused())
+		if (GameManager.instance.IsGamePaused())
 		{
 			return;
 		}
@@ -198,7 +198,7 @@ public class PuppetFrog : MonoBehaviour
 			float jumpStart = state.normalizedTime * state.length;
 			// In water the clip is never rewound behind where it already is, so it cannot jump
 			// backwards.
-			if (normTime < jumpStart && MySingleton<Frog>.instance.IsInWater())
+			if (normTime < jumpStart && Frog.instance.IsInWater())
 			{
 				normTime = jumpStart;
 			}
@@ -238,15 +238,15 @@ public class PuppetFrog : MonoBehaviour
 
 				if (m_LastIdleRand == 1)
 				{
-					MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.ToadIdleScratch1, 1.0f, null, 0.16f);
+					MusicManager.instance.PlayGeneralClip(ToadSounds.instance.ToadIdleScratch1, 1.0f, null, 0.16f);
 				}
 				if (m_LastIdleRand == 3)
 				{
-					MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.ToadIdleScratch2, 1.0f, null, 0.0f);
+					MusicManager.instance.PlayGeneralClip(ToadSounds.instance.ToadIdleScratch2, 1.0f, null, 0.0f);
 				}
 				if (m_LastIdleRand == 4)
 				{
-					MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.ToadIdleYoyo, 1.0f, null, 0.0f);
+					MusicManager.instance.PlayGeneralClip(ToadSounds.instance.ToadIdleYoyo, 1.0f, null, 0.0f);
 				}
 				m_Animator.SetFloat(HashIdleRandFloat, m_LastIdleRand);
 				m_Animator.speed = Random.Range(0.9f, 1.4f);

@@ -51,8 +51,8 @@ public class Section : MonoBehaviour
 
 	public void Replace(Section oldSection)
 	{
-		float frustrumX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-		float frustrumRight = frustrumX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		float frustrumX = FrogCamera.instance.m_Transform.position.x;
+		float frustrumRight = frustrumX + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
 
 		// A new random length is picked each time the section is placed, converted from progress
 		// units to distance.

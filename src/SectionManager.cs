@@ -72,8 +72,8 @@ public class SectionManager : MonoBehaviour
 
     void Update()
     {
-		float frustrumX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-		float frustrumRight = frustrumX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		float frustrumX = FrogCamera.instance.m_Transform.position.x;
+		float frustrumRight = frustrumX + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
 
 		if (m_bNeedToChooseSection)
 		{
@@ -111,7 +111,7 @@ public class SectionManager : MonoBehaviour
 
 		// Difficulty is progress over 10, rounded up and clamped to 1..100; progress 25 gives 3,
 		// and exactly 20 gives 2.
-		m_CurDifficulty = Mathf.CeilToInt(Mathf.Clamp(MySingleton<Frog>.instance.m_fGameProgress / 10.0f, 0, 100) - Mathf.Epsilon);
+		m_CurDifficulty = Mathf.CeilToInt(Mathf.Clamp(Frog.instance.m_fGameProgress / 10.0f, 0, 100) - Mathf.Epsilon);
 		m_CurDifficulty = Mathf.Clamp(m_CurDifficulty, 1, 100);
 
 

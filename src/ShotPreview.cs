@@ -44,7 +44,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 	{
 		bool last = m_bLastTestInWater;
 
-		CalculatePathPoints(true, MySingleton<Frog>.instance.GetJumpForceAmountForCharge(fChargeTime));
+		CalculatePathPoints(true, Frog.instance.GetJumpForceAmountForCharge(fChargeTime));
 
 		bool ret = !m_bLastTestInWater;
 		m_bLastTestInWater = last;
@@ -53,7 +53,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 
 	void CalculatePathPoints(bool bSilent = false, float fForce = -1.0f)
 	{
-		Frog frog = MySingleton<Frog>.instance;
+		Frog frog = Frog.instance;
 		Rigidbody2D body = frog.GetComponent<Rigidbody2D>();
 
 		float fSpeed = frog.GetCurrenJumpForceAmount();
@@ -93,7 +93,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 				// The Pow with exponent 0 is always 1, so the spacing is coeff * (1 - 0.75 *
 				// charge ratio) * scale * force; e.g. ratio 0.5 gives 0.625 * coeff * scale *
 				// force.
-				fTravelDistance = MySingleton<Frog>.instance.m_ToadSkillShotPreviewCoeff
+				fTravelDistance = Frog.instance.m_ToadSkillShotPreviewCoeff
 				* (2.0f - (1.0f + 0.75f * Mathf.Max(0.0f, frog.m_ChargingTime / frog.m_MaxCharge))
 				* Mathf.Pow((frog.m_ChargingTime / frog.m_MaxCharge), 0))
 				* frog.m_FrogGlobalScale * frog.GetCurrenJumpForceAmount();
@@ -255,7 +255,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 	// Update is called once per frame
 	void Update()
 	{
-		Frog frog = MySingleton<Frog>.instance;
+		Frog frog = Frog.instance;
 
 		if (frog.IsCharging() && frog.m_ChargingTime >= 0.1f && !frog.IsDead())
 		{
@@ -283,7 +283,7 @@ public class ShotPreview : MySingleton<ShotPreview>
 		// lingers longer during the jump.
 		m_fLineIntensity = Mathf.Clamp01(m_fLineIntensity);
 
-		Color start = MySingleton<TimeOfDayManager>.instance.m_ShotLineColor;
+		Color start = TimeOfDayManager.instance.m_ShotLineColor;
 		start.a *= m_fLineIntensity;
 		Color end = start;
 

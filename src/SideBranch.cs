@@ -8,7 +8,7 @@ public class SideBranch : OptionalElement
     {
 		// A pooled branch is checked again on each spawn, before its chameleon marks it.
 		m_HasChameleon = false;
-		float gameProgress = MySingleton<Frog>.instance.m_fGameProgress + 50f;
+		float gameProgress = Frog.instance.m_fGameProgress + 50f;
 		// Removal chance is 2*(progress+50)/500: 10% at progress 0, and always removed from
 		// progress 200 on.
 		float nearness = gameProgress / Mathf.Max(500f, gameProgress) - 0.001f;

@@ -64,7 +64,7 @@ public class ToadController : MySingleton<ToadController>
     public void Controls_AnySwipeIsTongue()
     {
         bool bWalkthrough = false;
-        Frog frog = MySingleton<Frog>.instance;
+        Frog frog = Frog.instance;
 
         bool bButtonStay, bButtonDown, bButtonUp;
 
@@ -208,12 +208,12 @@ public class ToadController : MySingleton<ToadController>
                     {
                         case TouchPhase.Canceled:
                         case TouchPhase.Ended:
-                            if (MySingleton<GameManager>.instance.IsGamePaused())
+                            if (GameManager.instance.IsGamePaused())
                             {
-                                if (MySingleton<GameManager>.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo && fh.totalTime < m_SwipeMaximumTimeSeconds && frog.HasActivatablePowerup() && !isDuringEditor)
+                                if (GameManager.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo && fh.totalTime < m_SwipeMaximumTimeSeconds && frog.HasActivatablePowerup() && !isDuringEditor)
                                 {
                                     m_bActivatePowerup = true;
-                                    MySingleton<GameManager>.instance.SetGamePause(false, GameManager.PauseReason.TutorialPowerupDemo);
+                                    GameManager.instance.SetGamePause(false, GameManager.PauseReason.TutorialPowerupDemo);
                                 }
                             }
                             else if (frog.IsCharging())
@@ -290,7 +290,7 @@ public class ToadController : MySingleton<ToadController>
                                     // finger is a tongue swipe
                                     if (fh.totalTime < m_SwipeMaximumTimeSeconds)
                                     {
-                                        if (MySingleton<Frog>.instance.IsCharging())
+                                        if (Frog.instance.IsCharging())
                                         {
                                             m_bCancelCharge = true;
                                         }
@@ -320,7 +320,7 @@ public class ToadController : MySingleton<ToadController>
                             else
                             {
                                 // finger is a charge swipe
-                                if (fh.charge == false && fh.tongue == false && fh.poweup == false && fh.totalTime > m_ChargeStartSeconds && !MySingleton<Frog>.instance.IsCharging() && fh.tongue == false)
+                                if (fh.charge == false && fh.tongue == false && fh.poweup == false && fh.totalTime > m_ChargeStartSeconds && !Frog.instance.IsCharging() && fh.tongue == false)
                                 {
                                     if (isDuringEditor == false)// tutorial walk through
                                     {
@@ -340,7 +340,7 @@ public class ToadController : MySingleton<ToadController>
                                             {
                                                 fh.charge = true;
                                                 m_FingersHistoryList[cacheIndex] = fh;
-                                                MySingleton<Frog>.instance.m_PreLandingJumpChargeAllowed = true;
+                                                Frog.instance.m_PreLandingJumpChargeAllowed = true;
                                                 m_bStartCharge = true;
                                             }
                                         }
@@ -386,7 +386,7 @@ public class ToadController : MySingleton<ToadController>
                         fingerRejected = true;
                     }
                 }
-                if ( MySingleton<GameManager>.instance.IsGamePaused() && MySingleton<GameManager>.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction && MySingleton<GameManager>.instance.GetPauseReason() != GameManager.PauseReason.TutorialPowerupDemo )
+                if ( GameManager.instance.IsGamePaused() && GameManager.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction && GameManager.instance.GetPauseReason() != GameManager.PauseReason.TutorialPowerupDemo )
                 {
                     fingerRejected = true;
                 }
@@ -412,9 +412,9 @@ public class ToadController : MySingleton<ToadController>
                 }
                 else // tip : need to remove any tip upon tap somewhere else on the screen
                 {
-                    if (MySingleton<GameManager>.instance.GetPauseReason() == GameManager.PauseReason.TutorialTip)
+                    if (GameManager.instance.GetPauseReason() == GameManager.PauseReason.TutorialTip)
                     {
-                        MySingleton<BugTips>.instance.TryUnPause();
+                        BugTips.instance.TryUnPause();
                     }
                 }
             }

@@ -48,7 +48,7 @@ public class ToadCrown : MonoBehaviour {
 
         float curShakeDamp = m_ShakeDamp;
 
-        if( MySingleton<Frog>.instance.IsInJump() )
+        if( Frog.instance.IsInJump() )
         {
             curShakeDamp *= 3;
         }

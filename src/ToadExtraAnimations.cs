@@ -28,7 +28,7 @@ public class ToadExtraAnimations : MonoBehaviour {
     {
         m_Animation = GetComponent<Animation>();
 
-        m_Frog = MySingleton<Frog>.instance;
+        m_Frog = Frog.instance;
 
         keepFrontWingSprite = FrontWing.sprite;
         keepBackWingSprite = BackWing.sprite;
@@ -100,16 +100,16 @@ public class ToadExtraAnimations : MonoBehaviour {
 
             if (m_Frog.m_bInWater )
             {
-                MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.WingFlapFromWater);
+                MusicManager.instance.PlayGeneralClip(ToadSounds.instance.WingFlapFromWater);
             }
             
 			if (m_Frog.m_GoldenWings)
             {
-                MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.WingFlapGolden);
+                MusicManager.instance.PlayGeneralClip(ToadSounds.instance.WingFlapGolden);
 			}
 			else
 			{
-				MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.WingFlaps);
+				MusicManager.instance.PlayGeneralClip(ToadSounds.instance.WingFlaps);
 			}
 
             return true ;
@@ -125,7 +125,7 @@ public class ToadExtraAnimations : MonoBehaviour {
 
     public void Splash()
     {
-        float vel = Mathf.Clamp(Mathf.Abs( MySingleton<Frog>.instance.GetVelocity().y ) / 2.0f , 2.0f, 5.0f );
+        float vel = Mathf.Clamp(Mathf.Abs( Frog.instance.GetVelocity().y ) / 2.0f , 2.0f, 5.0f );
         float fade = 0.4f + vel / 5.0f * (1.2f - 0.5f);
 
         m_WaterSplash1.Stop();

@@ -73,8 +73,8 @@ public class Tongue : MySingleton<Tongue>
 
     public void EditorCopyCurrentFrameConfig()
     {
-        MySingleton<Frog>.instance.Initialize();
-        int index = MySingleton<Frog>.instance.CurFrogSpriteIndex;
+        Frog.instance.Initialize();
+        int index = Frog.instance.CurFrogSpriteIndex;
 
         // The z component stores the rotation angle instead of a depth; the revert step below
         // reads it back that way.
@@ -83,8 +83,8 @@ public class Tongue : MySingleton<Tongue>
 
     public void EditorRevertCurrentFrameConfig()
     {
-        MySingleton<Frog>.instance.Initialize(); 
-        int index = MySingleton<Frog>.instance.CurFrogSpriteIndex;
+        Frog.instance.Initialize(); 
+        int index = Frog.instance.CurFrogSpriteIndex;
 
         transform.localPosition = new Vector3(TongueAnchors[index].x, TongueAnchors[index].y, 0.1f);
         transform.eulerAngles = new Vector3(0.0f, 0.0f, TongueAnchors[index].z);
@@ -104,7 +104,7 @@ public class Tongue : MySingleton<Tongue>
             SwallowSoundsList.RemoveAt(0);
         }
 
-        if (bTongueActive && Time.timeScale > 0.0f && !MySingleton<GameManager>.instance.IsGamePaused())
+        if (bTongueActive && Time.timeScale > 0.0f && !GameManager.instance.IsGamePaused())
 		{
             // Tongue animation runs in unscaled time: dividing deltaTime by timeScale undoes slow
             // motion, and the timeScale > 0 check above keeps this from dividing by zero. Example:
@@ -146,20 +146,20 @@ public class Tongue : MySingleton<Tongue>
 
     public void PlayCatchSound()
     {
-        MySingleton<MusicManager>.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(MySingleton<ToadSounds>.instance.BugCaught, ref m_iLastBugCatchAudioClipUsed), 1.0f, null, 0.0f);
-        SwallowSoundsList.Add(MusicManager.PickRandomFromArray(MySingleton<ToadSounds>.instance.BugSwallowed));
+        MusicManager.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(ToadSounds.instance.BugCaught, ref m_iLastBugCatchAudioClipUsed), 1.0f, null, 0.0f);
+        SwallowSoundsList.Add(MusicManager.PickRandomFromArray(ToadSounds.instance.BugSwallowed));
     }
 
 	public void StartTongue(Vector2 Direction, bool bTapActivatedTongue)
 	{
 		// A tap only fires the tongue while the frog is mid-jump and the last jump size is at
 		// least 0.2; calls that are not from a tap are never blocked here.
-		if (!MySingleton<Frog>.instance.IsInJump() && bTapActivatedTongue)
+		if (!Frog.instance.IsInJump() && bTapActivatedTongue)
 		{
 			return;
 		}
 
-		if (MySingleton<Frog>.instance.IsInJump() && bTapActivatedTongue && MySingleton<Frog>.instance.m_fLastJumpSize < 0.2f)
+		if (Frog.instance.IsInJump() && bTapActivatedTongue && Frog.instance.m_fLastJumpSize < 0.2f)
 		{
 			return;
 		}
@@ -184,7 +184,7 @@ public class Tongue : MySingleton<Tongue>
 
 			bTongueActive = true;
 
-			MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.ToadTongue, 1.0f, null, 0.0f);
+			MusicManager.instance.PlayGeneralClip(ToadSounds.instance.ToadTongue, 1.0f, null, 0.0f);
 
 
 			if (OnTongueUsed != null)
@@ -219,7 +219,7 @@ public class Tongue : MySingleton<Tongue>
 	
 	void LateUpdate()
 	{
-		if (MySingleton<GameManager>.instance.IsGamePaused())
+		if (GameManager.instance.IsGamePaused())
 		{
 			return;
 		}

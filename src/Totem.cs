@@ -63,7 +63,7 @@ public class Totem : MonoBehaviour {
             m_fCurVelocity = 0;
             // Rests m_TopWaitDuration seconds at each end of travel.
             yield return new WaitForSeconds(m_TopWaitDuration);
-            AudioSource AS = MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
+            AudioSource AS = MusicManager.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
             if (AS != null)
             {
                 // Loop volume follows the start clip's source each frame; a null source means the
@@ -78,7 +78,7 @@ public class Totem : MonoBehaviour {
                     m_TotemLoopSource.volume = AS.volume;
                 yield return null;
             }
-            MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemEndMoveClip, 1f, transform, 0f);
+            MusicManager.instance.PlayGeneralClip(m_TotemEndMoveClip, 1f, transform, 0f);
             m_TotemLoopSource.Stop();
             Vector3 vPos = m_TopPart.transform.localPosition;
             // Snaps to the exact end because the last step can overshoot the bound.
@@ -88,7 +88,7 @@ public class Totem : MonoBehaviour {
 
 			
             yield return new WaitForSeconds(m_TopWaitDuration);
-            AS = MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
+            AS = MusicManager.instance.PlayGeneralClip(m_TotemStartMoveClip, 1f, transform, 0f);
             if (AS != null)
             {
                 m_TotemLoopSource.volume = AS.volume;
@@ -101,7 +101,7 @@ public class Totem : MonoBehaviour {
                     m_TotemLoopSource.volume = AS.volume;
                 yield return null;
             }
-            MySingleton<MusicManager>.instance.PlayGeneralClip(m_TotemEndMoveClip, 1f, transform, 0f);
+            MusicManager.instance.PlayGeneralClip(m_TotemEndMoveClip, 1f, transform, 0f);
             m_TotemLoopSource.Stop();
             vPos = m_TopPart.transform.localPosition;
             vPos.y = m_TopStartY;

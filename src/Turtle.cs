@@ -82,9 +82,9 @@ public class Turtle : MonoBehaviour {
             if(m_bSleeping) {
                 m_bSleeping = false;
                 m_Animator.SetBool("WakeUp", true);
-                MySingleton<MusicManager>.instance.PlayGeneralClip(m_WakeUpClip, 1.0f, null, 0.8f);
+                MusicManager.instance.PlayGeneralClip(m_WakeUpClip, 1.0f, null, 0.8f);
             } else {
-                float fCamEdgeX = MySingleton<FrogCamera>.instance.m_Camera.transform.position.x + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+                float fCamEdgeX = FrogCamera.instance.m_Camera.transform.position.x + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
                 // Free turtles only stroke once at least 12 units behind the right screen edge.
                 if (transform.position.x < fCamEdgeX - 12.0f) {
                     if (m_Animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f - Mathf.Epsilon) {
@@ -102,10 +102,10 @@ public class Turtle : MonoBehaviour {
 
         } else {
             if (m_bSleeping) {
-                if (MySingleton<Frog>.instance.m_CollidingPlatform == m_Platform.transform) {
+                if (Frog.instance.m_CollidingPlatform == m_Platform.transform) {
                     m_bSleeping = false;
                     m_Animator.SetBool("WakeUp", true);
-                    MySingleton<MusicManager>.instance.PlayGeneralClip(m_WakeUpClip, 1.0f, null, 0.8f);
+                    MusicManager.instance.PlayGeneralClip(m_WakeUpClip, 1.0f, null, 0.8f);
                 }
             } else {
                 m_fTimeToSwim -= Time.deltaTime;
@@ -116,7 +116,7 @@ public class Turtle : MonoBehaviour {
                     }
                     m_NumSwims++;
                     m_Animator.SetTrigger("Swim");
-                    MySingleton<MusicManager>.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(m_SwimClips));
+                    MusicManager.instance.PlayGeneralClip(MusicManager.PickRandomFromArray(m_SwimClips));
                     m_fTimeToSwim += 3.0f;
                     m_fTimeInSwim = 0.0f;
                 }
@@ -168,7 +168,7 @@ public class Turtle : MonoBehaviour {
             // From the third stroke on, the anchor keeps sinking every step to dive the platform.
             if (m_fTimeInSwim > fDivePart && m_NumSwims >= 3) {
                 if (!m_bPlayedDiveSound){
-                    MySingleton<MusicManager>.instance.PlayGeneralClip(m_DiveClip);
+                    MusicManager.instance.PlayGeneralClip(m_DiveClip);
                     m_bPlayedDiveSound = true;
                 }
 

@@ -50,7 +50,7 @@ public class Wings : MonoBehaviour
 	{
 		if (!FlappingWings)
 		{
-			MySingleton<MusicManager>.instance.PlayGeneralClip(MySingleton<ToadSounds>.instance.WingFlaps, 1.0f, null, 0.0f);
+			MusicManager.instance.PlayGeneralClip(ToadSounds.instance.WingFlaps, 1.0f, null, 0.0f);
 			FlappingWings = true;
 			// A flap runs through the whole cycle, starting at StartFrame and wrapping until it
 			// reaches StartFrame again, so FrontWingArray needs more than 6 entries.

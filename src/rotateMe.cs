@@ -7,6 +7,6 @@ public class rotateMe : MonoBehaviour
 	{
 
 			// Turns by 20 degrees for each unit of game progress.
-			this.transform.localEulerAngles = new Vector3(0f, 0f, -MySingleton<Frog>.instance.m_fGameProgress * 20f);
+			this.transform.localEulerAngles = new Vector3(0f, 0f, -Frog.instance.m_fGameProgress * 20f);
 	}
 }
