@@ -31,7 +31,7 @@ public class CatchBugsWhileGolden : BaseMission {
 	
 	void OnBugEaten(Bug.FlyType type){
 		// Bugs eaten without Golden Wings are ignored and do not reset the count.
-		if(MySingleton<Frog>.instance.m_GoldenWings){
+		if(Frog.instance.m_GoldenWings){
 			m_BugsCounter++;
 			if(m_BugsCounter >= m_NumberOfBugsToEat && !m_Completed){
 				Complete();

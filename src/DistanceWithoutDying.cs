@@ -22,7 +22,7 @@ public class DistanceWithoutDying : BaseMission {
 	void OnEnable(){
         m_PlayProgressSounds = false;
         // Starting from the current progress keeps distance covered before enabling from counting.
-        distOffset = MySingleton<Frog>.instance.m_fGameProgress;
+        distOffset = Frog.instance.m_fGameProgress;
 		Frog.OnSceneReset += Reset;
 		Frog.OnLandInWater += new Frog.LandInWater(HandleLandInWater);
 		Frog.OnKickByCroc += new Frog.KickByCroc(HandleOnKickByCroc);
@@ -30,7 +30,7 @@ public class DistanceWithoutDying : BaseMission {
 
 	void HandleOnKickByCroc ()
 	{
-		distOffset = MySingleton<Frog>.instance.m_fGameProgress;
+		distOffset = Frog.instance.m_fGameProgress;
 	}
 
 	void OnDisable(){
@@ -41,13 +41,13 @@ public class DistanceWithoutDying : BaseMission {
 
 	void HandleLandInWater ()
 	{
-		distOffset = MySingleton<Frog>.instance.m_fGameProgress;
+		distOffset = Frog.instance.m_fGameProgress;
 	}
 
 	void Update () {
 		// Progress gained while dead does not complete the mission.
-		if(MySingleton<Frog>.instance.m_fGameProgress - distOffset >= m_Distance && 
-		   !MySingleton<Frog>.instance.IsDead() && !m_Completed){
+		if(Frog.instance.m_fGameProgress - distOffset >= m_Distance && 
+		   !Frog.instance.IsDead() && !m_Completed){
 			Complete();
 		}
 	}

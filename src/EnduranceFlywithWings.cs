@@ -24,7 +24,7 @@ public class EnduranceFlywithWings : BaseMission {
 
 	void Update () {
 
-		if(!MySingleton<Frog>.instance.IsDead()){
+		if(!Frog.instance.IsDead()){
 			// Max keeps the session value from dropping if the stats figure falls back.
 			m_TotalDistanceFlownThisSession = Mathf.Max(m_TotalDistanceFlownThisSession,
 			                                                StatsManager.instance.GetProgressWithWingsThisSession() - m_StartingDistance);

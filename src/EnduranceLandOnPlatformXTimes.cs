@@ -51,7 +51,7 @@ public class EnduranceLandOnPlatformXTimes : BaseMission {
     {
         // Landing again on the previous platform is not counted, so repeated landings on one
         // platform add nothing.
-        if(LandedPlatform != MySingleton<Frog>.instance.m_PrevPlatform && LandedPlatform.IsOfType(m_PlatformType))
+        if(LandedPlatform != Frog.instance.m_PrevPlatform && LandedPlatform.IsOfType(m_PlatformType))
         {
             m_Counter++;
 

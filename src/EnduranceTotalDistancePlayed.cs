@@ -27,7 +27,7 @@ public class EnduranceTotalDistancePlayed : BaseMission {
     }
 
     void Update () {
-		if(!MySingleton<Frog>.instance.IsDead()){
+		if(!Frog.instance.IsDead()){
 			// Lowers the baseline if session distance drops below it, keeping the difference
 			// non-negative.
 			m_StartingDistance = Mathf.Min(m_StartingDistance, StatsManager.instance.m_SessionStats.m_TotalDistance);

@@ -26,7 +26,7 @@ public class FlyDistanceWithWings : BaseMission {
 			// Completion is withheld while the frog is dead, so it is retried every frame until
 			// alive.
 			if(StatsManager.instance.GetProgressWithWingsThisSession() - m_TotalFlyWhenEnbaled >= m_DistanceToFly){
-				if(!MySingleton<Frog>.instance.IsDead()){
+				if(!Frog.instance.IsDead()){
 					Complete();
 				}
 			}

@@ -66,7 +66,7 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 		{
 			// Resuming places the overlay 1000 units left of the camera, which is past the
 			// offscreen check in Update, so it begins fading out at once.
-			transform.position = new Vector3(MySingleton<FrogCamera>.instance.transform.position.x - 1000, transform.position.y, 0);
+			transform.position = new Vector3(FrogCamera.instance.transform.position.x - 1000, transform.position.y, 0);
 			layer = LayerMask.NameToLayer("InGameUI");
 			m_fFadeOutTime = 0f;
 		}
@@ -111,7 +111,7 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 		}
 
 		// The paused title overrides both the level and game-over titles.
-		if(MySingleton<GameManager>.instance.IsGamePaused())
+		if(GameManager.instance.IsGamePaused())
 		{
 			Level.text = "Game Paused";
 			Level.fontSize = 38;
@@ -148,7 +148,7 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 	{
 		// Game over moves the overlay to the camera's x so it is on screen and restarts the
 		// fade-in timing.
-		transform.position = new Vector3(MySingleton<FrogCamera>.instance.transform.position.x, transform.position.y, 0);
+		transform.position = new Vector3(FrogCamera.instance.transform.position.x, transform.position.y, 0);
 		m_fTimeSinceReset = 0f;
 		m_CanvasAlpha = 0f;
 		
@@ -171,7 +171,7 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 	
 	// Update is called once per frame
 	void Update () {
-		if ( MySingleton<Frog>.instance.IsDead() || MySingleton<GameManager>.instance.m_bGameIsPaused)
+		if ( Frog.instance.IsDead() || GameManager.instance.m_bGameIsPaused)
 		{
 			UpdateWhenDead();
 			if ( m_Canvas.sortingLayerID != m_sortID_UI )
@@ -267,9 +267,9 @@ public class InGameMissionView : MySingleton<InGameMissionView> {
 			}
 			
 			// Start fading out once we are too far offscreen
-			float cameraX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-			float minPosition = cameraX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize*
-									MySingleton<FrogCamera>.instance.m_Camera.aspect;
+			float cameraX = FrogCamera.instance.m_Transform.position.x;
+			float minPosition = cameraX - FrogCamera.instance.m_Camera.orthographicSize*
+									FrogCamera.instance.m_Camera.aspect;
 			// Once the overlay's x falls left of the camera centre by half the view width, the
 			// fade-out clock starts from the current time.
 			if(transform.position.x < minPosition)

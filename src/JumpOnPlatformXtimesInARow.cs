@@ -45,7 +45,7 @@ public class JumpOnPlatformXtimesInARow : BaseMission {
 		
 		// Landing again on the platform just left is ignored and neither advances nor breaks the
 		// streak.
-		if(LandedPlatform == MySingleton<Frog>.instance.m_PrevPlatform){
+		if(LandedPlatform == Frog.instance.m_PrevPlatform){
 			return;	
 		}
 		if(LandedPlatform.IsOfType(m_Plat)){

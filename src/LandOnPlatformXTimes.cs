@@ -34,7 +34,7 @@ public class LandOnPlatformXTimes : BaseMission {
 	void OnLandOnPlatform(Platform LandedPlatform){
 		
 		// Repeat landings on the previous platform are not counted.
-		if(LandedPlatform != MySingleton<Frog>.instance.m_PrevPlatform){
+		if(LandedPlatform != Frog.instance.m_PrevPlatform){
 		if(LandedPlatform.IsOfType(m_PlatformType)){
 			m_Counter++;	
 		

@@ -41,8 +41,8 @@ public class LastSecEscapeBlimp : BaseMission {
 	void Jumped(Platform P, float Streanght){
 	
 		
-		Vector3 FrogPos = MySingleton<Frog>.instance.transform.position;
-		Vector3 BlimpPos = MySingleton<Blimp>.instance.m_ToadGrabber.GetGrabHotSpot();
+		Vector3 FrogPos = Frog.instance.transform.position;
+		Vector3 BlimpPos = Blimp.instance.m_ToadGrabber.GetGrabHotSpot();
 		
 		float Distance = (FrogPos - BlimpPos).magnitude;
 		

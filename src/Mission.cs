@@ -94,7 +94,7 @@ public class CatchABugWhileJumpingSitting : BaseMission
     {
         // Jump state is read when the bug is eaten, so the same bug can only count toward one of
         // the two variants.
-        if (MySingleton<Frog>.instance.IsInJump())
+        if (Frog.instance.IsInJump())
         {
             if (Jumping && !m_Completed)
             {
@@ -194,10 +194,10 @@ public class BonusFullHouse : BaseMission
     {
         if
         (
-            MySingleton<Frog>.instance.GetNumHearts() > 0 &&
-            MySingleton<Frog>.instance.GetNumWingFlaps() > 0 &&
-            MySingleton<Frog>.instance.GetNumBubbles() > 0 &&
-            MySingleton<Frog>.instance.GetNumSeeLineOfSight() > 0 &&
+            Frog.instance.GetNumHearts() > 0 &&
+            Frog.instance.GetNumWingFlaps() > 0 &&
+            Frog.instance.GetNumBubbles() > 0 &&
+            Frog.instance.GetNumSeeLineOfSight() > 0 &&
            !m_Completed)
         {
             Complete();
@@ -309,7 +309,7 @@ public class BallonFlyDistance : BaseMission
     {
         if (!m_Completed &&
             ((StatsManager.instance.GetProgressWithBalloonThisSession() - m_TotalFlyWhenEnbaled) >= m_DistanceToFly) &&
-            !MySingleton<Frog>.instance.IsDead())
+            !Frog.instance.IsDead())
         {
             Complete();
         }

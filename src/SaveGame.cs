@@ -39,8 +39,8 @@ public class SaveGame : MonoBehaviour
     }
     public void AndroidLoadFromCloudAfterLogin()
     {
-        MySingleton<GameServices>.instance.LoadFromGoogleCloud(m_SaveVersionName);
-        MySingleton<GameServices>.instance.LoadFromGoogleCloud(m_SaveGameName);
+        GameServices.instance.LoadFromGoogleCloud(m_SaveVersionName);
+        GameServices.instance.LoadFromGoogleCloud(m_SaveGameName);
 
     }
     public void AndroidDataLoadedSuccess(Prime31.GPGSnapshot theData)
@@ -186,10 +186,10 @@ public class SaveGame : MonoBehaviour
         // make an empty byte array to clear up the save
         // because otherwise it will only save if theres data waiting
         byte[] clearBytes = System.Text.Encoding.ASCII.GetBytes("1");
-        if (MySingleton<GameServices>.instance.m_bLoggedIn)
+        if (GameServices.instance.m_bLoggedIn)
         {
-            MySingleton<GameServices>.instance.SaveToGoogleCloud(m_RunOnceName, clearBytes, m_RunOnceName);
-            MySingleton<GameServices>.instance.SaveToGoogleCloud(m_PayingCustomerKey, clearBytes, m_PayingCustomerKey);
+            GameServices.instance.SaveToGoogleCloud(m_RunOnceName, clearBytes, m_RunOnceName);
+            GameServices.instance.SaveToGoogleCloud(m_PayingCustomerKey, clearBytes, m_PayingCustomerKey);
         }        
     }
     public void SaveNewEmptyFile()
@@ -305,7 +305,7 @@ public class SaveGame : MonoBehaviour
 
     public void LoadMidGame()
     {
-        MySingleton<Frog>.instance.Restart();
+        Frog.instance.Restart();
 
         // Tutorial reload
         Tutorial.instance.MidGameRestart();
@@ -342,15 +342,15 @@ public class SaveGame : MonoBehaviour
 
             // Need to 3x since each restart let's you finish your animation
             // and teleports you but teleports you to where you last died!!
-            MySingleton<Frog>.instance.Restart();
+            Frog.instance.Restart();
 
             // This clears tutorials so they can be made again - useful for space walk
             Tutorial.instance.OnClearHistory();
 
-            MySingleton<Frog>.instance.Restart();
+            Frog.instance.Restart();
             Load();
 
-            MySingleton<Frog>.instance.Restart();
+            Frog.instance.Restart();
         }
         else
         {
@@ -377,9 +377,9 @@ public class SaveGame : MonoBehaviour
 
             string saveString = System.Convert.ToBase64String(savedData.ToArray());
             byte[] saveBytes = System.Text.Encoding.UTF8.GetBytes(saveString);
-            if (MySingleton<GameServices>.instance.m_bLoggedIn)
+            if (GameServices.instance.m_bLoggedIn)
             {
-                MySingleton<GameServices>.instance.SaveToGoogleCloud(prefKey, saveBytes, prefKey);
+                GameServices.instance.SaveToGoogleCloud(prefKey, saveBytes, prefKey);
             }
             
             Prime31.P31Prefs.setString(prefKey, saveString);
