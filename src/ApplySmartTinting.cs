@@ -31,7 +31,7 @@ public class ApplySmartTinting : MonoBehaviour
 		MainTexID = Shader.PropertyToID("_MainTex");
 		// Needs TimeOfDayManager to exist before this Start; TinterIndex must be in range of
 		// arrTintParams.
-		TintingParams = MySingleton<TimeOfDayManager>.instance.arrTintParams[TinterIndex];
+		TintingParams = TimeOfDayManager.instance.arrTintParams[TinterIndex];
 		m_arrRenderers = GetComponentsInChildren<SpriteRenderer>();
 		m_MatPropertyBlocks = new MaterialPropertyBlock[m_arrRenderers.Length];
 		for (int i = 0; i < m_arrRenderers.Length; i++)

@@ -50,15 +50,15 @@ public class CapsuleButtonHighlightHelper : MonoBehaviour
 	{
 		if (EventSystem.current.currentSelectedGameObject == m_GameObject && m_CapsuleButton != null && m_EdgeSprite != null)
 		{
-			MySingleton<UISharedEdgeCapsule>.instance.m_RectTransform.SetParent(m_CapsuleButton.transform);
-			MySingleton<UISharedEdgeCapsule>.instance.m_Image.sprite = m_EdgeSprite;
-			FollowButton.UtilCopyRectTransform( MySingleton<UISharedEdgeCapsule>.instance.m_RectTransform, 
+			UISharedEdgeCapsule.instance.m_RectTransform.SetParent(m_CapsuleButton.transform);
+			UISharedEdgeCapsule.instance.m_Image.sprite = m_EdgeSprite;
+			FollowButton.UtilCopyRectTransform( UISharedEdgeCapsule.instance.m_RectTransform, 
 												m_CapsuleButton.rectTransform, 
 												1 / m_CapsuleButton.rectTransform.localScale.x);
 			
 			// Fades the shared edge toward white, a quarter of the way each frame.
-			MySingleton<UISharedEdgeCapsule>.instance.m_Image.color = Color.Lerp(MySingleton<UISharedEdgeCapsule>.instance.m_Image.color, Color.white, 0.25f);
-			MySingleton<UISharedEdgeCapsule>.instance.m_bSomethingWasSelected = true;
+			UISharedEdgeCapsule.instance.m_Image.color = Color.Lerp(UISharedEdgeCapsule.instance.m_Image.color, Color.white, 0.25f);
+			UISharedEdgeCapsule.instance.m_bSomethingWasSelected = true;
 		}
 	
 	}

@@ -354,10 +354,10 @@ public class GraphicsLayer : MonoBehaviour
         // camera.
         if (m_LastObject == null)
         {
-            float fCameraPosition = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+            float fCameraPosition = FrogCamera.instance.m_Transform.position.x;
             // Orthographic half-width is orthographicSize * aspect, so this is the visible right
             // edge. Example: size 5, aspect 1.6, camera x 10 gives 18.
-            float fRight = fCameraPosition + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            float fRight = fCameraPosition + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
             
             m_MidGameStartingProgress = Frog.DistanceToProgress(fRight);
         }
@@ -365,7 +365,7 @@ public class GraphicsLayer : MonoBehaviour
 
     void Update()
     {
-        if (m_Disabled || MySingleton<Frog>.instance.GameOver)
+        if (m_Disabled || Frog.instance.GameOver)
         {
             return;
         }
@@ -392,8 +392,8 @@ public class GraphicsLayer : MonoBehaviour
             m_CurrentMainPlatformsLayer = this;
         }
         
-        float fCameraPositionX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-        float fRight = fCameraPositionX + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+        float fCameraPositionX = FrogCamera.instance.m_Transform.position.x;
+        float fRight = fCameraPositionX + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
         
         float fMinDistance = m_MinDistanceOfAllObjects;
 
@@ -478,17 +478,17 @@ public class GraphicsLayer : MonoBehaviour
         // With no real best distance yet, the pole is marked done so it is never placed.
         if (StatsManager.instance.m_AllTimeStats.m_BestDistance < 1.0f)
         {
-            MySingleton<GameManager>.instance.m_HighScorePoleCreated = true;
+            GameManager.instance.m_HighScorePoleCreated = true;
             return;
         }
 
         float Distance = Frog.ProgressToDistance(StatsManager.instance.m_AllTimeStats.m_BestDistance);
 
-        GameObject go = MakeObjectFromPrefab(MySingleton<GameManager>.instance.m_HighScorePolePrefab);
+        GameObject go = MakeObjectFromPrefab(GameManager.instance.m_HighScorePolePrefab);
         
         ParallaxSprite newps = GameManager.GetComponentInChildren_NoAlloc<ParallaxSprite>(go);
 
-        newps.SetParentPrefab(MySingleton<GameManager>.instance.m_HighScorePolePrefab);        
+        newps.SetParentPrefab(GameManager.instance.m_HighScorePolePrefab);        
         
         go.transform.position = new Vector3(Distance + 0.5f, -4.8f, 0);
 
@@ -497,23 +497,23 @@ public class GraphicsLayer : MonoBehaviour
         // Parallax sprites move at a different rate than the world, so the x offset from the
         // camera is scaled by the parallax factor minus one to land the pole at the best distance.
         // Example: 10 units ahead at scale 1.2 adds 2.
-        float extraMoveForBack = ((Distance + 0.5f) - MySingleton<FrogCamera>.instance.m_Transform.position.x) * (newps.CurParralaxScale - 1.0f);
+        float extraMoveForBack = ((Distance + 0.5f) - FrogCamera.instance.m_Transform.position.x) * (newps.CurParralaxScale - 1.0f);
 
         go.transform.position = new Vector3(Distance + 0.5f + extraMoveForBack, -4.8f, 0);
 
         newps.InitPlatforms();
 
-        go.transform.parent = MySingleton<GameManager>.instance.m_DynamicPlatformsRoot;
+        go.transform.parent = GameManager.instance.m_DynamicPlatformsRoot;
 
-        MySingleton<GameManager>.instance.m_HighScorePoleCreated = true;
+        GameManager.instance.m_HighScorePoleCreated = true;
     }
 
     void CreateNextDistanceSign()
     {
         // After the last sign only the high score pole can still be placed.
-        if (MySingleton<GameManager>.instance.m_CurDistanceSign >= MySingleton<GameManager>.instance.m_DistanceSigns.Length)
+        if (GameManager.instance.m_CurDistanceSign >= GameManager.instance.m_DistanceSigns.Length)
         {
-            if (!MySingleton<GameManager>.instance.m_HighScorePoleCreated)
+            if (!GameManager.instance.m_HighScorePoleCreated)
             {
                 CreateHighScorePole();
             }
@@ -521,16 +521,16 @@ public class GraphicsLayer : MonoBehaviour
             return;
         }
 
-        int nPlaceInArray = MySingleton<GameManager>.instance.m_DistanceSigns[MySingleton<GameManager>.instance.m_CurDistanceSign];
+        int nPlaceInArray = GameManager.instance.m_DistanceSigns[GameManager.instance.m_CurDistanceSign];
         float Distance = Frog.ProgressToDistance(nPlaceInArray);
 
         // Spacing taken from the last two entries of the sign table; needs at least two signs.
-        float spaceFromPrev = MySingleton<GameManager>.instance.m_DistanceSigns[MySingleton<GameManager>.instance.m_DistanceSigns.Length - 1] -
-                              MySingleton<GameManager>.instance.m_DistanceSigns[MySingleton<GameManager>.instance.m_DistanceSigns.Length - 2];
+        float spaceFromPrev = GameManager.instance.m_DistanceSigns[GameManager.instance.m_DistanceSigns.Length - 1] -
+                              GameManager.instance.m_DistanceSigns[GameManager.instance.m_DistanceSigns.Length - 2];
 
         // Places the pole while creating the sign that comes right after the best distance, so the
         // pole is made before the player reaches it.
-        if (!MySingleton<GameManager>.instance.m_HighScorePoleCreated && 
+        if (!GameManager.instance.m_HighScorePoleCreated && 
             (StatsManager.instance.m_AllTimeStats.m_BestDistance - spaceFromPrev) < nPlaceInArray)
         {
             CreateHighScorePole();
@@ -538,11 +538,11 @@ public class GraphicsLayer : MonoBehaviour
         
         int nPrefab = 0;
 
-        GameObject go = MakeObjectFromPrefab(MySingleton<GameManager>.instance.m_DistanceSignPrefabs[nPrefab]);
+        GameObject go = MakeObjectFromPrefab(GameManager.instance.m_DistanceSignPrefabs[nPrefab]);
         
         ParallaxSprite newps = GameManager.GetComponentInChildren_NoAlloc<ParallaxSprite>(go);
 
-        newps.SetParentPrefab(MySingleton<GameManager>.instance.m_DistanceSignPrefabs[nPrefab]);        
+        newps.SetParentPrefab(GameManager.instance.m_DistanceSignPrefabs[nPrefab]);        
         
         go.transform.position = new Vector3(Distance, -4.0f, 0);
         newps.BaseScale *= Random.Range(0.7f, 0.9f);
@@ -550,13 +550,13 @@ public class GraphicsLayer : MonoBehaviour
         newps.Init();
         newps.InitPlatforms();
 
-        go.transform.parent = MySingleton<GameManager>.instance.m_DynamicPlatformsRoot;
+        go.transform.parent = GameManager.instance.m_DynamicPlatformsRoot;
         
         go.GetComponent<DistanceSign>().SetDistance(nPlaceInArray);
         
         m_NextDistanceSign = go;
         
-        MySingleton<GameManager>.instance.m_CurDistanceSign++;
+        GameManager.instance.m_CurDistanceSign++;
     }
 
     void GenerateNewObject()
@@ -666,8 +666,8 @@ public class GraphicsLayer : MonoBehaviour
         }
         else
         {
-            fCurrCameraPosition = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-            fCurrCameraBorder = fCurrCameraPosition + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
+            fCurrCameraPosition = FrogCamera.instance.m_Transform.position.x;
+            fCurrCameraBorder = fCurrCameraPosition + FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
             // Default start is two half-widths left of the camera, so the first object fills the
             // view from behind.
             fPrevX = fCurrCameraPosition - (fCurrCameraBorder - fCurrCameraPosition) * 2.0f;
@@ -786,7 +786,7 @@ public class GraphicsLayer : MonoBehaviour
             // The first main platform in a fresh run starts at a fixed spot or under the frog in a
             // cave, with no gap.
             fObjWidthAfterPivot = 0;
-            if (MySingleton<Frog>.instance.m_InCave)
+            if (Frog.instance.m_InCave)
             {
                 fPrevX = Frog.GetMainFrog().transform.position.x;
             }
@@ -838,7 +838,7 @@ public class GraphicsLayer : MonoBehaviour
 
                 // Reports the gap between platforms: from the last right edge to this left edge,
                 // with mid and last heights.
-                MySingleton<BugGenerator>.instance.PlatformCreated(fPrevX + m_LastObjectWidthAfterPivot,
+                BugGenerator.instance.PlatformCreated(fPrevX + m_LastObjectWidthAfterPivot,
                                                                     fPrevX + fObjWidthAfterPivot - fObjWidthBeforeX,
                                                                     (fThisHeight + fLastHeight) / 2.0f,
                                                                     fLastHeight);
@@ -856,7 +856,7 @@ public class GraphicsLayer : MonoBehaviour
 
                 for (int i = 0; i < nButterflies; i++)
                 {
-                    MySingleton<BugGenerator>.instance.AddButterfly(go);
+                    BugGenerator.instance.AddButterfly(go);
                 }
             }
         }

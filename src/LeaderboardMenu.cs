@@ -16,7 +16,7 @@ public class LeaderboardMenu : MonoBehaviour {
 
 	void OnEnable()
 	{
-		MySingleton<GameServices>.instance.LoadFriendLeaderboardData();
+		GameServices.instance.LoadFriendLeaderboardData();
 		m_ScrollGroup.alpha = 0f;
 	}
 
@@ -33,7 +33,7 @@ public class LeaderboardMenu : MonoBehaviour {
 
 	void Update()
 	{
-		if ( MySingleton<GameServices>.instance.m_bScoreLoadedSuccesfuly )
+		if ( GameServices.instance.m_bScoreLoadedSuccesfuly )
 		{
 			// Entries are built once per successful load; the flag resets when loading reports
 			// failure.
@@ -41,10 +41,10 @@ public class LeaderboardMenu : MonoBehaviour {
 			{
 				m_bLoadedLeaderboards = true;
 				m_Mesage.text = string.Empty;
-				for(int i=0; i < MySingleton<GameServices>.instance.m_LeaderboardResults.Count; i++ )
+				for(int i=0; i < GameServices.instance.m_LeaderboardResults.Count; i++ )
 				{
 					GameServices.LeaderboardsResult lbResult =
-						MySingleton<GameServices>.instance.m_LeaderboardResults[i];
+						GameServices.instance.m_LeaderboardResults[i];
 
 					AddLeaderboardEntry(lbResult.rank.ToString(), lbResult.name, lbResult.value);
 				}
@@ -55,7 +55,7 @@ public class LeaderboardMenu : MonoBehaviour {
 		}
 		else
 		{
-			m_Mesage.text = MySingleton<GameServices>.instance.ScoreLoadErrorMessage;
+			m_Mesage.text = GameServices.instance.ScoreLoadErrorMessage;
 			m_bLoadedLeaderboards = false;
 			m_ScrollGroup.alpha = 0f;
 
@@ -73,11 +73,11 @@ public class LeaderboardMenu : MonoBehaviour {
 		}
 	}
 	public void ShowLeaderboards() {
-		MySingleton<GameServices>.instance.ShowNativeLeaderboards();
+		GameServices.instance.ShowNativeLeaderboards();
 	}
 
 	public void ShowAchievements() {
-		MySingleton<GameServices>.instance.ShowNativeAchievements();
+		GameServices.instance.ShowNativeAchievements();
 	}
 
 	private void AddLeaderboardEntry(string rank, string name, string value )

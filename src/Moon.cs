@@ -15,11 +15,11 @@ public class Moon : MonoBehaviour
 	{
 		// The time of day is scaled by 4, so the cycle start and end fields are on that 0-4 scale;
 		// the moon window is checked first and wins if the two ranges overlap.
-		float cyclePosition = MySingleton<TimeOfDayManager>.instance.NativeTimeOfDay * 4f;
+		float cyclePosition = TimeOfDayManager.instance.NativeTimeOfDay * 4f;
 		if (cyclePosition > this.m_MoonCycleStart && cyclePosition < this.m_MoonCycleEnd)
 		{
 			this.m_MoonSprite.sprite = this.m_MoonGraphics;
-			float moonAlpha = 1f - MySingleton<RainManager>.instance.GetCloudAmount() * 0.4f;
+			float moonAlpha = 1f - RainManager.instance.GetCloudAmount() * 0.4f;
 			// Progress runs 0 to 1 across the window; e.g. with the 2 to 3.5 defaults, a position
 			// of 2.75 gives 0.5.
 			float moonProgress = (cyclePosition - this.m_MoonCycleStart) / (this.m_MoonCycleEnd - this.m_MoonCycleStart);
@@ -46,7 +46,7 @@ public class Moon : MonoBehaviour
 		else if (cyclePosition > this.m_SunCycleStart && cyclePosition < this.m_SunCycleEnd)
 		{
 			this.m_MoonSprite.sprite = this.m_SunGraphics;
-			float sunAlpha = 1f - MySingleton<RainManager>.instance.GetCloudAmount() * 0.75f;
+			float sunAlpha = 1f - RainManager.instance.GetCloudAmount() * 0.75f;
 			float sunProgress = (cyclePosition - this.m_SunCycleStart) / (this.m_SunCycleEnd - this.m_SunCycleStart);
 			this.m_Transform.localEulerAngles = new Vector3(0f, 0f, 35f - 45f * sunProgress);
 			float sunFadeInEnd = 0.1f;
@@ -75,20 +75,20 @@ public class Moon : MonoBehaviour
 		}
 		// This runs after the cycle branches so the cave and underwater check overrides any colour
 		// set above.
-		if (MySingleton<Frog>.instance.m_InCave || MySingleton<Frog>.instance.m_InUnderWater)
+		if (Frog.instance.m_InCave || Frog.instance.m_InUnderWater)
 		{
 			this.m_MoonSprite.color = new Color(1f, 1f, 1f, 0f);
 		}
-		Vector3 position = MySingleton<FrogCamera>.instance.m_Transform.position;
+		Vector3 position = FrogCamera.instance.m_Transform.position;
 		position.z = 0f;
 		float heightScale = 0.2f;
 		float heightPower = 1f;
 		float heightMultiplier = 2f;
-		if (MySingleton<Frog>.instance.m_fGameProgress < 1f)
+		if (Frog.instance.m_fGameProgress < 1f)
 		{
 			// Height follows the camera, clamped so the base never drops below 0.01, and the lift
 			// fades out as game progress nears 1.
-			position.y = -2.6f + Mathf.Pow((Mathf.Max(position.y, -3.99f) + 4f) * heightScale, heightPower) * heightMultiplier * (1f - MySingleton<Frog>.instance.m_fGameProgress);
+			position.y = -2.6f + Mathf.Pow((Mathf.Max(position.y, -3.99f) + 4f) * heightScale, heightPower) * heightMultiplier * (1f - Frog.instance.m_fGameProgress);
 		}
 		else
 		{
@@ -96,16 +96,16 @@ public class Moon : MonoBehaviour
 		}
 		// When a water layer has registered itself, its top edge becomes the horizon and replaces
 		// the value computed above.
-		if (MySingleton<FrogCamera>.instance.m_WaterRenderer != null)
+		if (FrogCamera.instance.m_WaterRenderer != null)
 		{
-			position.y = MySingleton<FrogCamera>.instance.m_WaterRenderer.bounds.max.y;
+			position.y = FrogCamera.instance.m_WaterRenderer.bounds.max.y;
 			// The blend stays 0 for the first half second, then rises to 1 over four more seconds,
 			// so the extra camera-based lift eases away after the start.
-			float introBlend = Mathf.Clamp01((MySingleton<Frog>.instance.GetTimeSinceStartOfGame() - 0.5f) * 0.25f);
+			float introBlend = Mathf.Clamp01((Frog.instance.GetTimeSinceStartOfGame() - 0.5f) * 0.25f);
 			introBlend = Mathf.SmoothStep(0f, 1f, introBlend);
 			if (introBlend < 1f)
 			{
-				position.y += Mathf.Pow((Mathf.Max(MySingleton<FrogCamera>.instance.m_Transform.position.y, -3.99f) + 4f) * heightScale, heightPower) * heightMultiplier * (1f - introBlend);
+				position.y += Mathf.Pow((Mathf.Max(FrogCamera.instance.m_Transform.position.y, -3.99f) + 4f) * heightScale, heightPower) * heightMultiplier * (1f - introBlend);
 			}
 		}
 		// The parent is moved, not this transform, so the rotation above still pivots around

@@ -115,21 +115,21 @@ public class MusicManager : MySingleton<MusicManager> {
 	{
 		// Plays a time-of-day tune at once, skipping the transition windows Update waits for; only
 		// in clear weather and when nothing is already playing.
-		if(!StandardTune.isPlaying && MySingleton<RainManager>.instance.GetCloudAmount() < 0.5f && MySingleton<RainManager>.instance.GetRainTrend() < 0.5f)
+		if(!StandardTune.isPlaying && RainManager.instance.GetCloudAmount() < 0.5f && RainManager.instance.GetRainTrend() < 0.5f)
 		{
 			// Time of day runs 0 to 4: above 3.5 or below 0.5 is sunrise, above 2.5 night, above
 			// 1.5 sunset, otherwise day.
-			if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 3.5f || MySingleton<TimeOfDayManager>.instance.CurTimeOfDay < 0.5f)
+			if(TimeOfDayManager.instance.CurTimeOfDay > 3.5f || TimeOfDayManager.instance.CurTimeOfDay < 0.5f)
 			{
 				StandardTune.clip = (arrSunriseTunes[iSunriseTune]);
 				iSunriseTune++;
 			}
-			else if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 2.5f)
+			else if(TimeOfDayManager.instance.CurTimeOfDay > 2.5f)
 			{
 				StandardTune.clip = (arrNightTunes[iNightTune]);
 				iNightTune++;
 			}
-			else if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 1.5f)
+			else if(TimeOfDayManager.instance.CurTimeOfDay > 1.5f)
 			{
 				StandardTune.clip = (arrSunsetTunes[iSunsetTune]);
 				iSunsetTune++;
@@ -180,12 +180,12 @@ public class MusicManager : MySingleton<MusicManager> {
 		
 		// Any special tune, death, menu or an upcoming chase pushes the standard tune out; it
 		// fades at 2 per second, about half a second from full.
-		if(MySingleton<Frog>.instance.IsDead() ||
-		   MySingleton<Frog>.instance.GameState == Frog.GameStatus.Dead_Or_In_Menu ||
-		   MySingleton<Frog>.instance.GameState == Frog.GameStatus.InStartScreen	||
+		if(Frog.instance.IsDead() ||
+		   Frog.instance.GameState == Frog.GameStatus.Dead_Or_In_Menu ||
+		   Frog.instance.GameState == Frog.GameStatus.InStartScreen	||
 		   BlimpTune.isPlaying || CaveTune.isPlaying ||
 		   UnderwaterTune.isPlaying || GoldenFlyTune.isPlaying ||
-		   MySingleton<Blimp>.instance.IsAboutToChase()
+		   Blimp.instance.IsAboutToChase()
 		  )
 		{
 			
@@ -201,32 +201,32 @@ public class MusicManager : MySingleton<MusicManager> {
 				}
 			}
 			
-		}else if(!StandardTune.isPlaying && MySingleton<Frog>.instance.HadFirstLand())
+		}else if(!StandardTune.isPlaying && Frog.instance.HadFirstLand())
 		{
 			
-			if(MySingleton<RainManager>.instance.GetCloudAmount() < 0.5f && MySingleton<RainManager>.instance.GetRainTrend() < 0.5f)
+			if(RainManager.instance.GetCloudAmount() < 0.5f && RainManager.instance.GetRainTrend() < 0.5f)
 			{
 				// New tunes only start inside these short windows near each phase change, so a
 				// tune tends to begin with its period instead of mid-phase.
-				if(	(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 0.85f && MySingleton<TimeOfDayManager>.instance.CurTimeOfDay < 1f) ||
-					(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 1.5f && MySingleton<TimeOfDayManager>.instance.CurTimeOfDay < 1.75f) ||
-					(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 2.85f && MySingleton<TimeOfDayManager>.instance.CurTimeOfDay < 3f) ||
-					(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 3.5f && MySingleton<TimeOfDayManager>.instance.CurTimeOfDay < 3.75f)
+				if(	(TimeOfDayManager.instance.CurTimeOfDay > 0.85f && TimeOfDayManager.instance.CurTimeOfDay < 1f) ||
+					(TimeOfDayManager.instance.CurTimeOfDay > 1.5f && TimeOfDayManager.instance.CurTimeOfDay < 1.75f) ||
+					(TimeOfDayManager.instance.CurTimeOfDay > 2.85f && TimeOfDayManager.instance.CurTimeOfDay < 3f) ||
+					(TimeOfDayManager.instance.CurTimeOfDay > 3.5f && TimeOfDayManager.instance.CurTimeOfDay < 3.75f)
 				)
 				{
 					// Thresholds here differ from ForceStartMusic: night starts at 2.85, matching
 					// the window above.
-					if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 3.5f)
+					if(TimeOfDayManager.instance.CurTimeOfDay > 3.5f)
 					{
 						StandardTune.clip = (arrSunriseTunes[iSunriseTune]);
 						iSunriseTune++;
 					}
-					else if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 2.85f)
+					else if(TimeOfDayManager.instance.CurTimeOfDay > 2.85f)
 					{
 						StandardTune.clip = (arrNightTunes[iNightTune]);
 						iNightTune++;
 					}
-					else if(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay > 1.5f)
+					else if(TimeOfDayManager.instance.CurTimeOfDay > 1.5f)
 					{
 						StandardTune.clip = (arrSunsetTunes[iSunsetTune]);
 						iSunsetTune++;
@@ -259,10 +259,10 @@ public class MusicManager : MySingleton<MusicManager> {
 			
 			// Thunder fades fastest, heavy rain slower; a volume already under 0.5 keeps fading
 			// instead of recovering, otherwise it climbs back at 0.5 per second.
-			if(MySingleton<RainManager>.instance.GetTimeInThunder() > 0)
+			if(RainManager.instance.GetTimeInThunder() > 0)
 			{
 				StandardTune.volume -= Time.unscaledDeltaTime * 2;
-			} else if(MySingleton<RainManager>.instance.GetRainAmount() > 0.5f)
+			} else if(RainManager.instance.GetRainAmount() > 0.5f)
 			{
 				StandardTune.volume -= Time.unscaledDeltaTime * 0.5f;
 			} else if(StandardTune.volume < 0.5f)
@@ -281,11 +281,11 @@ public class MusicManager : MySingleton<MusicManager> {
 			
 		}
 		
-		PlayConditionalTune(BlimpTune, arrBlimpTunes, MySingleton<Blimp>.instance.IsAcivelyChasing() && !MySingleton<Frog>.instance.IsDead());
-		PlayConditionalTune(CaveTune, arrCaveTunes, MySingleton<Frog>.instance.m_InCave );
-		PlayConditionalTune(UnderwaterTune, arrUnderwaterTunes, MySingleton<Frog>.instance.m_InUnderWater );
+		PlayConditionalTune(BlimpTune, arrBlimpTunes, Blimp.instance.IsAcivelyChasing() && !Frog.instance.IsDead());
+		PlayConditionalTune(CaveTune, arrCaveTunes, Frog.instance.m_InCave );
+		PlayConditionalTune(UnderwaterTune, arrUnderwaterTunes, Frog.instance.m_InUnderWater );
 		
-		PlayGoldenFlySection(MySingleton<Frog>.instance.m_GoldenWings);
+		PlayGoldenFlySection(Frog.instance.m_GoldenWings);
 		
 		PlayEndTune();
 	}
@@ -293,7 +293,7 @@ public class MusicManager : MySingleton<MusicManager> {
 	private void PlayEndTune()
 	{
 		
-		if(MySingleton<Frog>.instance.IsDead())
+		if(Frog.instance.IsDead())
 		{
 			
 			// A null clip marks that the end tune has not started for this death, so it starts
@@ -310,7 +310,7 @@ public class MusicManager : MySingleton<MusicManager> {
 				EndTune.loop = false;
 			}
 			
-		}else if(!MySingleton<Frog>.instance.IsDead())
+		}else if(!Frog.instance.IsDead())
 		{
 			EndTune.volume = Mathf.Max(EndTune.volume - Time.unscaledDeltaTime*2, 0);
 			if(EndTune.volume <= Mathf.Epsilon)
@@ -413,10 +413,10 @@ public class MusicManager : MySingleton<MusicManager> {
 	/// </summary>
 	public float CalcAttenuation(Vector3 position)
 	{
-		float fCamPosX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
+		float fCamPosX = FrogCamera.instance.m_Transform.position.x;
 		// Orthographic size times aspect gives the half-width of the view in world units.
-		float fCamWidth = MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
-		fCamWidth *= MySingleton<FrogCamera>.instance.m_Camera.aspect;
+		float fCamWidth = FrogCamera.instance.m_Camera.orthographicSize;
+		fCamWidth *= FrogCamera.instance.m_Camera.aspect;
 		float fCamHalf = fCamWidth * 0.75f;	// out of half
 		float fCamLeftRightRange = 1f / (fCamWidth * 1.0f);
 		float fAttenuationX = (Mathf.Abs(position.x - fCamPosX) - fCamHalf) * fCamLeftRightRange;
@@ -574,7 +574,7 @@ public class MusicManager : MySingleton<MusicManager> {
 					Tune.outputAudioMixerGroup = mixerGroup;
 				}else
 				{
-					Tune.outputAudioMixerGroup = MySingleton<MusicManager>.instance.SFXGroup;
+					Tune.outputAudioMixerGroup = MusicManager.instance.SFXGroup;
 				}
 				
 				Tune.volume = fVolume;

@@ -91,7 +91,7 @@ public class ParallaxSprite : MonoBehaviour
 
 	private void Start()
 	{
-		this.TintingParams = MySingleton<TimeOfDayManager>.instance.arrTintParams[this.TinterIndex];
+		this.TintingParams = TimeOfDayManager.instance.arrTintParams[this.TinterIndex];
 	}
 
 	/// <summary>
@@ -131,13 +131,13 @@ public class ParallaxSprite : MonoBehaviour
 		this.StartingPos = this.GameObjectToDestroy.transform.position;
 		if (Application.isPlaying)
 		{
-			this.defaultCamera = MySingleton<FrogCamera>.instance.m_Camera;
+			this.defaultCamera = FrogCamera.instance.m_Camera;
 			this.cameraTransform = this.defaultCamera.transform;
 			if (this.WaterScaleY)
 			{
 				// Only one water layer can be registered; the last one to run this becomes the
 				// horizon used by Moon and by layers kept on the horizon.
-				MySingleton<FrogCamera>.instance.m_WaterRenderer = this.m_Render;
+				FrogCamera.instance.m_WaterRenderer = this.m_Render;
 			}
 		}
 		if (this.FogOrMist && this.m_arrRenderers != null && this.m_arrRenderers.Length > 0 && this.m_arrRenderers[0] != null)
@@ -309,7 +309,7 @@ public class ParallaxSprite : MonoBehaviour
 		}
 		if (this.KeepOnHorizon)
 		{
-			Renderer waterRenderer = MySingleton<FrogCamera>.instance.m_WaterRenderer;
+			Renderer waterRenderer = FrogCamera.instance.m_WaterRenderer;
 			float horizonY = -2.6f;
 			// WaterTopY here holds the layer's height above the default horizon of -2.6, which is
 			// later added to the live water top.
@@ -410,7 +410,7 @@ public class ParallaxSprite : MonoBehaviour
 			{
 				// Fog alpha is 0 while the time of day is within about 0.5 of 1.25 and rises
 				// beyond that; e.g. time 0.5 gives 0.4375.
-				float fogAlpha = Mathf.Clamp01((Mathf.Abs(MySingleton<TimeOfDayManager>.instance.CurTimeOfDay - 1.25f) - 0.5f) * 1.75f);
+				float fogAlpha = Mathf.Clamp01((Mathf.Abs(TimeOfDayManager.instance.CurTimeOfDay - 1.25f) - 0.5f) * 1.75f);
 				Color fogColor = this.m_FogColor;
 				fogColor.a *= fogAlpha;
 				for (int j = 0; j < this.m_arrRenderers.Length; j++)
@@ -426,14 +426,14 @@ public class ParallaxSprite : MonoBehaviour
 		{
 			// The first update is skipped because the rightmost renderer is only set in Init and
 			// the layer has not been moved yet.
-			float killX = this.cameraTransform.position.x - MySingleton<FrogCamera>.instance.m_KillDistanceFromCenter * this.m_KillDistanceMultiplier;
+			float killX = this.cameraTransform.position.x - FrogCamera.instance.m_KillDistanceFromCenter * this.m_KillDistanceMultiplier;
 			if (this.m_RightMostRenderer.bounds.max.x < killX && !this.NoDestroyOnLeaveScene)
 			{
 				this.DestroySelf();
 				return;
 			}
 		}
-		FrogCamera frogCamera = MySingleton<FrogCamera>.instance;
+		FrogCamera frogCamera = FrogCamera.instance;
 		Vector3 delta;
 		if (this.bFirstTimeUpdate)
 		{
@@ -451,7 +451,7 @@ public class ParallaxSprite : MonoBehaviour
 		}
 		else if (this.KeepOnHorizon)
 		{
-			Renderer waterRenderer = MySingleton<FrogCamera>.instance.m_WaterRenderer;
+			Renderer waterRenderer = FrogCamera.instance.m_WaterRenderer;
 			float horizonY = -2.6f;
 			if (waterRenderer != null)
 			{
@@ -469,9 +469,9 @@ public class ParallaxSprite : MonoBehaviour
 			this.WaterTopY += topDelta;
 			this.WaterBottomY += bottomDelta;
 			float waterHeight = this.WaterTopY - this.WaterBottomY;
-			if (!MySingleton<Frog>.instance.m_InUnderWater)
+			if (!Frog.instance.m_InUnderWater)
 			{
-				float cameraBottomY = MySingleton<FrogCamera>.instance.m_Transform.position.y - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
+				float cameraBottomY = FrogCamera.instance.m_Transform.position.y - FrogCamera.instance.m_Camera.orthographicSize;
 				// Above water the visible water is stretched down to at least the bottom of the
 				// camera view.
 				waterHeight = Mathf.Max(this.m_Transform.position.y - cameraBottomY, waterHeight);
@@ -501,7 +501,7 @@ public class ParallaxSprite : MonoBehaviour
 		}
 		if (this.UnderwaterBackground)
 		{
-			if (!MySingleton<Frog>.instance.m_InUnderWater)
+			if (!Frog.instance.m_InUnderWater)
 			{
 				if (!this.NoDestroyOnSceneReset)
 				{
@@ -522,7 +522,7 @@ public class ParallaxSprite : MonoBehaviour
 				color.a = Mathf.Clamp01(color.a + Time.deltaTime);
 				this.m_arrRenderers[0].color = color;
 			}
-			Vector3 anchorPosition = MySingleton<FrogCamera>.instance.m_Transform.position;
+			Vector3 anchorPosition = FrogCamera.instance.m_Transform.position;
 			anchorPosition.z = 0f;
 			if (this.WaterRays)
 			{
@@ -546,7 +546,7 @@ public class ParallaxSprite : MonoBehaviour
 			// measured height.
 			this.m_Transform.localScale = new Vector3(this.m_Transform.localScale.x, Mathf.Max(cameraTopY - skyBottomY, this.WaterDefaultHeight * 0.5f) / this.WaterDefaultHeight, 1f);
 			float brightness = this.m_arrRenderers[0].color.r;
-			if (MySingleton<Frog>.instance.m_InCave)
+			if (Frog.instance.m_InCave)
 			{
 				brightness -= Time.deltaTime * 3f;
 			}

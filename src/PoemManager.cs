@@ -132,7 +132,7 @@ public class PoemManager : MonoBehaviour
     }
     float GetNewTextSpot()
     {
-        return ((MySingleton<FrogCamera>.instance.m_Transform.position.x + MySingleton<FrogCamera>.instance.GetRightEdge()) * 0.5f );
+        return ((FrogCamera.instance.m_Transform.position.x + FrogCamera.instance.GetRightEdge()) * 0.5f );
     }
 
     IEnumerator PoemMain()

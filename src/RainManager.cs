@@ -78,7 +78,7 @@ public class RainManager : MySingleton<RainManager>
 
 	public float GetRainAmount()
 	{
-		if (MySingleton<Frog>.instance.m_InUnderWater || MySingleton<Frog>.instance.m_InCave)
+		if (Frog.instance.m_InUnderWater || Frog.instance.m_InCave)
 			return 0f;
 
 		// Rain only shows in the top tenth of the cycle: amount 0.95 gives (0.95-0.9)/0.1 = 0.5.
@@ -87,7 +87,7 @@ public class RainManager : MySingleton<RainManager>
 
     public float GetCloudAmount()
     {
-		if (MySingleton<Frog>.instance.m_InUnderWater || MySingleton<Frog>.instance.m_InCave)
+		if (Frog.instance.m_InUnderWater || Frog.instance.m_InCave)
 			return 0f;
 
 		// Clouds build over the first 0.9 of the cycle and are full by the time rain starts.
@@ -108,7 +108,7 @@ public class RainManager : MySingleton<RainManager>
 
 	public float GetThunderSaturation()
 	{
-		return m_ThunderSaturationCurve.Evaluate(m_fTimeInThunder) * MySingleton<TimeOfDayManager>.instance.SaturationWhenRaining;
+		return m_ThunderSaturationCurve.Evaluate(m_fTimeInThunder) * TimeOfDayManager.instance.SaturationWhenRaining;
 	}
 
 	void Update()
@@ -126,13 +126,13 @@ public class RainManager : MySingleton<RainManager>
 		}
 
         float rainAmount = GetRainAmount();
-        if (MySingleton<FrogCamera>.instance.m_WaterRenderer != null)
+        if (FrogCamera.instance.m_WaterRenderer != null)
         {
-            Bounds waterBounds = MySingleton<FrogCamera>.instance.m_WaterRenderer.bounds;
+            Bounds waterBounds = FrogCamera.instance.m_WaterRenderer.bounds;
             m_RainCircleParticles.transform.position = new Vector3(m_RainCircleParticles.transform.position.x, waterBounds.max.y - 2f, 0f);
 
-            float cameraX = MySingleton<FrogCamera>.instance.m_Transform.position.x;
-            float cameraY = MySingleton<FrogCamera>.instance.m_Transform.position.y;
+            float cameraX = FrogCamera.instance.m_Transform.position.x;
+            float cameraY = FrogCamera.instance.m_Transform.position.y;
 
             for (int i = 0; i < m_allRainParticleSystems.Length; i++)
             {
@@ -142,9 +142,9 @@ public class RainManager : MySingleton<RainManager>
                 if (i == m_allRainParticleSystems.Length - 1)
                 {
                     //the water rain...
-                    if (MySingleton<FrogCamera>.instance.m_WaterRenderer != null)
+                    if (FrogCamera.instance.m_WaterRenderer != null)
                     {
-                        Bounds curWaterBounds = MySingleton<FrogCamera>.instance.m_WaterRenderer.bounds;
+                        Bounds curWaterBounds = FrogCamera.instance.m_WaterRenderer.bounds;
                         m_allRainParticleSystems[i].transform.position = new Vector3(cameraX, curWaterBounds.center.y, 0f);
                     }
 
@@ -152,8 +152,8 @@ public class RainManager : MySingleton<RainManager>
                 }
                 else
                 {
-                    float minAllowedCamX = cameraX - MySingleton<FrogCamera>.instance.m_Camera.orthographicSize * MySingleton<FrogCamera>.instance.m_Camera.aspect;
-                    float maxAllowedCamY = cameraY + MySingleton<FrogCamera>.instance.m_Camera.orthographicSize;
+                    float minAllowedCamX = cameraX - FrogCamera.instance.m_Camera.orthographicSize * FrogCamera.instance.m_Camera.aspect;
+                    float maxAllowedCamY = cameraY + FrogCamera.instance.m_Camera.orthographicSize;
                     // Pinned 20 units right of the left view edge, at the top edge of the view.
                     m_allRainParticleSystems[i].transform.position = new Vector3(minAllowedCamX + 20, maxAllowedCamY, 0f);
                     m_CachedEmissionModule.rate = new ParticleSystem.MinMaxCurve(900 * rainAmount);
@@ -257,7 +257,7 @@ public class RainManager : MySingleton<RainManager>
 		float fThunderStrength = 2.0f + Random.value * 3.0f;
 		float fThunderSpeed = 0.5f + Random.value;
 
-		if (MySingleton<Frog>.instance.GameState == Frog.GameStatus.InStartScreen)
+		if (Frog.instance.GameState == Frog.GameStatus.InStartScreen)
 			fThunderStrength *= 2.0f;
 		
 		int iThunderSound = 0;

@@ -25,7 +25,7 @@ public class Sky : MonoBehaviour
 
     void LateUpdate()
     {
-		float timeOfDay = MySingleton<TimeOfDayManager>.instance.CurTimeOfDay;
+		float timeOfDay = TimeOfDayManager.instance.CurTimeOfDay;
 		// Clamped to 0..4; 4 minus the tiny Epsilon is still 4 in float, and there the %4 wrap
 		// gives morning on both sides with a blend of 0.
 		timeOfDay = Mathf.Clamp(timeOfDay, Mathf.Epsilon, 4f - Mathf.Epsilon);
@@ -44,8 +44,8 @@ public class Sky : MonoBehaviour
         {
             m_MatPropertyBlock.SetTexture("_CloudTex", m_SkyCloudTexture);
             // Clouds scroll with time and camera x, kept in 0..1.
-            m_MatPropertyBlock.SetFloat("_CloudScroll", (Time.time * 0.001f + MySingleton<FrogCamera>.instance.m_Transform.position.x *0.001f) % 1f);
-			m_MatPropertyBlock.SetFloat("_CloudAmount", MySingleton<RainManager>.instance.GetCloudAmount() * 0.6f);
+            m_MatPropertyBlock.SetFloat("_CloudScroll", (Time.time * 0.001f + FrogCamera.instance.m_Transform.position.x *0.001f) % 1f);
+			m_MatPropertyBlock.SetFloat("_CloudAmount", RainManager.instance.GetCloudAmount() * 0.6f);
         }
         else
         {
@@ -54,7 +54,7 @@ public class Sky : MonoBehaviour
 
 		m_MatPropertyBlock.SetFloat("_SkyLerp", t);
 
-		Vector4 lerpParams = MySingleton<TimeOfDayManager>.instance.arrTintParams[(int)TimeOfDayManager.TintTargets.tint_Sky].m_CurParams;
+		Vector4 lerpParams = TimeOfDayManager.instance.arrTintParams[(int)TimeOfDayManager.TintTargets.tint_Sky].m_CurParams;
 		float saturation = lerpParams.w;
 		// Saturation is sent on its own, and w is fixed at 1 in the tint vector.
 		lerpParams.w = 1f; //time of day handles this between textures

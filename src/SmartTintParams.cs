@@ -23,7 +23,7 @@ public class SmartTintParams : MonoBehaviour
             return;
         }
 
-		float timeOfDay = MySingleton<TimeOfDayManager>.instance.CurTimeOfDay;
+		float timeOfDay = TimeOfDayManager.instance.CurTimeOfDay;
 
         // This is not clamped like Sky, so at 3.5 it blends night into morning (index 0) with t =
         // 0.5.
@@ -39,32 +39,32 @@ public class SmartTintParams : MonoBehaviour
 			// Thunder-free coefficients are used by targets that should not flash.
 			if (m_IgnoreThunder)
 			{
-				m_CurParams.x *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff_NoThunder;
-				m_CurParams.y *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff_NoThunder;
-				m_CurParams.z *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff_NoThunder;
-				m_CurParams.w *= MySingleton<TimeOfDayManager>.instance.m_GlobalSaturationCoeff_NoThunder;
+				m_CurParams.x *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff_NoThunder;
+				m_CurParams.y *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff_NoThunder;
+				m_CurParams.z *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff_NoThunder;
+				m_CurParams.w *= TimeOfDayManager.instance.m_GlobalSaturationCoeff_NoThunder;
 			}
 			else
 			{
-				m_CurParams.x *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff;
-				m_CurParams.y *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff;
-				m_CurParams.z *= MySingleton<TimeOfDayManager>.instance.m_GlobalBrightnessCoeff;
-				m_CurParams.w *= MySingleton<TimeOfDayManager>.instance.m_GlobalSaturationCoeff;
+				m_CurParams.x *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff;
+				m_CurParams.y *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff;
+				m_CurParams.z *= TimeOfDayManager.instance.m_GlobalBrightnessCoeff;
+				m_CurParams.w *= TimeOfDayManager.instance.m_GlobalSaturationCoeff;
 			}
 
 		}
 
 
 		//make the colors slowly fade back once you come back from a death scenario
-		if (MySingleton<TimeOfDayManager>.instance.m_TimeSinceDeath > 0f)
+		if (TimeOfDayManager.instance.m_TimeSinceDeath > 0f)
 		{
 			const float fGrayFadePerSecond = 0.3f; //from grayscale
 			const float fSatFadePerSecond = 0.5f; //to regular old saturation
 
 			// The timer runs only while the toad is dead, so behind the end screen brightness
 			// falls from full to 0 over about 3.3 seconds and saturation over 2 seconds.
-			float grayRatio = Mathf.Clamp01(1.0f - MySingleton<TimeOfDayManager>.instance.m_TimeSinceDeath * fGrayFadePerSecond);
-			float satValue = Mathf.Clamp01(1.0f - MySingleton<TimeOfDayManager>.instance.m_TimeSinceDeath * fSatFadePerSecond);
+			float grayRatio = Mathf.Clamp01(1.0f - TimeOfDayManager.instance.m_TimeSinceDeath * fGrayFadePerSecond);
+			float satValue = Mathf.Clamp01(1.0f - TimeOfDayManager.instance.m_TimeSinceDeath * fSatFadePerSecond);
 
 			m_CurParams.x *= grayRatio;
 			m_CurParams.y *= grayRatio;
@@ -74,7 +74,7 @@ public class SmartTintParams : MonoBehaviour
 		}
 
 		//start whenever 
-		float timeSinceStart = MySingleton<Frog>.instance.GetTimeSinceStartOfGame();
+		float timeSinceStart = Frog.instance.GetTimeSinceStartOfGame();
 		if (timeSinceStart < 1f / 3f)//fade will take 1/3 of second
 		{
 			// Fades RGB in from black over the first third of a second, and leaves saturation as

@@ -66,7 +66,7 @@ public class SwampAmbientSounds : MySingleton<SwampAmbientSounds> {
 	{
 		
 		// set rain volume to rain amount
-		RainLoop.volume = MySingleton<RainManager>.instance.GetRainAmount();
+		RainLoop.volume = RainManager.instance.GetRainAmount();
 		// Rain is stopped at near zero volume and restarted when rain returns, instead of looping
 		// silently.
 		if(RainLoop.volume < Mathf.Epsilon && RainLoop.isPlaying)
@@ -80,7 +80,7 @@ public class SwampAmbientSounds : MySingleton<SwampAmbientSounds> {
 		
 		bool bAmbientAllowed = true;
 		
-		if(MySingleton<Frog>.instance.m_InCave )
+		if(Frog.instance.m_InCave )
 		{
 			
 			bAmbientAllowed = false;
@@ -110,7 +110,7 @@ public class SwampAmbientSounds : MySingleton<SwampAmbientSounds> {
 				SwampAmbientLoop.volume = fVol;
 			}
 		}else
-		if(MySingleton<Frog>.instance.m_InUnderWater )
+		if(Frog.instance.m_InUnderWater )
 		{
 			
 			bAmbientAllowed = false;
@@ -164,11 +164,11 @@ public class SwampAmbientSounds : MySingleton<SwampAmbientSounds> {
 
 		
 		// Held back for the first 4 seconds of a game, while dead, and in caves or underwater.
-		if(bAmbientAllowed && MySingleton<Frog>.instance.GetTimeSinceStartOfGame() > 4.0f && !MySingleton<Frog>.instance.IsDead())
+		if(bAmbientAllowed && Frog.instance.GetTimeSinceStartOfGame() > 4.0f && !Frog.instance.IsDead())
 		{
 			// Sky ambience rises with height: silent below y 5, full at y 30, e.g. y 17.5 gives
 			// 0.5; volume moves toward it at 0.5 per second.
-			float fAirVol = Mathf.Clamp01((MySingleton<Frog>.instance.m_Transform.position.y-5)/25.0f);
+			float fAirVol = Mathf.Clamp01((Frog.instance.m_Transform.position.y-5)/25.0f);
 			
 			
 			if(fAirVol > 0)

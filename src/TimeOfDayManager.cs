@@ -121,7 +121,7 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
         }
 
         {
-            if (MySingleton<Frog>.instance.IsDead())
+            if (Frog.instance.IsDead())
             {
                 // The first dead frame only starts the timer at 0; time counts from the next
                 // frame, using unscaled time so it keeps running while paused.
@@ -134,7 +134,7 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
                     m_TimeSinceDeath += Time.unscaledDeltaTime;
                 }
             }
-            else if (MySingleton<Frog>.instance.GameState == Frog.GameStatus.Playing)
+            else if (Frog.instance.GameState == Frog.GameStatus.Playing)
             {
                 // Reset only on return to Playing, so other non-dead states keep the last value.
                 m_TimeSinceDeath = -1;
@@ -149,7 +149,7 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
         int BackStarsColor_ID = 6;
         arrTintParams[BackStarsColor_ID].Update();
         Color BackStarsColor = new Color(arrTintParams[BackStarsColor_ID].m_CurParams.x, arrTintParams[BackStarsColor_ID].m_CurParams.y, arrTintParams[BackStarsColor_ID].m_CurParams.z, 1);
-        MySingleton<FrogCamera>.instance.m_Camera.backgroundColor = BackStarsColor;
+        FrogCamera.instance.m_Camera.backgroundColor = BackStarsColor;
 
         //Water
         {
@@ -182,45 +182,45 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
 
     void HandleGlobalEffects()
     {
-        if (MySingleton<Frog>.instance.m_InCave)
+        if (Frog.instance.m_InCave)
         {
-            if (MySingleton<Frog>.instance.m_TimeInCave < 0.5f)
+            if (Frog.instance.m_TimeInCave < 0.5f)
             {
                 // Cave entry fades to black over the first 0.5 seconds, stays black until 1
                 // second, then fades back in by 2 seconds.
-                m_GlobalBrightnessCoeff = Mathf.Clamp01(1f - MySingleton<Frog>.instance.m_TimeInCave * 2f);
-                m_GlobalSaturationCoeff = Mathf.Clamp01(1f - MySingleton<Frog>.instance.m_TimeInCave * 2f);
+                m_GlobalBrightnessCoeff = Mathf.Clamp01(1f - Frog.instance.m_TimeInCave * 2f);
+                m_GlobalSaturationCoeff = Mathf.Clamp01(1f - Frog.instance.m_TimeInCave * 2f);
             }
             else
             {
-                m_GlobalBrightnessCoeff = Mathf.Clamp01(MySingleton<Frog>.instance.m_TimeInCave - 1f);
-                m_GlobalSaturationCoeff = Mathf.Clamp01(MySingleton<Frog>.instance.m_TimeInCave - 1f);
+                m_GlobalBrightnessCoeff = Mathf.Clamp01(Frog.instance.m_TimeInCave - 1f);
+                m_GlobalSaturationCoeff = Mathf.Clamp01(Frog.instance.m_TimeInCave - 1f);
             }
         }
-        else if (MySingleton<RainManager>.instance.m_fTimeInThunder >= 0)
+        else if (RainManager.instance.m_fTimeInThunder >= 0)
         {
             // Thunder adds to brightness on top of 1; the NoThunder values keep the non-flash look
             // for consumers that skip the flash.
-            m_GlobalBrightnessCoeff = 1+MySingleton<RainManager>.instance.GetThunderBrightness();
-            m_GlobalSaturationCoeff = MySingleton<RainManager>.instance.GetThunderSaturation();
+            m_GlobalBrightnessCoeff = 1+RainManager.instance.GetThunderBrightness();
+            m_GlobalSaturationCoeff = RainManager.instance.GetThunderSaturation();
 
             m_GlobalBrightnessCoeff_NoThunder = 1f;
-            m_GlobalSaturationCoeff_NoThunder = Mathf.Lerp(1f, SaturationWhenRaining, MySingleton<RainManager>.instance.GetCloudAmount()) * m_SaturationForTimeOfDayCurve.Evaluate(CurTimeOfDay);
+            m_GlobalSaturationCoeff_NoThunder = Mathf.Lerp(1f, SaturationWhenRaining, RainManager.instance.GetCloudAmount()) * m_SaturationForTimeOfDayCurve.Evaluate(CurTimeOfDay);
 
         }
         else
         {
             m_GlobalBrightnessCoeff = 1f;
-            m_GlobalSaturationCoeff = Mathf.Lerp(1f, SaturationWhenRaining, MySingleton<RainManager>.instance.GetCloudAmount()) * m_SaturationForTimeOfDayCurve.Evaluate(CurTimeOfDay);
+            m_GlobalSaturationCoeff = Mathf.Lerp(1f, SaturationWhenRaining, RainManager.instance.GetCloudAmount()) * m_SaturationForTimeOfDayCurve.Evaluate(CurTimeOfDay);
 
             m_GlobalBrightnessCoeff_NoThunder = m_GlobalBrightnessCoeff;
             m_GlobalSaturationCoeff_NoThunder = m_GlobalSaturationCoeff;
         }
 
         // Swipe-instruction and powerup-demo pauses leave colours undimmed.
-        if (MySingleton<GameManager>.instance.IsGamePaused()
-            && MySingleton<GameManager>.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction
-            && MySingleton<GameManager>.instance.GetPauseReason() != GameManager.PauseReason.TutorialPowerupDemo)
+        if (GameManager.instance.IsGamePaused()
+            && GameManager.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction
+            && GameManager.instance.GetPauseReason() != GameManager.PauseReason.TutorialPowerupDemo)
         {
             // Pausing darkens colour over one unscaled second down to 75% brightness and
             // saturation; the ramp runs back the same way on resume.
@@ -245,8 +245,8 @@ public class TimeOfDayManager : MySingleton<TimeOfDayManager> {
 
         // Thunder state is cleared every frame, so RainManager must set it again each frame to
         // keep a flash going.
-        MySingleton<RainManager>.instance.m_fTimeInThunder = -1;
-        MySingleton<RainManager>.instance.m_fThunderStrength = -1;
+        RainManager.instance.m_fTimeInThunder = -1;
+        RainManager.instance.m_fThunderStrength = -1;
     }
 
     void OnDestroy()

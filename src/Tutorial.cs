@@ -149,7 +149,7 @@ public class Tutorial : MonoBehaviour {
 	/// </summary>
 	public void BugInTrigger(Bug b)
 	{
-		if (m_bMainTutorialIsInAction || m_bSwipeTutorialIsInAction || MySingleton<GameManager>.instance.IsGamePaused())
+		if (m_bMainTutorialIsInAction || m_bSwipeTutorialIsInAction || GameManager.instance.IsGamePaused())
 			return;
 
 		// Butterflies and fish never prompt the tongue hint.
@@ -159,7 +159,7 @@ public class Tutorial : MonoBehaviour {
 		if (TutorialIsInappropriate())
 		return;
 		
-		if (MySingleton<Frog>.instance.IsInWater())
+		if (Frog.instance.IsInWater())
 			return;
 
 		if (m_TimeSinceLastTutorial < 10.0f)
@@ -168,14 +168,14 @@ public class Tutorial : MonoBehaviour {
 		if (m_bToolTipShowing)
 			return;
 		
-		if (!MySingleton<Frog>.instance.m_Tongue.IsActive())
+		if (!Frog.instance.m_Tongue.IsActive())
 		{
 			// Ground case: the frog has not used its tongue on the ground for the set time, has
 			// stood still for more than 0.2 s, and is not charging.
 			if (StatsManager.instance.GetTimeSinceLastTongueUse_Ground() > m_ShowTutorialAfterNoTongueOnGround &&
-			    MySingleton<Frog>.instance.IsStatic() &&
-			    MySingleton<Frog>.instance.GetTimeStatic() > 0.2f &&
-			    !MySingleton<Frog>.instance.IsCharging())
+			    Frog.instance.IsStatic() &&
+			    Frog.instance.GetTimeStatic() > 0.2f &&
+			    !Frog.instance.IsCharging())
 			{
 				StartCoroutine(ShowTongueToolTip(m_TongueToolTip, m_TongueToolTip_Arrow));
 				m_TimeSinceLastTutorial = 0.0f;
@@ -184,13 +184,13 @@ public class Tutorial : MonoBehaviour {
 			// Air case: the hint only fires mid-arc. The window is narrower for bigger jumps. For
 			// a last jump size of 0.5, progress must be between 0.3 and 0.8.
 			if (StatsManager.instance.GetTimeSinceLastTongueUse_Air() > m_ShowTutorialAfterNoTongueInAir &&
-			    MySingleton<Frog>.instance.IsInJump() &&
-			    !MySingleton<Frog>.instance.IsAboutToJump() &&
-			    !MySingleton<Frog>.instance.IsInWater() &&
-				MySingleton<Frog>.instance.m_fLastJumpSize > 0.3f &&
-				MySingleton<Frog>.instance.m_fLastJumpSize < 0.9f &&
-				MySingleton<Frog>.instance.GetJumpProgress() > 0.2f+MySingleton<Frog>.instance.m_fLastJumpSize*0.2f &&
-				MySingleton<Frog>.instance.GetJumpProgress() < 0.9f-MySingleton<Frog>.instance.m_fLastJumpSize*0.2f
+			    Frog.instance.IsInJump() &&
+			    !Frog.instance.IsAboutToJump() &&
+			    !Frog.instance.IsInWater() &&
+				Frog.instance.m_fLastJumpSize > 0.3f &&
+				Frog.instance.m_fLastJumpSize < 0.9f &&
+				Frog.instance.GetJumpProgress() > 0.2f+Frog.instance.m_fLastJumpSize*0.2f &&
+				Frog.instance.GetJumpProgress() < 0.9f-Frog.instance.m_fLastJumpSize*0.2f
 			    )
 			
 			{
@@ -207,19 +207,19 @@ public class Tutorial : MonoBehaviour {
 	public bool TutorialIsInappropriate()
 	{
 		bool bResult =
-			MySingleton<Frog>.instance.IsDead() ||
+			Frog.instance.IsDead() ||
 			(
-				MySingleton<GameManager>.instance.IsGamePaused() &&
-				MySingleton<GameManager>.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction
+				GameManager.instance.IsGamePaused() &&
+				GameManager.instance.GetPauseReason() != GameManager.PauseReason.SwipeInstruction
 			) ||
-			MySingleton<Frog>.instance.IsCharging() ||
-			MySingleton<Frog>.instance.IsAboutToJump()
+			Frog.instance.IsCharging() ||
+			Frog.instance.IsAboutToJump()
 			;
 	
-		bResult |= MySingleton<Blimp>.instance.IsAcivelyChasing();
-		bResult |= MySingleton<Frog>.instance.m_InUnderWater;
-		bResult |= MySingleton<Frog>.instance.m_GoldenWings;
-		bResult |= MySingleton<BugTips>.instance.m_bTipIsShowing;
+		bResult |= Blimp.instance.IsAcivelyChasing();
+		bResult |= Frog.instance.m_InUnderWater;
+		bResult |= Frog.instance.m_GoldenWings;
+		bResult |= BugTips.instance.m_bTipIsShowing;
 		bResult |= !SaveGame.instance.m_PlayerSettings.ShowTutorials;
 
 		return bResult;
@@ -269,22 +269,22 @@ public class Tutorial : MonoBehaviour {
 		// from frame to frame. Example: a velocity of (5, 2) moves the trigger (0.5, 0.2) ahead of
 		// the frog.
 		m_BugTriggerTransform.localPosition = m_BugTriggerCollider_RestPosition;
-		m_BugTriggerTransform.position += (Vector3) (MySingleton<Frog>.instance.GetVelocity() * 0.1f);
+		m_BugTriggerTransform.position += (Vector3) (Frog.instance.GetVelocity() * 0.1f);
 		
 		m_TimeSinceLastTutorial += Time.deltaTime;
 		
 		// The idle timer only advances while the frog has stood still for more than 1 s and no
 		// tooltip is up. The timer is reset by each tooltip start.
 		if (!m_bToolTipShowing && 
-		    MySingleton<Frog>.instance.IsStatic() &&
-		    MySingleton<Frog>.instance.GetTimeStatic() > 1.0f
+		    Frog.instance.IsStatic() &&
+		    Frog.instance.GetTimeStatic() > 1.0f
 		    )
 		{
 			m_fTimeSinceLastToolTip += Time.deltaTime;
 			if (m_fTimeSinceLastToolTip > 10.0f)
 			{
 				if (StatsManager.instance.GetTimeWingsUnused() > m_ShowWingsToolTipAfterUnusedSeconds &&
-				    MySingleton<Frog>.instance.GetNumWingFlaps() > 0)
+				    Frog.instance.GetNumWingFlaps() > 0)
 				{
 					StartCoroutine(ShowToolTip(m_WingsToolTip, m_WingsToolTip_Arrow));
 				}
@@ -292,8 +292,8 @@ public class Tutorial : MonoBehaviour {
 				// The balloon hint is shown only when there are no wing flaps left, so it never
 				// competes with the wings hint.
 				if (StatsManager.instance.GetTimeBalloonUnused() > m_ShowBalloonToolTipAfterUnusedSeconds &&
-				    MySingleton<Frog>.instance.GetNumBubbles() > 0 &&
-				    MySingleton<Frog>.instance.GetNumWingFlaps() == 0
+				    Frog.instance.GetNumBubbles() > 0 &&
+				    Frog.instance.GetNumWingFlaps() == 0
 				    )
 				{
 					StartCoroutine(ShowToolTip(m_BalloonToolTip, m_BalloonToolTip_Arrow));
@@ -306,16 +306,16 @@ public class Tutorial : MonoBehaviour {
 		if (!TutorialIsInappropriate() &&
 		    !m_bToolTipShowing &&
 		    !StatsManager.instance.WasBalloonDemoDone() &&
-		    MySingleton<Frog>.instance.GetNumBubbles() > 0 &&
-		    MySingleton<Frog>.instance.GetNumWingFlaps() == 0 &&
-		    !MySingleton<Frog>.instance.IsBalloonUp() &&
-		    MySingleton<Frog>.instance.IsInJump() &&
-		    MySingleton<Frog>.instance.m_fLastJumpSize > 0.5f
+		    Frog.instance.GetNumBubbles() > 0 &&
+		    Frog.instance.GetNumWingFlaps() == 0 &&
+		    !Frog.instance.IsBalloonUp() &&
+		    Frog.instance.IsInJump() &&
+		    Frog.instance.m_fLastJumpSize > 0.5f
 		    )
 		{
-			if (MySingleton<Frog>.instance.m_Transform.position.y > 3.5f)
+			if (Frog.instance.m_Transform.position.y > 3.5f)
 			{
-				float jp = MySingleton<Frog>.instance.GetJumpProgress();
+				float jp = Frog.instance.GetJumpProgress();
 				if (jp > 0.45f && jp < 0.55f)
 				{
 					// Marked as demonstrated before the coroutine runs. The coroutine sets
@@ -331,10 +331,10 @@ public class Tutorial : MonoBehaviour {
 		if (!TutorialIsInappropriate() && 
 		    !m_bToolTipShowing &&
 		    !StatsManager.instance.WasWingWaterDemoDone() &&
-		    MySingleton<Frog>.instance.GetNumWingFlaps() > 0 &&
-		    MySingleton<Frog>.instance.IsInWater() &&
-		    MySingleton<Frog>.instance.GetNumHearts() == 0 &&
-		    !MySingleton<Frog>.instance.IsAboutToJump()
+		    Frog.instance.GetNumWingFlaps() > 0 &&
+		    Frog.instance.IsInWater() &&
+		    Frog.instance.GetNumHearts() == 0 &&
+		    !Frog.instance.IsAboutToJump()
 		)
 		{
 			StatsManager.instance.m_SessionStats.m_WingUseDemonstratedWater = true;
@@ -385,7 +385,7 @@ public class Tutorial : MonoBehaviour {
 		ToolTip.transform.localPosition = new Vector3(2.0f,-2.0f,0.0f);
 		tipText.text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_tut_balloon_on");
 
-		MySingleton<GameManager>.instance.SetGamePause(true, GameManager.PauseReason.TutorialPowerupDemo);
+		GameManager.instance.SetGamePause(true, GameManager.PauseReason.TutorialPowerupDemo);
 	
 		m_bToolTipShowing = true;
 		m_bDemoShowing = true;
@@ -398,7 +398,7 @@ public class Tutorial : MonoBehaviour {
 		ToolTip.alpha = 0.0f;
 		ToolTip.gameObject.SetActive(true);
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
 		// Fade in at 3 per second, about 0.33 s. Fade out below runs at 4 per second, about 0.25
 		// s.
@@ -409,7 +409,7 @@ public class Tutorial : MonoBehaviour {
 			yield return null;
 		}
 		
-		while (MySingleton<GameManager>.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo)
+		while (GameManager.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo)
 		{
 			UpdateArrowHelper(ToolTipArrow.transform, fArrowStartY, fArrowRange, ref fArrowTimer);
 			yield return null;
@@ -417,12 +417,12 @@ public class Tutorial : MonoBehaviour {
 
 		tipText.text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_tut_balloon_off");
 
-		while (MySingleton<Frog>.instance.IsBalloonUp())
+		while (Frog.instance.IsBalloonUp())
 		{
 			yield return null;
 		}
 
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 		
 		while (ToolTip.alpha > Mathf.Epsilon)
 		{
@@ -453,7 +453,7 @@ public class Tutorial : MonoBehaviour {
 		
 		int startTongueUses = m_NumUsedTongue;
 		
-		MySingleton<GameManager>.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
 		
 		m_bToolTipShowing = true;
 		m_bDemoShowing = true;
@@ -466,7 +466,7 @@ public class Tutorial : MonoBehaviour {
 		ToolTip.alpha = 0.0f;
 		ToolTip.gameObject.SetActive(true);
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
 		while (ToolTip.alpha < 1.0f - Mathf.Epsilon)
 		{
@@ -477,7 +477,7 @@ public class Tutorial : MonoBehaviour {
 		
 		while (m_NumUsedTongue == startTongueUses &&
 		       !TutorialIsInappropriate() &&
-		       !MySingleton<Frog>.instance.m_Tongue.IsActive())
+		       !Frog.instance.m_Tongue.IsActive())
 		{	
 			UpdateArrowHelper(ToolTipArrow.transform, fArrowStartY, fArrowRange, ref fArrowTimer);
 			yield return null;
@@ -485,10 +485,10 @@ public class Tutorial : MonoBehaviour {
 
 		// The game is unpaused before the fade-out, so play resumes while the panel is still
 		// fading.
-		MySingleton<GameManager>.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
 		m_bSwipeTutorialIsInAction = false;
 
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 		
 		while (ToolTip.alpha > Mathf.Epsilon)
 		{
@@ -526,7 +526,7 @@ public class Tutorial : MonoBehaviour {
 		string keep_text = tipText.text;
 		tipText.text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_tut_use_wings");
 		
-		MySingleton<GameManager>.instance.SetGamePause(true, GameManager.PauseReason.TutorialPowerupDemo);
+		GameManager.instance.SetGamePause(true, GameManager.PauseReason.TutorialPowerupDemo);
 		
 		m_bToolTipShowing = true;
 		m_bDemoShowing = true;
@@ -539,7 +539,7 @@ public class Tutorial : MonoBehaviour {
 		ToolTip.alpha = 0.0f;
 		ToolTip.gameObject.SetActive(true);
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
 		while (ToolTip.alpha < 1.0f - Mathf.Epsilon)
 		{
@@ -548,13 +548,13 @@ public class Tutorial : MonoBehaviour {
 			yield return null;
 		}
 		
-		while (MySingleton<GameManager>.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo)
+		while (GameManager.instance.GetPauseReason() == GameManager.PauseReason.TutorialPowerupDemo)
 		{
 			UpdateArrowHelper(ToolTipArrow.transform, fArrowStartY, fArrowRange, ref fArrowTimer);
 			yield return null;
 		}
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 
 		while (ToolTip.alpha > Mathf.Epsilon)
 		{
@@ -593,7 +593,7 @@ public class Tutorial : MonoBehaviour {
 		
 		ToolTip.gameObject.SetActive(true);
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
 		while (!TutorialIsInappropriate() && 
 		       ToolTip.alpha < 1.0f - Mathf.Epsilon)
@@ -612,7 +612,7 @@ public class Tutorial : MonoBehaviour {
 			yield return null;
 		}
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 		
 		while (ToolTip.alpha > Mathf.Epsilon)
 		{
@@ -684,9 +684,9 @@ public class Tutorial : MonoBehaviour {
 		
 		m_FirstSwipeText.text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_catch_bugs");
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 
-		MySingleton<GameManager>.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
 
 		if (b != null)
 			b.StayPut(true);
@@ -696,7 +696,7 @@ public class Tutorial : MonoBehaviour {
 		
 		while (m_NumUsedTongue == startTongueUses &&
 		       !TutorialIsInappropriate() &&
-		       !MySingleton<Frog>.instance.m_Tongue.IsActive())
+		       !Frog.instance.m_Tongue.IsActive())
 		{	
 			yield return null;
 		}
@@ -706,9 +706,9 @@ public class Tutorial : MonoBehaviour {
 		if (b != null)
 			b.StayPut(false);
 
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 
-		MySingleton<GameManager>.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
 		m_bSwipeTutorialIsInAction = false;		
 	}
 	
@@ -720,9 +720,9 @@ public class Tutorial : MonoBehaviour {
 		
 		m_FirstSwipeText.text = I2.Loc.LocalizationManager.GetTermTranslation("ingame_catch_bugs");
 
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
-		MySingleton<GameManager>.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(true, GameManager.PauseReason.SwipeInstruction);
 		
 		if (b != null)
 			b.StayPut(true);
@@ -733,21 +733,21 @@ public class Tutorial : MonoBehaviour {
 		// Unlike the ground variant, landing in water also ends the wait.
 		while (m_NumUsedTongue == startTongueUses &&
 		       !TutorialIsInappropriate() &&
-			   !MySingleton<Frog>.instance.m_Tongue.IsActive() &&
-		       !MySingleton<Frog>.instance.IsInWater()
+			   !Frog.instance.m_Tongue.IsActive() &&
+		       !Frog.instance.IsInWater()
 		      )
 		{	
 			yield return null;
 		}
 
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 		
 		m_Animator.SetBool("Tutorial_SwipeDone", true);
 		
 		if (b != null)
 			b.StayPut(false);
 		
-		MySingleton<GameManager>.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
+		GameManager.instance.SetGamePause(false, GameManager.PauseReason.SwipeInstruction);
 		m_bSwipeTutorialIsInAction = false;		
 	}
 	
@@ -773,10 +773,10 @@ public class Tutorial : MonoBehaviour {
 		m_ToadCanHop = false;
 		m_ToadCanJump = false;
 		
-		MySingleton<BugGenerator>.instance.GenerateTutorialBugs();
+		BugGenerator.instance.GenerateTutorialBugs();
 
-		while (MySingleton<Frog>.instance.GameState != Frog.GameStatus.Playing ||
-		       !MySingleton<Frog>.instance.IsStatic())
+		while (Frog.instance.GameState != Frog.GameStatus.Playing ||
+		       !Frog.instance.IsStatic())
 		{	
 			yield return null;
 		}
@@ -786,7 +786,7 @@ public class Tutorial : MonoBehaviour {
 		m_ToadCanHop = false;
 		m_ToadCanJump = false;
 		
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 
 		// Reads the session stats count, not m_NumBugsEaten, so a reset of this component does not
 		// affect this wait.
@@ -795,7 +795,7 @@ public class Tutorial : MonoBehaviour {
 			yield return null;
 		}
 
-		MySingleton<UISounds>.instance.PlayTipAppear(true);
+		UISounds.instance.PlayTipAppear(true);
 		
 		m_Animator.SetBool("Tutorial_SwipeDone", true);
 
@@ -803,13 +803,13 @@ public class Tutorial : MonoBehaviour {
 		m_ToadCanJump = true;
 		
 		// Leaves only when progress has reached 1.3 and the frog is standing still.
-		while (MySingleton<Frog>.instance.m_fGameProgress < 1.3f ||
-		       !MySingleton<Frog>.instance.IsStatic())
+		while (Frog.instance.m_fGameProgress < 1.3f ||
+		       !Frog.instance.IsStatic())
 		{
 			// A jump within 10% of the minimum charge counts as a tap hop. Example: min 2 and max
 			// 10 give a threshold of 0.22.
-			if (MySingleton<Frog>.instance.IsInJump() && 
-			    MySingleton<Frog>.instance.m_fLastJumpSize < (MySingleton<Frog>.instance.m_MinCharge / MySingleton<Frog>.instance.m_MaxCharge) * 1.1f)
+			if (Frog.instance.IsInJump() && 
+			    Frog.instance.m_fLastJumpSize < (Frog.instance.m_MinCharge / Frog.instance.m_MaxCharge) * 1.1f)
 			{
 				m_Animator.SetBool("Tutorial_TapDone", true);
 			}
@@ -817,7 +817,7 @@ public class Tutorial : MonoBehaviour {
 		}
 	
 		m_Animator.SetBool("Tutorial_AllDone", true);
-		MySingleton<UISounds>.instance.PlayTipAppear(false);
+		UISounds.instance.PlayTipAppear(false);
 		
 		m_Animator.SetBool("Tutorial_Start", false);
 		m_Animator.SetBool("Tutorial_SwipeDone", false);
@@ -840,8 +840,8 @@ public class Tutorial : MonoBehaviour {
 		m_ToadCanHop = false;
 		m_ToadCanJump = false;
 		
-		while (MySingleton<Frog>.instance.GameState != Frog.GameStatus.Playing ||
-		       !MySingleton<Frog>.instance.IsStatic())
+		while (Frog.instance.GameState != Frog.GameStatus.Playing ||
+		       !Frog.instance.IsStatic())
 		{	
 			yield return null;
 		}
@@ -859,7 +859,7 @@ public class Tutorial : MonoBehaviour {
 		yield return null;
 		
 		m_FirstSwipeText.text = "Good";
-		MySingleton<BugGenerator>.instance.GenerateTutorialBugs();
+		BugGenerator.instance.GenerateTutorialBugs();
 		yield return new WaitForSeconds(2);
 		
 		// second swipe tutorial
@@ -927,8 +927,8 @@ public class Tutorial : MonoBehaviour {
 		//enter jump tutorial
 		m_Animator.SetBool("SecondClickShow", true);
 		
-		while (MySingleton<Frog>.instance.m_fGameProgress < 1.3f ||
-		       !MySingleton<Frog>.instance.IsStatic())
+		while (Frog.instance.m_fGameProgress < 1.3f ||
+		       !Frog.instance.IsStatic())
 		{	
 			yield return null;
 		}	

@@ -72,17 +72,17 @@ public class UnityAdsButton : MonoBehaviour
         {
             case ShowResult.Finished:
                 {
-                    MySingleton<Frog>.instance.GetFreeHearts();
-                    MySingleton<GameManager>.instance.SetContinue(true);
-                    MySingleton<GameManager>.instance.AdsPause(false);
+                    Frog.instance.GetFreeHearts();
+                    GameManager.instance.SetContinue(true);
+                    GameManager.instance.AdsPause(false);
                 };break;
             case ShowResult.Skipped:
                 {
-                    MySingleton<GameManager>.instance.AdsPause(false);
+                    GameManager.instance.AdsPause(false);
                 };break;
             case ShowResult.Failed:
                 {
-                    MySingleton<GameManager>.instance.AdsPause(false);
+                    GameManager.instance.AdsPause(false);
                 }; break;
         }
 
@@ -112,20 +112,20 @@ public class UnityAdsButton : MonoBehaviour
 
     void Update()
     {
-        if(MySingleton<Frog>.instance.m_fGameProgress > 5 &&
-           MySingleton<Frog>.instance.IsInWater() &&
-           !MySingleton<Frog>.instance.IsInJump() &&
-           MySingleton<Frog>.instance.GetNumHearts() == 0 &&
-           MySingleton<Frog>.instance.GetNumWingFlaps() == 0 &&
+        if(Frog.instance.m_fGameProgress > 5 &&
+           Frog.instance.IsInWater() &&
+           !Frog.instance.IsInJump() &&
+           Frog.instance.GetNumHearts() == 0 &&
+           Frog.instance.GetNumWingFlaps() == 0 &&
            StatsManager.instance.m_AllTimeStats.m_NumPlaySessions > 3 &&
-           !MySingleton<GameManager>.instance.GetContinue() &&
+           !GameManager.instance.GetContinue() &&
            GetAdsStatus() &&
-           !MySingleton<GameManager>.instance.GetAdsSessionDone() &&
+           !GameManager.instance.GetAdsSessionDone() &&
            !PurchaseController.Instance.Already_bought &&
            !m_ads_question_showing   )      
         {
             m_ads_question_showing = true;
-            MySingleton<GameManager>.instance.AdsPause(true);
+            GameManager.instance.AdsPause(true);
             m_continue_question.SetActive(true);
         }
 
@@ -140,8 +140,8 @@ public class UnityAdsButton : MonoBehaviour
         }
         else
         {
-            MySingleton<GameManager>.instance.SetAdsSessionDone(true);
-            MySingleton<GameManager>.instance.AdsPause(false);
+            GameManager.instance.SetAdsSessionDone(true);
+            GameManager.instance.AdsPause(false);
         }
 
         m_continue_question.SetActive(false);
